@@ -1,0 +1,16 @@
+namespace AktualizatorWspolne
+{
+    /// <summary>
+    /// Without explicit values, members are numbered by order from 0; reordering changes stored
+    /// numbers.
+    /// </summary>
+    public enum EStatusInstalacjiAgent
+    {
+        Dostepny,
+        PrzekazanoPlan,
+        Instalacja,
+        Rollback,
+        Sukces,
+        Porazka
+    }
+}

@@ -1,0 +1,11 @@
+namespace UslugaAktualizacji.Wspolne
+{
+    /// <summary>
+    /// Instalacja is 0 and the default direction.
+    /// </summary>
+    public enum EKierunekMigracji
+    {
+        Instalacja,
+        Deinstalacja
+    }
+}
