@@ -58,7 +58,7 @@ namespace UslugaAktualizacji
 		/// <summary>
 		/// Przetwarza tekst sciezki na liste poziomow.
 		/// </summary>
-		public static List<string> Parsuj(string sciezka)
+		public static List<string> Parsuj(this string sciezka)
 		{
 			// Empty levels are kept, so a leading or doubled backslash yields empty entries.
 			return sciezka.Split(new[] { '\\' }).ToList();

@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using AktualizatorWspolne.Dziennik;
 using AktualizatorWspolne.Kontekst;
 using UslugaAktualizacji;
-using AktualizatorWspolne.Utils;
 
 namespace WorkflowAktualizatora
 {

@@ -5,7 +5,6 @@ using UslugaAktualizacji.StrukturaWersjiSystemu;
 using UslugaAktualizacji;
 
 using AktualizatorWspolne.Kontekst;
-using AktualizatorWspolne.Klient;
 using System.ServiceModel;
 
 namespace WorkflowAktualizatora

@@ -33,6 +33,8 @@ namespace AktualizatorWspolne.Dziennik
                     break;
 
                 case ETypZdarzenia.Informacja:
+                case ETypZdarzenia.CzynnoscSerwisu:
+                case ETypZdarzenia.Message:
                     result = System.Diagnostics.TraceEventType.Information;
                     break;
 

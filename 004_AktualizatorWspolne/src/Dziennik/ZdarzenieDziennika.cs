@@ -3,7 +3,8 @@ using System;
 namespace AktualizatorWspolne.Dziennik
 {
     /// <summary>
-    /// Sorted from most to least severe, and mapped to TraceEventType in ZapisDziennika.
+    /// Sorted from most to least severe (then the service activity and message types, both informational),
+    /// and mapped to TraceEventType in ZapisDziennika.
     /// </summary>
     public enum ETypZdarzenia
     {
@@ -11,7 +12,9 @@ namespace AktualizatorWspolne.Dziennik
         Blad,
         Ostrzezenie,
         Informacja,
-        Debug
+        Debug,
+        CzynnoscSerwisu,
+        Message
     }
 
     public class ZdarzenieDziennika
