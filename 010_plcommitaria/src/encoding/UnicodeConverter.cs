@@ -16,8 +16,8 @@ namespace pl.com.mitaria.encoding
                                         (byte)156, (byte)191, (byte)159, (byte)165, (byte)198, (byte)202, 
                                         (byte)163, (byte)209, (byte)211, (byte)140, (byte)175, (byte)143};
         private byte[] fMazowia = new byte[] {(byte)134, (byte)141, (byte)145, (byte)146, (byte)164, (byte)162, 
-                                        (byte)158, (byte)166, (byte)167, (byte)143, (byte)149, (byte)144, 
-                                        (byte)156, (byte)163, (byte)165, (byte)152, (byte)161, (byte)160};
+                                        (byte)158, (byte)167, (byte)166, (byte)143, (byte)149, (byte)144, 
+                                        (byte)156, (byte)165, (byte)163, (byte)152, (byte)161, (byte)160};
         
         private byte ValueUnicodeToIso2(ushort aUnicodeValue) 
         {

@@ -548,8 +548,6 @@ namespace pl.com.mitaria.net.ewd
     {
         public EWDCommunicationResponse()
         {
-            // Defaults to "OK", so a reply parsed without any RESULT param still reads as OK.
-            PayLoadParamsAttribResult = "OK";
         }
 
         public String PayLoadParamsAttribResult { get; set; }

@@ -3,6 +3,25 @@ using System;
 namespace pl.com.mitaria.net.ewd
 {
     /// <summary>
+    /// Error of an EWD/iRap exchange; Communication and Session name the channel it came from.
+    /// </summary>
+    public class EWDException : Exception
+    {
+        public ICommunication Communication { get; set; }
+        public EWDSession Session { get; set; }
+
+        public EWDException() { }
+        public EWDException(String message) : base(message) { }
+        public EWDException(String message, Exception inner) : base(message, inner) { }
+    }
+
+    /// <summary>Raised when the iRap servlet refuses the login.</summary>
+    public class LoginErrorEWDException : EWDException
+    {
+        public LoginErrorEWDException(String message) : base(message) { }
+    }
+
+    /// <summary>
     /// Raised when a reply carries no RESULT param and is not a lost-session page.
     /// </summary>
     public class ResultNullEwdException : EWDException
