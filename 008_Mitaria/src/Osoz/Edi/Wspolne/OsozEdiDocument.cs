@@ -191,6 +191,32 @@ public class systeminfo {
 
 [System.SerializableAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="mitaria.pl/osoz-edi/common")]
+public class systeminfoVersion {
+    public int major {
+        get;
+        set;
+    }
+
+    public int minor {
+        get;
+        set;
+    }
+
+    public int year {
+        get;
+        set;
+    }
+
+    [System.Xml.Serialization.XmlElementAttribute("friendly-name")]
+    public string friendlyname {
+        get;
+        set;
+    }
+}
+
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="mitaria.pl/osoz-edi/pharmacy_1_0")]
 public class osozedixmldataProduct {
     
@@ -538,6 +564,36 @@ public class osozedixmldataOrderItem {
 
 namespace Osoz.Edi.Wspolne
 {
+    public class OsozEdiInfo
+    {
+        [System.Xml.Serialization.XmlElementAttribute("wersja")]
+        public string Wersja { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("copyright")]
+        public string Copyright { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("data-utworzenia")]
+        public DateTime DataUtworzenia { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("komentarz")]
+        public string Komentarz { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("typ-dokumentu")]
+        public string TypDokumentu { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("guid")]
+        public string Guid { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("system")]
+        public OsozEdiSystem System { get; set; }
+    }
+
+    public interface IOsozEdiNaglowek
+    {
+        OsozEdiInfo DajOsozEdiInfo();
+    }
+
+    /// <summary>
+    /// A product of the English documents: the same element set as the margin-strategy product.
+    /// </summary>
+    public class OsozEdiProduct : Mitaria.Lanlavex.Osoz.Edi.StartegieMarzowe.Product
+    {
+    }
+
     public class OsozEdiSystem
     {
         [System.Xml.Serialization.XmlElementAttribute("symbol")]
@@ -680,7 +736,7 @@ namespace Osoz.Edi.Wspolne
     /// The root element lives in its own namespace, distinct from the pharmacy and common ones, so
     /// documents of the other format are not read by this type.
     /// </summary>
-    [System.Xml.Serialization.XmlRoot(ElementName = "dokumenty", Namespace = "http://www.ks-ewd.pl/osoz-edi")]
+    [System.Xml.Serialization.XmlRoot(ElementName = "dokumenty", Namespace = "http://www.edi-vendor.example/osoz-edi")]
     public class OsozEdiDok
     {
         [System.Xml.Serialization.XmlElement("info")]
@@ -704,12 +760,8 @@ namespace Osoz.Edi.Wspolne
         [System.Xml.Serialization.XmlElementAttribute("name")]
         public string Name { get; set; }
 
-        /// <summary>
-        /// System.Version has no public setters and no parameterless constructor, so XmlSerializer
-        /// cannot build it from this element.
-        /// </summary>
         [System.Xml.Serialization.XmlElement("version")]
-        public System.Version Version { get; set; }
+        public OsozEdiVersion Version { get; set; }
 
         [System.Xml.Serialization.XmlElementAttribute("copyright")]
         public string Copyright { get; set; }
@@ -779,6 +831,24 @@ namespace Osoz.Edi.Wspolne
 
         [System.Xml.Serialization.XmlElementAttribute("is-labs")]
         public bool IsLabs { get; set; }
+    }
+
+    public class OsozEdiSystemInfo
+    {
+        [System.Xml.Serialization.XmlElementAttribute("code")]
+        public string Code { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("name")]
+        public string Name { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("producer")]
+        public string Producer { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("e-mail")]
+        public string Email { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("version")]
+        public OsozEdiVersion Version { get; set; }
     }
 
     public class OsozEdiRecipient

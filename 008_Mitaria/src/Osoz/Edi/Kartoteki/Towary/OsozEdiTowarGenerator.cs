@@ -566,7 +566,7 @@ namespace Osoz.Edi.Kartoteki.Towary
 
             xml.WriteStartElement("blokada-mnoznik-lekospis");
             // A missing value is written as 0.
-            xml.WriteValue(towar.BlokadaMnoznikLekospis ?? 0);
+            xml.WriteValue(towar.BlokadaMnoznikLekospis == true ? 1 : 0);
             xml.WriteEndElement();
 
             xml.WriteEndElement();

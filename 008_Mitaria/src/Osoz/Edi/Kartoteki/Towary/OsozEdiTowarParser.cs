@@ -12,7 +12,7 @@ namespace Osoz.Edi.Kartoteki.Towary
     /// </summary>
     public class OsozEdiTowarParser : IEnumerable<OsozEdiTowarRozszerzony>, Wspolne.IOsozEdiNaglowek
     {
-        private const string XMLNS = "http://www.ks-ewd.pl/osoz-edi";
+        private const string XMLNS = "http://www.pharma-edi.example/osoz-edi";
 
         private XmlReader reader;
         private OsozEdiInfo info;
@@ -161,6 +161,7 @@ namespace Osoz.Edi.Kartoteki.Towary
                 // z atlasa v8.11.1
 
                 towar.NrPotwNaImportDocel = reader.ReadElementContentAsString("nr-potw-na-import-docel", XMLNS);
+                towar.ZamCentr = reader.Name == "zam-centr" ? reader.ReadElementContentAsInt("zam-centr", XMLNS) : 0;
                 // These three elements are mandatory. A file without them throws here.
                 towar.KODCN = reader.ReadElementContentAsString("kod-cn", XMLNS);
                 towar.KodGTU = reader.ReadElementContentAsString("kod-gtu", XMLNS);

@@ -145,4 +145,17 @@ namespace Mitaria.Lanlavex.Osoz.Edi.SposobZamawiania {
         [System.Xml.Serialization.XmlElementAttribute("version", Namespace="mitaria.pl/osoz-edi/common")]
         public Version Version { get; set; }
     }
+
+    /// <summary>
+    /// The order mode to cancel; its elements stay in the pharmacy namespace of the root.
+    /// </summary>
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="mitaria.pl/osoz-edi/pharmacy_1_0")]
+    public class OrderModeCancel {
+
+        [System.Xml.Serialization.XmlElementAttribute("order-mode-id")]
+        public int OrderModeId { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("document-id")]
+        public string DocumentId { get; set; }
+    }
 }

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using Mitaria.Lanlavex.Osoz.Edi.PharmacyCommonTypes_v_1_1;
+using Mitaria.Lanlavex.Osoz.Edi.PharmacyCommonTypes_v1._1;
 using Mitaria.Lanlavex.Osoz.Edi.CommonTypes_v_1_1;
 using Osoz.Edi.Wspolne;
 

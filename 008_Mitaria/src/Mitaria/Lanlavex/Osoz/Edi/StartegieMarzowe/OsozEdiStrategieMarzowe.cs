@@ -10,7 +10,7 @@ namespace Mitaria.Lanlavex.Osoz.Edi.StartegieMarzowe
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("info")]
-        public OsozEdiInfo Info { get; set; }
+        public OsozEdiInfoENG Info { get; set; }
 
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayItemAttribute("price-rounding-method")]

@@ -318,7 +318,7 @@ namespace Mitaria.Lanlavex.Osoz.Edi.StartegieMarzowe
     public class OsozEdiTabelaInterwalowa
     {
         [XmlElement("info")]
-        public OsozEdiInfo Info { get; set; }
+        public global::Osoz.Edi.Wspolne.OsozEdiInfoENG Info { get; set; }
 
         [XmlElement("margin-table-definition")]
         public MarginTableDefinition MarginTableDefinition { get; set; }
