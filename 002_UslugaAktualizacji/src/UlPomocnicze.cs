@@ -17,15 +17,15 @@ namespace UslugaAktualizacji
 		}
 
 		/// <summary>
-		/// Splits at the first backslash; a path with no backslash throws, and so does an unknown
-		/// hive name, matched ignoring case.
+		/// Splits at the first backslash; a path with no backslash is the hive alone (as NaPelnaSciezke
+		/// writes it). An unknown hive name, matched ignoring case, throws.
 		/// </summary>
 		public static void ZPelnejSciezki(string pelnaSciezka, out EUlRejestru ul, out string sciezka)
 		{
 			int indeks = pelnaSciezka.IndexOf ('\\');
 
 			if (indeks == -1) {
-				throw new System.Exception (string.Format ("Nieprawidłowa ścieżka: \"{0}\".", pelnaSciezka));
+				indeks = pelnaSciezka.Length;
 			}
 
 			string txtUl = pelnaSciezka.TrimStart (new char[0]).Substring (0, indeks);

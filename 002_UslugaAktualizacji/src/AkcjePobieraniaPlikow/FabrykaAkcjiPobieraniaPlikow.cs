@@ -76,12 +76,8 @@ namespace UslugaAktualizacji.AkcjePobieraniaPlikow
                         // installation schema has no layout for the component.
                         var nryKomponentu = fSchematInstalacji.RozkladKomponentow.First(kp => String.Compare(kp.Key, k, true) == 0).Value;
                         var maszynyKompPlik = planPobierania.PlikiZMaszynami[plikDoPobrania];
-                        // A component's machines are added only when none of them is listed yet.
-                        // With [1,2] already listed and [2,3] needed, nothing is added.
-                        if (!maszynyKompPlik.Any(nk => nryKomponentu.Contains(nk)))
-                        {
-                            maszynyKompPlik.AddRange(nryKomponentu);
-                        }
+                        // Only machines not listed yet are added: [1,2] listed and [2,3] needed gives [1,2,3].
+                        maszynyKompPlik.AddRange(nryKomponentu.Except(maszynyKompPlik).ToList());
                     }
                 );
             }

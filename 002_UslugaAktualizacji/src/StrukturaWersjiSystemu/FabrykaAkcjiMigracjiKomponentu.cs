@@ -56,11 +56,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
                                                                             schematyUzyteZnamke.Last();
 
-                // Only the current version's preliminary and final actions are collected; the
-                // target version is looked up but not used here. Except yields distinct items, so
-                // a version listing the same action twice contributes it once.
-                List<AkcjaDodatkowa> akcjeWstepneDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeWstepne.Except(akcjeDodPlan.Akcje["AkcjeWstepne"]).ToList();
-                List<AkcjaDodatkowa> akcjeKoncoweDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeKoncowe.Except(akcjeDodPlan.Akcje["AkcjeKoncowe"]).ToList();
+                // The target version's preliminary and final actions are collected, so a fresh
+                // install gets them too. Except yields distinct items, so a version listing the
+                // same action twice contributes it once.
+                List<AkcjaDodatkowa> akcjeWstepneDoDodania = schematDocelowy.AkcjeInstalacji.AkcjeWstepne.Except(akcjeDodPlan.Akcje["AkcjeWstepne"]).ToList();
+                List<AkcjaDodatkowa> akcjeKoncoweDoDodania = schematDocelowy.AkcjeInstalacji.AkcjeKoncowe.Except(akcjeDodPlan.Akcje["AkcjeKoncowe"]).ToList();
 
                 akcjeDodPlan.Akcje["AkcjeWstepne"].AddRange(akcjeWstepneDoDodania);
                 akcjeDodPlan.Akcje["AkcjeKoncowe"].AddRange(akcjeKoncoweDoDodania);
@@ -162,12 +162,12 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 }
 
                 akcjeInstalacji = new List<AkcjaInstalacjiKomponentu>();
-                // Both bounds are included here, unlike the install walk. For versions 0, 1, 2, 3
-                // with current 3 and target 1, this appends the uninstall actions of 3, 2 and 1,
-                // in that order. With no target given, the walk reaches the zero entry.
+                // Mirrors the install walk: the current (upper) bound is included and the target
+                // excluded. For versions 0, 1, 2, 3 with current 3 and target 1, this appends the
+                // uninstall actions of 3 and 2, in that order.
                 schematyUzyteZnamke.
                         SkipWhile(s => s.Wersja.CompareTo(schematStarszy.Wersja) > 0).
-                        TakeWhile(s => s.Wersja.CompareTo(schematMlodszy.Wersja) >= 0).ToList().
+                        TakeWhile(s => s.Wersja.CompareTo(schematMlodszy.Wersja) > 0).ToList().
                             ForEach(s => akcjeInstalacji.AddRange(s.AkcjeDezinstalacji.AkcjeWlasciwe));
             }
 

@@ -84,7 +84,8 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 planMigracji.AkcjeInstalacjiKomponentow[p.Komponent].AkcjeKoncowe = akcjeDodatkowe.Akcje["AkcjeKoncowe"];
             });
 
-            planMigracji.AkcjeInstalacjiKomponentow.ToList().RemoveAll(a => a.Value == null);
+            // Components whose version does not change get no actions (null) and are dropped.
+            planMigracji.AkcjeInstalacjiKomponentow.Where(a => a.Value.AkcjeWlasciwe == null).ToList().ForEach(a => planMigracji.AkcjeInstalacjiKomponentow.Remove(a.Key));
 
             return planMigracji;
         }

@@ -23,9 +23,8 @@ namespace AktualizatorWspolne.Dziennik
         {
             fListaRejestratorow = new List<ZapisDziennika>();
 
-            // Removing "file:\" from the CodeBase folder leaves a local path, so logs go next to
-            // the assembly.
-            var folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Remove(0, 6);
+            // The local path of the CodeBase, so logs go next to the assembly.
+            var folder = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             RejestratorPlik = new ZapisDziennikaPlik(folder);
             // Old logs are deleted on each construction, before any new file is opened.
             RejestratorPlik.WyczyscStarszePliki(folder);

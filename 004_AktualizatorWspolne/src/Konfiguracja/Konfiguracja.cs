@@ -59,7 +59,7 @@ namespace AktualizatorWspolne.Konfiguracja
         /// <returns>Ścieżka pliku konfiguracyjnego</returns>
         private static string UstawSciezke()
         {
-            return Path.Combine(fSciezkaNiestandardowa == String.Empty ? Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Remove(0, 6) : fSciezkaNiestandardowa, "Konfiguracja.xml");
+            return Path.Combine(fSciezkaNiestandardowa == String.Empty ? Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath) : fSciezkaNiestandardowa, "Konfiguracja.xml");
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ namespace UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe
     [KnownType(typeof(ZakonczProces))]
     [KnownType(typeof(ZainstalujUsluge))]
     [KnownType(typeof(OdinstalujUsluge))]
+    [KnownType(typeof(UruchomProces))]
     public abstract class AkcjaDodatkowa : AkcjaInstalacjiKomponentu
     {
         /// <summary>
@@ -27,10 +28,6 @@ namespace UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe
         }
     }
 
-    /// <summary>
-    /// UruchomProces is not in the KnownType list above, so DataContract polymorphic transfer
-    /// through an AkcjaDodatkowa reference may reject it.
-    /// </summary>
     [DataContract]
     [Serializable]
     public class UruchomProces : AkcjaDodatkowa
