@@ -6,6 +6,7 @@ using FirebirdSql.Data.FirebirdClient;
 using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Event;
+using Configuration = NHibernate.Cfg.Configuration;
 using Wspolny.Logika.DziennikiZdarzen;
 
 namespace Wspolny.DAL

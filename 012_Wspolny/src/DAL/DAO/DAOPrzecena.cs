@@ -7,6 +7,7 @@ using Wspolny.Pomocnicze;
 using Wspolny.Zasoby;
 using Wspolny.DAL.DTO.Przecena;
 using Wspolny.DAL.DTO.KartyZakupowe;
+using KartyZakupoweDTO = Wspolny.DAL.DTO.KartyZakupowe;
 using Wspolny.DAL.Entities;
 using NHibernate.Criterion;
 using NHibernate.Transform;

@@ -27,5 +27,10 @@ namespace Wspolny.DAL.Entities
         public virtual String IDENT { get; set; }
         public virtual String WARTP { get; set; }
 
+        public enum TypZdarzen
+        {
+            Parametry = 1
+        }
+
     }
 }

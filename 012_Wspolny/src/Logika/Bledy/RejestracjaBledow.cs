@@ -5,6 +5,7 @@ using Wspolny.Zasoby;
 
 namespace Wspolny.Logika.Bledy
 {
+	using Bledy = Wspolny.Zasoby.Bledy;
 	public class RejestracjaBledow
 	{
 		/// <summary>
@@ -12,7 +13,7 @@ namespace Wspolny.Logika.Bledy
 		/// inner-error line. The configuration flag is checked only when aSprawdzKonfig is set.
 		/// Every failure is swallowed.
 		/// </summary>
-		public static void ZapiszWyjatekWDzienniku(Exception aWyjatek, bool aZapisWyjWewn = true, TypZdarzeniaLog aTypZdarzenia = TypZdarzeniaLog.Blad, bool aSprawdzKonfig = false)
+		public static void ZapiszWyjatekWDzienniku(Exception aWyjatek, bool aZapisWyjWewn = true, TypZdarzeniaLog aTypZdarzenia = TypZdarzeniaLog.Blad, bool aSprawdzKonfig = false, bool PrzeslijRaport = false)
 		{
 			try
 			{

@@ -25,8 +25,7 @@ namespace Wspolny.Logika.Konfiguracja
                 if (fInstancja == null)
                 {
                     // ustalenie ścieżki zapisu i odczytq pliku konfiguracyjnego
-                    fSciezkaDoKonfig = Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(ManagerKonfiguracji)).CodeBase) + @"\Konfiguracja.XML";
-                    fSciezkaDoKonfig = fSciezkaDoKonfig.Remove(0, 6);
+                    fSciezkaDoKonfig = Path.Combine(Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetAssembly(typeof(ManagerKonfiguracji)).CodeBase).LocalPath), "Konfiguracja.XML");
                     fInstancja = new ManagerKonfiguracji();
                     // The manager starts with an empty Konfiguracja; the file is only loaded when
                     // OdczytajKonfiguracje is called.
