@@ -90,14 +90,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("DodajFolder: Podany folder już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezka, akcja.Opis));
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                     {
                         Directory.Delete(pelnaSciezka, true);
                         break;
                     }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -112,14 +112,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("DodajFolder: Podany folder już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezka, akcja.Opis));
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             Directory.Delete(pelnaSciezka, true);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -135,14 +135,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("DodajFolder: Podany klucz już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezka, akcja.Opis));
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             ul.DeleteSubKeyTree(pelnaSciezka, false);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -161,14 +161,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("DodajPlik: podany plik już istnieje: \"{0}\\{1}\".\nOpis:\n{2}", akcja.Sciezka, akcja.Nazwa, akcja.Opis));
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             File.Delete(pelnaSciezka);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -185,9 +185,9 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("DodajPlikTymczasowy: podany plik już istnieje: \"{0}\\{1}\".\nOpis:\n{2}", akcja.Sciezka, akcja.Nazwa, akcja.Opis));
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             var sumaOrginalnegoPliku = UslugaAktualizacji.SumyKontrolne.SumaKontrolna.Domyslna().PoliczZPliku(sciezkaPliku);
                             var sumaPlikuDocelowego = UslugaAktualizacji.SumyKontrolne.SumaKontrolna.Domyslna().PoliczZPliku(pelnaSciezka);
@@ -211,7 +211,7 @@ namespace AgentAktualizatora
                             
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -228,12 +228,12 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             if (akcja.CzyKrytyczna.NaBool()) throw new System.Exception(string.Format("PrzeniesWartoscRejestru: Podana wartosc już istnieje: \"{0}\".\nOpis:\n{1}", akcja.PelnaSciezka + @"\" + akcja.Nazwa, akcja.Opis));
                             return;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -254,14 +254,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             Directory.Delete(sciezkaRzeczywistaDocelowa, true);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("KopiujFolder: Folder docelowy już istnieje: \"{0}\".\nOpis:\n{1}", sciezkaRzeczywistaDocelowa, akcja.Opis));
                 }
             }
@@ -280,14 +280,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             ulDocelowy.DeleteSubKeyTree(pelnaSciezkaDocelowa, false);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("KopiujKluczRejestru: Klucz docelowy już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezkaDocelowa, akcja.Opis));
                 }
             }
@@ -309,14 +309,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             File.Delete(sciezkaRzeczywistaDocelowa);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("KopiujFolder: Plik docelowy już istnieje: \"{0}\".\nOpis:\n{1}", sciezkaRzeczywistaDocelowa, akcja.Opis));
                 }
             }
@@ -339,11 +339,11 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             throw new System.Exception(string.Format("KopiujWartoscRejestru: Wartosc docelowa już istnieje: \"{0}\".\nOpis:\n{1}", akcja.NowaSciezka + @"\" + nazwaDocelowa, akcja.Opis));
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -367,14 +367,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             Directory.Delete(sciezkaRzeczywistaDocelowa, true);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("PrzeniesFolder: Folder docelowy już istnieje: \"{0}\".\nOpis:\n{1}", sciezkaRzeczywistaDocelowa, akcja.Opis));
                 }
             }
@@ -393,14 +393,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             ulDocelowy.DeleteSubKeyTree(pelnaSciezkaDocelowa, false);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("KopiujKluczRejestru: Klucz docelowy już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezkaDocelowa, akcja.Opis));
                 }
             }
@@ -423,14 +423,14 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.Nadpisz:
+                    case EKonflikt.Wykonaj:
                         {
                             File.Delete(sciezkaRzeczywistaDocelowa);
                             break;
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         throw new System.Exception(string.Format("KopiujPlik: Plik docelowy już istnieje: \"{0}\".\nOpis:\n{1}", sciezkaRzeczywistaDocelowa, akcja.Opis));
                 }
             }
@@ -453,11 +453,11 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             throw new System.Exception(string.Format("PrzeniesWartoscRejestru: Wartosc docelowa już istnieje: \"{0}\".\nOpis:\n{1}", akcja.NowaSciezka + @"\" + nazwaDocelowa, akcja.Opis));
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -484,11 +484,11 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyNiepusty)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             throw new System.Exception(string.Format("UsunFolder: Wskazany folder nie jest pusty: \"{0}\".", akcja.Sciezka));
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -505,11 +505,11 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyNiepusty)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             throw new System.Exception(string.Format("UsunKluczRejestru: Wskazany klucz nie jest pusty: \"{0}\".", akcja.Sciezka));
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         return;
                 }
             }
@@ -648,7 +648,7 @@ namespace AgentAktualizatora
         {
             switch (akcja.Typ)
             {
-                case ETypWywolaniaShell.vb6_cmd_exe:
+                case ETypWywolaniaShell.Batch:
                     {
                         Process proc = new Process()
                         {
@@ -687,11 +687,11 @@ namespace AgentAktualizatora
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
-                    case EKonflikt.PrzerwijInstalacje:
+                    case EKonflikt.Blad:
                         {
                             throw new System.Exception(string.Format("ZmienPlikKomponentu: podany plik już istnieje: \"{0}\".\nOpis:\n{1}", sciezkaRzeczywistaDocelowa != null ? sciezkaRzeczywistaDocelowa : sciezkaFolderu, akcja.Opis));
                         }
-                    case EKonflikt.Ignoruj:
+                    case EKonflikt.Pomin:
                         {
                             return;
                         }
@@ -735,16 +735,16 @@ namespace AgentAktualizatora
                 {
                     switch (akcja.GdyJuzIstnieje)
                     {
-                        case EKonflikt.PrzerwijInstalacje:
+                        case EKonflikt.Blad:
                             {
                                 throw new System.Exception(string.Format("ZmienWartoscRejestru: podana wartosc już istnieje: \"{0}\".\nOpis:\n{1}", pelnaSciezkaRejestruNadrzednego + (!string.IsNullOrWhiteSpace(akcja.NowaNazwa) ? akcja.NowaNazwa : pelnaSciezkaRejestruNadrzednego), akcja.Opis));
                             }
-                        case EKonflikt.Nadpisz:
+                        case EKonflikt.Wykonaj:
                             {
                                 rejestrNadrzedny.DeleteValue(akcja.NowaNazwa);
                                 break;
                             }
-                        case EKonflikt.Ignoruj:
+                        case EKonflikt.Pomin:
                             {
                                 return;
                             }
@@ -752,7 +752,7 @@ namespace AgentAktualizatora
                 }
             }
 
-            ETypWartosciRejestru typDocelowy = akcja.NowyTyp != ETypWartosciRejestru.Nieznany ? akcja.NowyTyp : PobierzTypWewnetrznyWartosciRejestru(rejestrNadrzedny.GetValueKind(nazwaWartosci));
+            ETypWartosciRejestru typDocelowy = akcja.NowyTyp != ETypWartosciRejestru.Unknown ? akcja.NowyTyp : PobierzTypWewnetrznyWartosciRejestru(rejestrNadrzedny.GetValueKind(nazwaWartosci));
 
             if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
             {
@@ -886,7 +886,7 @@ namespace AgentAktualizatora
                             serviceInstaller.StartType = ServiceStartMode.Automatic;
                             break;
                         }
-                    case EStartUslugi.Reczny:
+                    case EStartUslugi.Manualny:
                         {
                             serviceInstaller.StartType = ServiceStartMode.Manual;
                             break;
@@ -906,7 +906,7 @@ namespace AgentAktualizatora
             }
             catch (System.ComponentModel.Win32Exception winEx)
             {
-                if (akcja.GdyJuzIstnieje != EKonflikt.Ignoruj)
+                if (akcja.GdyJuzIstnieje != EKonflikt.Pomin)
                     throw new Exception(string.Format("Usługa jest zainstalowana: {0}", akcja.Nazwa), winEx);
             }
         }
@@ -943,7 +943,7 @@ namespace AgentAktualizatora
                     
                     object wartZmiennej = Zmienne[nazwaZmiennej];
 
-                    if (wartLocalna.Trim().Length == m.Length && p.TypWartosci == ETypWartosciParametru.Obiekt)
+                    if (wartLocalna.Trim().Length == m.Length && p.TypWartosci == ETypWartosciParametru.Undefined)
                     {
                         return new Tuple<string, object>(p.Nazwa, wartZmiennej);
                     }
@@ -955,7 +955,7 @@ namespace AgentAktualizatora
 
             switch (p.TypWartosci)
             {
-                case ETypWartosciParametru.Bool:
+                case ETypWartosciParametru.Boolean:
                     {
                         return new Tuple<string, object>(p.Nazwa, Boolean.Parse(wartLocalna));
                     }
@@ -983,11 +983,11 @@ namespace AgentAktualizatora
                     {
                         return new Tuple<string, object>(p.Nazwa, int.Parse(wartLocalna));
                     }
-                case ETypWartosciParametru.Int64:
+                case ETypWartosciParametru.Long:
                     {
                         return new Tuple<string, object>(p.Nazwa, Int64.Parse(wartLocalna));
                     }
-                case ETypWartosciParametru.Int16:
+                case ETypWartosciParametru.Short:
                     {
                         return new Tuple<string, object>(p.Nazwa, Int16.Parse(wartLocalna));
                     }
@@ -999,15 +999,15 @@ namespace AgentAktualizatora
                     {
                         return new Tuple<string, object>(p.Nazwa, UInt32.Parse(wartLocalna));
                     }
-                case ETypWartosciParametru.UInt64:
+                case ETypWartosciParametru.ULong:
                     {
                         return new Tuple<string, object>(p.Nazwa, UInt64.Parse(wartLocalna));
                     }
-                case ETypWartosciParametru.UInt16:
+                case ETypWartosciParametru.UShort:
                     {
                         return new Tuple<string, object>(p.Nazwa, UInt16.Parse(wartLocalna));
                     }
-                case ETypWartosciParametru.Null:
+                case ETypWartosciParametru.Void:
                     {
                         return new Tuple<string, object>(p.Nazwa, null);
                     }
@@ -1019,23 +1019,23 @@ namespace AgentAktualizatora
         {
             switch (eUl)
             {
-                case EUlRejestru.HKEY_LOCAL_MACHINE:
+                case EUlRejestru.HKLM:
                     {
                         return Registry.LocalMachine;
                     }
-                case EUlRejestru.HKEY_CURRENT_USER:
+                case EUlRejestru.HKCU:
                     {
                         return Registry.CurrentUser;
                     }
-                case EUlRejestru.HKEY_USERS:
+                case EUlRejestru.HKU:
                     {
                         return Registry.Users;
                     }
-                case EUlRejestru.HKEY_CLASSES_ROOT:
+                case EUlRejestru.HKCR:
                     {
                         return Registry.ClassesRoot;
                     }
-                case EUlRejestru.HKEY_CURRENT_CONFIG:
+                case EUlRejestru.HKCC:
                     {
                         return Registry.CurrentConfig;
                     }
@@ -1047,35 +1047,35 @@ namespace AgentAktualizatora
         {
             switch (eTyp)
             {
-                case ETypWartosciRejestru.Binarny:
+                case ETypWartosciRejestru.Binary:
                     {
                         return RegistryValueKind.Binary;
                     }
-                case ETypWartosciRejestru.Dwordowy:
+                case ETypWartosciRejestru.DWord:
                     {
                         return RegistryValueKind.DWord;
                     }
-                case ETypWartosciRejestru.Rozszerzalny_ciag_znakow:
+                case ETypWartosciRejestru.ExpandString:
                     {
                         return RegistryValueKind.ExpandString;
                     }
-                case ETypWartosciRejestru.Wielociagowy:
+                case ETypWartosciRejestru.MultiString:
                     {
                         return RegistryValueKind.MultiString;
                     }
-                case ETypWartosciRejestru.Nic:
+                case ETypWartosciRejestru.None:
                     {
                         return RegistryValueKind.None;
                     }
-                case ETypWartosciRejestru.Qwordowy:
+                case ETypWartosciRejestru.QWord:
                     {
                         return RegistryValueKind.QWord;
                     }
-                case ETypWartosciRejestru.Ciąg_znakowy:
+                case ETypWartosciRejestru.String:
                     {
                         return RegistryValueKind.String;
                     }
-                case ETypWartosciRejestru.Nieznany:
+                case ETypWartosciRejestru.Unknown:
                     {
                         return RegistryValueKind.Unknown;
                     }
@@ -1089,35 +1089,35 @@ namespace AgentAktualizatora
             {
                 case RegistryValueKind.Binary:
                     {
-                        return ETypWartosciRejestru.Binarny;
+                        return ETypWartosciRejestru.Binary;
                     }
                 case RegistryValueKind.DWord:
                     {
-                        return ETypWartosciRejestru.Dwordowy;
+                        return ETypWartosciRejestru.DWord;
                     }
                 case RegistryValueKind.ExpandString:
                     {
-                        return ETypWartosciRejestru.Rozszerzalny_ciag_znakow;
+                        return ETypWartosciRejestru.ExpandString;
                     }
                 case RegistryValueKind.MultiString:
                     {
-                        return ETypWartosciRejestru.Wielociagowy;
+                        return ETypWartosciRejestru.MultiString;
                     }
                 case RegistryValueKind.None:
                     {
-                        return ETypWartosciRejestru.Nic;
+                        return ETypWartosciRejestru.None;
                     }
                 case RegistryValueKind.QWord:
                     {
-                        return ETypWartosciRejestru.Qwordowy;
+                        return ETypWartosciRejestru.QWord;
                     }
                 case RegistryValueKind.String:
                     {
-                        return ETypWartosciRejestru.Ciąg_znakowy;
+                        return ETypWartosciRejestru.String;
                     }
                 case RegistryValueKind.Unknown:
                     {
-                        return ETypWartosciRejestru.Nieznany;
+                        return ETypWartosciRejestru.Unknown;
                     }
             }
             throw new System.Exception(string.Format("Nierozpoznana wartosc enumeracji: \"{0}\".", eTyp));
@@ -1127,36 +1127,36 @@ namespace AgentAktualizatora
         {
             switch (eTyp)
             {
-                case ETypWartosciRejestru.Binarny:
+                case ETypWartosciRejestru.Binary:
                 {
                     ASCIIEncoding encoder = new ASCIIEncoding();
                     return encoder.GetBytes(wartosc);
                 }
-                case ETypWartosciRejestru.Dwordowy:
+                case ETypWartosciRejestru.DWord:
                 {
                     return int.Parse(wartosc);
                 }
-                case ETypWartosciRejestru.Rozszerzalny_ciag_znakow:
+                case ETypWartosciRejestru.ExpandString:
                 {
                     return wartosc;
                 }
-                case ETypWartosciRejestru.Wielociagowy:
+                case ETypWartosciRejestru.MultiString:
                 {
                     return wartosc.Split(',');
                 }
-                case ETypWartosciRejestru.Nic:
+                case ETypWartosciRejestru.None:
                 {
                     return null;
                 }
-                case ETypWartosciRejestru.Qwordowy:
+                case ETypWartosciRejestru.QWord:
                 {
                     return Int64.Parse(wartosc);
                 }
-                case ETypWartosciRejestru.Ciąg_znakowy:
+                case ETypWartosciRejestru.String:
                 {
                     return wartosc;
                 }
-                case ETypWartosciRejestru.Nieznany:
+                case ETypWartosciRejestru.Unknown:
                 {
                     return null;
                 }

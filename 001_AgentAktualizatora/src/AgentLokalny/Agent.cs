@@ -151,19 +151,19 @@ namespace AgentLokalny
             {
                 switch (znaczenie)
                 {
-                    case EUlRejestru.HKEY_LOCAL_MACHINE:
+                    case EUlRejestru.HKLM:
                         fUlRejestru = RegistryHive.LocalMachine;
                         break;
-                    case EUlRejestru.HKEY_CURRENT_CONFIG:
+                    case EUlRejestru.HKCC:
                         fUlRejestru = RegistryHive.CurrentConfig;
                         break;
-                    case EUlRejestru.HKEY_CLASSES_ROOT:
+                    case EUlRejestru.HKCR:
                         fUlRejestru = RegistryHive.ClassesRoot;
                         break;
-                    case EUlRejestru.HKEY_USERS:
+                    case EUlRejestru.HKU:
                         fUlRejestru = RegistryHive.Users;
                         break;
-                    case EUlRejestru.HKEY_CURRENT_USER:
+                    case EUlRejestru.HKCU:
                         fUlRejestru = RegistryHive.CurrentUser;
                         break;
                     default:
@@ -182,7 +182,7 @@ namespace AgentLokalny
         {
             // The initial status is overwritten on both paths below. It is returned only if
             // something fails before the try block.
-            EStatusOperacjiAgent wynik = EStatusOperacjiAgent.BladKraksztalt;
+            EStatusOperacjiAgent wynik = EStatusOperacjiAgent.Nieznany;
             PrzekazAnkieteZwrotny odp = null;
             
             try
@@ -233,7 +233,7 @@ namespace AgentLokalny
                     WartosciOgraniczen = odpowiedziOgraniczenia
                 };
                 
-                wynik = EStatusOperacjiAgent.SukcesAgent;
+                wynik = EStatusOperacjiAgent.OK;
             }
             catch (Exception wyjatek)
             {
@@ -250,7 +250,7 @@ namespace AgentLokalny
                     ObrazKomponentu = null
                 };
 
-                wynik = EStatusOperacjiAgent.BladAgent;
+                wynik = EStatusOperacjiAgent.Niepowodzenie;
             }
             odpowiedz = odp;
             return wynik;
@@ -487,14 +487,14 @@ namespace AgentLokalny
                 ETypWartosciRejestru typed;
                 // The RegistryValueKind name (for example "String" or "DWord") is parsed
                 // case-insensitively into ETypWartosciRejestru. Any kind without a matching name
-                // is recorded as REG_NONE.
+                // is recorded as None.
                 if (Enum.TryParse(wartTyp.ToString(), true, out typed))
                 {
                     obrazWartosci.Typ = typed;
                 }
                 else
                 {
-                    obrazWartosci.Typ = ETypWartosciRejestru.REG_NONE;
+                    obrazWartosci.Typ = ETypWartosciRejestru.None;
                 }
                 
                 // For array values, such as multi-string or binary, ToString gives the type name
@@ -563,7 +563,7 @@ namespace AgentLokalny
                 DodajPlikTymczasowy dpt = new DodajPlikTymczasowy()
                 {
                     CzyKrytyczna = EOdpowiedzOgolna.Nie,
-                    GdyJuzIstnieje = EKonflikt.NadpiszPlanem,
+                    GdyJuzIstnieje = EKonflikt.Wykonaj,
                     Kolejnosc = 1,
                     Nazwa = nazwaModulu,
                     Opis = "",
@@ -615,7 +615,7 @@ namespace AgentLokalny
                 DodajFolder dft = new DodajFolder()
                 {
                     CzyKrytyczna = EOdpowiedzOgolna.Nie,
-                    GdyJuzIstnieje = EKonflikt.NadpiszPlanem,
+                    GdyJuzIstnieje = EKonflikt.Wykonaj,
                     Kolejnosc = 1,
                     Nazwa = "tmp",
                     Sciezka = fKatalogRoboczy
@@ -641,12 +641,12 @@ namespace AgentLokalny
                 // katalog/katalog/...
                 String sciezkaPlikuBezPliku = ParserSciezek.Skladaj(sciezkaPliku.FindAll(s => s != nazwaDocelowa));
 
-                if (!Directory.Exists(Path.Combine(fKatalogTymczasowy,sciezkaPlikuBezPliku)))
+                if (!Directory.Exists(Path.Combine(real.fSciezkaFolderuTymczasowegoModulow, sciezkaPlikuBezPliku)))
                 {
                     DodajFolderTymczasowy dft = new DodajFolderTymczasowy()
                     {
                         CzyKrytyczna = EOdpowiedzOgolna.Nie,
-                        GdyJuzIstnieje = EKonflikt.NadpiszPlanem,
+                        GdyJuzIstnieje = EKonflikt.Wykonaj,
                         Kolejnosc = 2,
                         Nazwa = sciezkaPlikuBezPliku,
                         Sciezka = akcjaPliku.Sciezka
@@ -797,11 +797,10 @@ namespace AgentLokalny
             // the export command.
             fSciezkaRejestru = fKluczRejestru.Name;
 
-            foreach (ObrazSkladnikaRejestru skl in obrazKlucza.Zawartosc)
+            foreach (ObrazKluczaRejestru skl in obrazKlucza.Zawartosc.OfType<ObrazKluczaRejestru>())
             {
-                // Children are cast to ObrazKluczaRejestru. Value images become null after the
-                // cast and are passed on as null.
-                KopiaRejestru(skl as ObrazKluczaRejestru, fKluczRejestru);
+                // Only keys are walked; values go out with their key's export.
+                KopiaRejestru(skl, fKluczRejestru);
             }
         }
 
@@ -841,7 +840,7 @@ namespace AgentLokalny
                 WywolajShell wywShell = new WywolajShell()
                 {
                     Skrypt = plik,
-                    Typ = ETypWywolaniaShell.Cmd
+                    Typ = ETypWywolaniaShell.Batch
                 };
 
                 real.WywolajShell(wywShell);
@@ -861,9 +860,9 @@ namespace AgentLokalny
             }
             else
             {
-                foreach (ObrazSkladnikaRejestru skl in obrazKlucza.Zawartosc)
+                foreach (ObrazKluczaRejestru skl in obrazKlucza.Zawartosc.OfType<ObrazKluczaRejestru>())
                 {
-                    KopiaRejestru(skl as ObrazKluczaRejestru, klucz);
+                    KopiaRejestru(skl, klucz);
                 }
             }
 
@@ -980,10 +979,6 @@ namespace AgentLokalny
                         throw blad;
                     }
                 });
-
-                // The final actions are converted to the base action type for WykonajListe. The
-                // cast throws if an element is not an AkcjaInstalacjiKomponentu.
-                realizator.WykonajListe(planAktualizacjiKomponentu.AkcjeKoncowe.ConvertAll(a => (AkcjaInstalacjiKomponentu)a));
             }
 
         }
