@@ -15,13 +15,13 @@ namespace WorkflowAktualizatora
     {
         public InArgument<PlanInstalacjiSystemu> PlanDzialania { get; set; }
         public InArgument<PlanPobieraniaPlikow> PierwotnyPlanPobierania { get; set; }
-        public InArgument<PlanPobieraniaPlikow> WynikowyPlanPobierania { get; set; }
+        public OutArgument<PlanPobieraniaPlikow> WynikowyPlanPobierania { get; set; }
         protected override void Execute(CodeActivityContext context)
         {
             PlanInstalacjiSystemu planDzialania = context.GetValue(PlanDzialania);
             PlanPobieraniaPlikow pierwotnyPlanPobierania = context.GetValue(PierwotnyPlanPobierania);
 
-            List<PobierzPlik> plikiUsuwane = new List<PobierzPlik>();
+            List<UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik> plikiUsuwane = new List<UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik>();
             foreach (string nk in planDzialania.AkcjeInstalacjiKomponentow.Keys)
             {
                 // Exact type comparison, so subclasses of UsunPlik are not matched.
@@ -29,8 +29,8 @@ namespace WorkflowAktualizatora
                 {
                     // Matching is by substring: a file whose name appears anywhere in the deleted
                     // path counts, so several planned files may match and only the first is taken.
-                    IEnumerable<PobierzPlik> pobierzPliki = pierwotnyPlanPobierania.PlikiZMaszynami.Where(pk => ((UsunPlik)akcja).Sciezka.Contains(pk.Key.Nazwa)).Select(pk => pk.Key);
-                    PobierzPlik pobierzPlik = pobierzPliki.ToList().FirstOrDefault();
+                    IEnumerable<UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik> pobierzPliki = pierwotnyPlanPobierania.PlikiZMaszynami.Where(pk => ((UsunPlik)akcja).Sciezka.Contains(pk.Key.Nazwa)).Select(pk => pk.Key);
+                    UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik pobierzPlik = pobierzPliki.ToList().FirstOrDefault();
                     if (pobierzPliki.Count() > 0)
                         plikiUsuwane.Add(pobierzPlik);
                 });
@@ -38,6 +38,7 @@ namespace WorkflowAktualizatora
             // The removal works on a clone, leaving the original plan unchanged.
             PlanPobieraniaPlikow wynikowyPlanPobierania = pierwotnyPlanPobierania.Clone() as PlanPobieraniaPlikow;
             plikiUsuwane.ForEach(p => wynikowyPlanPobierania.PlikiZMaszynami.Remove(p));
+            context.SetValue(WynikowyPlanPobierania, wynikowyPlanPobierania);
         }
     }
 }

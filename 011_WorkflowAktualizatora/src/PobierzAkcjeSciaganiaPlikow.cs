@@ -98,7 +98,7 @@ namespace WorkflowAktualizatora
             var fabrykaAkcjiPobieraniaPlikow = new FabrykaAkcjPobieraniaPlikow(schematyWersji,
                                                                                 rozkladKomponentow,
                                                                                 ctxAkt.SerweryDodatkowe.Union(new List<string> { ctxAkt.GlownySerwer }).ToList());
-            var akcje = fabrykaAkcjiPobieraniaPlikow.PobierzAkcjeSciaganiaPlikow(aktualnaWersjaSystemu, planDzialania, ETrybPobieraniaPlikow.WydajnyTrybPobieraniaPlikow);
+            var akcje = fabrykaAkcjiPobieraniaPlikow.PobierzAkcjeSciaganiaPlikow(aktualnaWersjaSystemu, planDzialania, ETrybPobieraniaPlikow.NajnowszaWersja);
 
             // Read after PobierzAkcjeSciaganiaPlikow, because the changed system image comes from
             // that call.
@@ -106,7 +106,7 @@ namespace WorkflowAktualizatora
                                 .PobierzZmienionyObrazSystemu();
 
             
-            List<PobierzPlik> plikiDoUsuniecia = new List<PobierzPlik>();
+            List<UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik> plikiDoUsuniecia = new List<UslugaAktualizacji.AkcjePobieraniaPlikow.PobierzPlik>();
 
             // Files to skip are collected first and removed after the loop, because removing keys
             // from PlikiZMaszynami while enumerating it would break the enumeration.

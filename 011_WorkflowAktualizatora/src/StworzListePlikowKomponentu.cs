@@ -50,10 +50,9 @@ namespace WorkflowAktualizatora
                                     ).Select(wp => wp.GuidPliku).First();
                     // Add throws if the same file identifier appears twice in the plan.
                     plikiKomponentu.Add(pd, idPliku.ToString());
-                    // The same dictionary is set on every iteration; with no planned files the
-                    // output is never set.
-                    context.SetValue(PlikiKomponentu, plikiKomponentu);
                 });
+            // With no planned files the output is an empty dictionary.
+            context.SetValue(PlikiKomponentu, plikiKomponentu);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace WorkflowAktualizatora
             // Jeżeli tryb aktualizacji jest Aktywny, oznacza to, że agent ma zostać zainstalowany
             // w takiej sytuacji algorytm aktualizacji wykonany przez workflow nie ma sensu
             // i wymagane jest zakończenie dalszego wykonania workflow
-            if (infoSystemu.TrybAktualizacji == ETrybAktualizacji.Aktywny)
+            if (infoSystemu.TrybAktualizacji == ETrybAktualizacji.NicAutomatycznie)
             {
                 // No value is set for PlanInstalacji on this path, so later steps must handle a
                 // missing plan.

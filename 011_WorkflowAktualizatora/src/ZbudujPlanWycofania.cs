@@ -49,7 +49,7 @@ namespace WorkflowAktualizatora
 
             // Migration plan from the new version back to the previous one, used as the source of
             // every rollback action.
-            var pierwotnyPlanWycofania = fabrykaAkcjiMigracji.PobierzPlanMigracji(nowaWersja, poprzedniaWersja, EKierunekMigracji.DoWersjiPoprzedniej);
+            var pierwotnyPlanWycofania = fabrykaAkcjiMigracji.PobierzPlanMigracji(nowaWersja, poprzedniaWersja, EKierunekMigracji.Deinstalacja);
 
             var planWycofaniaZmienionychKomponentow = new PlanInstalacjiSystemu();
             // dodaj tylko zmienione komponenty

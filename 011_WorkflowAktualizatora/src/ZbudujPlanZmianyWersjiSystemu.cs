@@ -46,7 +46,7 @@ namespace WorkflowAktualizatora
                 context.SetValue(ObrazSystemu, obrazSystemu);
             }
 
-            if (infoSystemu.TrybAktualizacji == ETrybAktualizacji.Brak)
+            if (infoSystemu.TrybAktualizacji == ETrybAktualizacji.NicAutomatycznie)
             {
                 return;
             }
@@ -63,7 +63,7 @@ namespace WorkflowAktualizatora
                 planInstalacjiSystemu = fabrykaPlanuZmianyWersjiSystemu
                     .PobierzAkcjeZmianyWersjiSystemu(
                         obrazSystemu,
-                        infoSystemu.TrybAktualizacji == ETrybAktualizacji.Instalacja
+                        infoSystemu.TrybAktualizacji == ETrybAktualizacji.NaprawaAutomatycznie
                         ? infoSystemu.Wersja.ToString()
                         : wersja);
 
@@ -120,7 +120,7 @@ namespace WorkflowAktualizatora
                          on df1.Sciezka + df1.Nazwa + df1.GdyJuzIstnieje.ToString() equals df2.Sciezka + df2.Nazwa + df2.GdyJuzIstnieje.ToString()
                          select df1).ToList())
                     {
-                        dodanyWlasciwyFolder.GdyJuzIstnieje = EKonflikt.PomijajPlik;
+                        dodanyWlasciwyFolder.GdyJuzIstnieje = EKonflikt.Pomin;
                     }
                 }
             }

@@ -5,6 +5,7 @@ using System.Linq;
 using UslugaAktualizacji;
 using UslugaAktualizacji.AkcjeInstalacjiKomponentu;
 using UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe;
+using AkcjeInstalacjiKomponentu = UslugaAktualizacji.AkcjeInstalacjiKomponentu;
 
 namespace WorkflowAktualizatora.ObslugaAgenta
 {
