@@ -74,7 +74,7 @@ namespace WorkflowAktualizatora
             {
                 binding = new NetTcpBinding
                 {
-                    MaxReceivedMessageSize = (int)Math.Pow(2, 32) - 1       // super-duperkogigantyczny rozmiar
+                    MaxReceivedMessageSize = int.MaxValue       // super-duperkogigantyczny rozmiar
                 };
             }
             if (this.kontekst.ProtokolKomunikacyjny == "http")
@@ -86,7 +86,7 @@ namespace WorkflowAktualizatora
                     binding2.Security.Mode = BasicHttpSecurityMode.Transport;
 
                 };
-                binding2.MaxReceivedMessageSize = (int)Math.Pow(2, 32) - 1;       // super-duperkogigantyczny rozmiar
+                binding2.MaxReceivedMessageSize = int.MaxValue;       // super-duperkogigantyczny rozmiar
                 binding = binding2;
             }
 

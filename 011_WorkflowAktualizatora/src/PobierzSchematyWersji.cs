@@ -34,7 +34,7 @@ namespace WorkflowAktualizatora
 
                 binding = new NetTcpBinding
                 {
-                    MaxReceivedMessageSize = (int)Math.Pow(2, 32) - 1       // super-duperkogigantyczny rozmiar
+                    MaxReceivedMessageSize = int.MaxValue       // super-duperkogigantyczny rozmiar
                 };
                 enpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
                 ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, enpointAddress);
@@ -53,8 +53,8 @@ namespace WorkflowAktualizatora
                     binding2.Security.Mode = BasicHttpSecurityMode.Transport;
 
                 };
-                // Same int cast of 2^32 - 1 as in the tcp branch.
-                binding2.MaxReceivedMessageSize = (int)Math.Pow(2, 32) - 1;
+                // Same largest size as in the tcp branch.
+                binding2.MaxReceivedMessageSize = int.MaxValue;
                 enpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
 
                 binding = binding2;

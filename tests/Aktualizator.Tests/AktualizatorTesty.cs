@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Aktualizator;
+using AktualizatorWspolne.Dziennik;
+using AktualizatorWspolne.Konfiguracja;
+using UslugaAktualizacji;
+using UslugaAktualizacji.AkcjeInstalacjiKomponentu;
+using UslugaAktualizacji.MetadanePlikow;
+using Xunit;
+
+public class AktualizatorTesty : IDisposable
+{
+    class Usluga : Aktualizator.Aktualizator
+    {
+        public void Start() => OnStart(new string[0]);
+        public void Stop() => OnStop();
+    }
+
+    // Lower-case paths: the agent lower-cases the paths it checks.
+    readonly string katalog = Path.Combine(Path.GetTempPath(), "akt" + Guid.NewGuid().ToString("N"));
+    readonly string inst, work;
+    readonly int port;
+    ServiceHost host;
+
+    public AktualizatorTesty()
+    {
+        inst = Path.Combine(katalog, "inst");
+        work = Path.Combine(katalog, "work");
+        Directory.CreateDirectory(inst);
+        Directory.CreateDirectory(work);
+        File.WriteAllText(Path.Combine(inst, "Konfiguracja.xml"), "<Konfiguracja />");
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        Konfiguracja.SciezkaNiestandardowa = katalog;
+        Dziennik.SciezkaNiestandardowa = katalog;
+    }
+
+    public void Dispose()
+    {
+        Dziennik.WylaczZapisDoPliku();
+        host?.Close();
+        Konfiguracja.SciezkaNiestandardowa = string.Empty;
+        Directory.Delete(katalog, true);
+    }
+
+    static DziennikZdarzenAktualizatora Dziennik => (DziennikZdarzenAktualizatora)ManagerDziennika.PobierzDziennik();
+
+    string Log()
+    {
+        using (var r = new StreamReader(new FileStream(Dziennik.SciezkaNiestandardowa, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            return r.ReadToEnd();
+    }
+
+    int Ile(string tekst) => Regex.Matches(Log(), Regex.Escape(tekst)).Count;
+
+    void Konfiguruj(string interwal, string harmonogram, bool wylaczony, params string[] systemy)
+    {
+        var s = string.Concat(Array.ConvertAll(systemy, n => $"<System Nazwa=\"{n}\"><Wersja>0.0.0.0</Wersja><AdresyKwKomponentow /><TypBazyDanych>NieDotyczy</TypBazyDanych></System>"));
+        File.WriteAllText(Path.Combine(katalog, "Konfiguracja.xml"), $@"<Konfiguracja><KontekstAktualizatora><Systemy>{s}</Systemy>
+<ProtokolKomunikacyjny>http</ProtokolKomunikacyjny><GlownySerwer>http://127.0.0.1:{port}/Aktualizacje</GlownySerwer><SerweryDodatkowe />
+<KatalogRoboczy>{work}</KatalogRoboczy><KatalogTymczasowy>tmp</KatalogTymczasowy><KatalogInstalacji>{inst}</KatalogInstalacji>
+<KatalogPobierania>Pliki</KatalogPobierania><KwId>-3</KwId></KontekstAktualizatora>
+<KonfiguracjaBazyDanych><TypBazyDanych>NieDotyczy</TypBazyDanych></KonfiguracjaBazyDanych>
+<Harmonogram><InterwalOdpytywania>{interwal}</InterwalOdpytywania><GodzinaHarmonogramu>{harmonogram}</GodzinaHarmonogramu><HarmonogramWylaczony>{wylaczony}</HarmonogramWylaczony></Harmonogram></Konfiguracja>");
+    }
+
+    // The update server's metadata service, backed by the file-based repository of 002.
+    void Serwer(SchematyWersji schematy)
+    {
+        var repo = new RepozytoriumBinarneWersji(null) { fListaSchematow = new List<SchematyWersji> { schematy } };
+        host = new ServiceHost(repo, new Uri($"http://127.0.0.1:{port}/Aktualizacje"));
+        host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.Single;
+        host.AddServiceEndpoint(typeof(IMetadaneWersji), new BasicHttpBinding(), "Metadane");
+        host.Open();
+    }
+
+    // System "Apteka" 1.0: component Klient adds the folder bin (and removes it on uninstall),
+    // component Raporty runs the given actions.
+    static SchematyWersji Schematy(params AkcjaInstalacjiKomponentu[] raporty)
+    {
+        var s = new SchematyWersji { Nazwa = "Apteka", Wersje = new List<InfoWersjiSystemu>() };
+        var k1 = new InfoInstalacjiWersjiKomponentu { Duza = 1 };
+        k1.AkcjeInstalacji.AkcjeWlasciwe.Add(new DodajFolder { Nazwa = "bin", Sciezka = "|instalacja|" });
+        k1.AkcjeDezinstalacji.AkcjeWlasciwe.Add(new UsunFolder { Sciezka = "|instalacja|\\bin", GdyNiepusty = EKonflikt.Wykonaj });
+        var r1 = new InfoInstalacjiWersjiKomponentu { Duza = 1 };
+        r1.AkcjeInstalacji.AkcjeWlasciwe.AddRange(raporty);
+        s.Komponenty.Add(new InfoKomponentu { Nazwa = "Klient", Wersje = { k1 } });
+        s.Komponenty.Add(new InfoKomponentu { Nazwa = "Raporty", Wersje = { r1 } });
+        s.Wersje.Add(new InfoWersjiSystemu { Duza = 1, Komponenty = { new IdKomponentu("Klient", new WersjaWewnetrzna(1, 0, 0, 0)), new IdKomponentu("Raporty", new WersjaWewnetrzna(1, 0, 0, 0)) } });
+        return s;
+    }
+
+    void Czekaj(Func<bool> warunek)
+    {
+        for (int i = 0; i < 300 && !warunek(); i++) Thread.Sleep(100);
+    }
+
+    [Fact]
+    public void Usluga_StartujeWykonujeProcesCoInterwalIZatrzymujeSie()
+    {
+        Konfiguruj("1", "12:00", true, "Apteka");
+        var usluga = new Usluga();
+        usluga.Start();
+        Czekaj(() => Ile("Sprawdzanie aktualizacji systemu Apteka") >= 2);
+        usluga.Stop();
+        var log = Log();
+        Assert.Contains("Usługa aktualizatora została uruchomiona", log);
+        Assert.True(Ile("Sprawdzanie aktualizacji systemu Apteka") >= 2);
+        // No server: each pass ends in the log with the failed call.
+        Assert.Contains("Aktualizacja systemu Apteka nie powiodła się", log);
+        Assert.Contains("EndpointNotFoundException", log);
+        Assert.EndsWith("Usługa aktualizatora została zatrzymana", log.TrimEnd());
+    }
+
+    [Fact]
+    public void Usluga_ZHarmonogramemPoStarcieCzekaNaGodzine()
+    {
+        // 0:00 has passed: the pass at start is also that day's scheduled one; no other follows.
+        Konfiguruj("1", "0:00", false, "Apteka");
+        var usluga = new Usluga();
+        usluga.Start();
+        Czekaj(() => Ile("Nie wykonano żadnych operacji ze względu na harmonogram") >= 2);
+        usluga.Stop();
+        Assert.Equal(1, Ile("Sprawdzanie aktualizacji systemu Apteka"));
+    }
+
+    [Fact]
+    public void Usluga_BlednaKonfiguracjaTrafiaDoDziennika()
+    {
+        Konfiguruj("co minutę", "12:00", true, "Apteka");
+        var usluga = new Usluga();
+        usluga.Start();
+        usluga.Stop();
+        Assert.Contains("Nie udało się uruchomić usługi", Log());
+        Assert.Equal(0, Ile("Sprawdzanie aktualizacji"));
+    }
+
+    [Fact]
+    public void Proces_InstalujeKazdySystemPrzezWszystkieKroki()
+    {
+        // "Brak" is unknown to the server: its pass fails alone, Apteka is installed.
+        Konfiguruj("300", "12:00", true, "Brak", "Apteka");
+        Serwer(Schematy(new DodajFolder { Nazwa = "raporty", Sciezka = "|instalacja|" }));
+        Konfiguracja.Wczytaj();
+        Dziennik.WlaczZapisDoPliku();
+        new ProcesAktualizatora().Wykonaj();
+
+        Assert.Contains("Aktualizacja systemu Brak nie powiodła się", Log());
+        Assert.Equal(0, Ile("Aktualizacja systemu Apteka nie powiodła się"));
+        Assert.True(File.Exists(Path.Combine(work, "Schematy", "Apteka_schematy.bin")));
+        Assert.True(Directory.Exists(Path.Combine(inst, "bin")) && Directory.Exists(Path.Combine(inst, "raporty")));
+        var system = Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Apteka"];
+        Assert.Equal(new WersjaWewnetrzna(1, 0, 0, 0), system.Wersja);
+        Assert.Equal(-3, system.AdresyKwKomponentow["Klient"]);
+        Assert.Contains("<Wersja>1.0.0.0</Wersja>", File.ReadAllText(Path.Combine(katalog, "Konfiguracja.xml")));
+        Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", File.ReadAllText(Path.Combine(inst, "Konfiguracja.xml")));
+
+        // The next pass surveys the installed components and finds nothing to change.
+        Directory.Delete(Path.Combine(inst, "raporty"));
+        new ProcesAktualizatora().Wykonaj();
+        Assert.Equal(0, Ile("Aktualizacja systemu Apteka nie powiodła się"));
+        Assert.True(Directory.Exists(Path.Combine(inst, "raporty")));
+    }
+
+    [Fact]
+    public void Proces_BladInstalacjiWycofujeZmienioneKomponenty()
+    {
+        // Raporty fails on the folder Klient has just added: Klient's change is rolled back.
+        Konfiguruj("300", "12:00", true, "Apteka");
+        Serwer(Schematy(new DodajFolder { Nazwa = "bin", Sciezka = "|instalacja|", GdyJuzIstnieje = EKonflikt.Blad }));
+        Konfiguracja.Wczytaj();
+        Dziennik.WlaczZapisDoPliku();
+        new ProcesAktualizatora().Wykonaj();
+
+        Assert.Contains("Instalacja systemu Apteka nie powiodła się, zmiany zostaną wycofane", Log());
+        Assert.Contains("DodajFolder: Podany folder już istnieje", Log());
+        Assert.Contains("Wycofano zmianę wersji systemu Apteka do wersji 0.0.0.0", Log());
+        Assert.False(Directory.Exists(Path.Combine(inst, "bin")));
+        Assert.Equal(new WersjaWewnetrzna(), Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Apteka"].Wersja);
+    }
+}
