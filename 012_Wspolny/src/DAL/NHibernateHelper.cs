@@ -69,9 +69,8 @@ namespace Wspolny.DAL
         {
             string plikConfig = string.Empty;
             fConfiguration = new Configuration();
-            // CodeBase is a URI, so the first six characters (the "file:/" scheme part) are cut
-            // off to leave a plain directory path.
-            string sciezka = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Remove(0, 6);
+            // CodeBase is a URI; its local path gives the directory of the dll.
+            string sciezka = Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 
             if (!fKonfiguracjaInline)
             {
@@ -87,7 +86,7 @@ namespace Wspolny.DAL
                         break;
                    
                 }
-                plikConfig = string.Format("{0}\\{1}", sciezka, plikConfig);
+                plikConfig = Path.Combine(sciezka, plikConfig);
 
                 fConfiguration.Configure(plikConfig);
             }

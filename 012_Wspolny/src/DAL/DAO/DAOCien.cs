@@ -11,7 +11,7 @@ namespace Wspolny.DAL.DAO
         {
         }
 
-        public DAOCien(ISession aSesja) : base()
+        public DAOCien(ISession aSesja) : base(aSesja)
         {
             this.Session = aSesja;
         }

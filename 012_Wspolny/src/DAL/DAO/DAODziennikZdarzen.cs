@@ -13,7 +13,7 @@ namespace Wspolny.DAL.DAO
         {
         }
 
-        public DAODziennikZdarzen(ISession aSesja):base ()
+        public DAODziennikZdarzen(ISession aSesja):base (aSesja)
         {
             this.Session = aSesja;
         }

@@ -13,7 +13,7 @@ namespace Wspolny.DAL.DAO
         {
         }
 
-        public DAOKomp(ISession aSesja) : base()
+        public DAOKomp(ISession aSesja) : base(aSesja)
         {
             this.Session = aSesja;
         }

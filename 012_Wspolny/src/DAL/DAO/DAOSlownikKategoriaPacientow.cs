@@ -11,7 +11,7 @@ namespace Wspolny.DAL.DAO
     {
         public DAOSlownikKategoriaPacientow() { }
 
-        public DAOSlownikKategoriaPacientow(ISession aSesja)
+        public DAOSlownikKategoriaPacientow(ISession aSesja) : base(aSesja)
         {
             Session = aSesja;
         }
