@@ -261,7 +261,7 @@ namespace Wspolny.DAL.Tests
             fBaza.Wstaw("LEKI", "IDFIRM, IDTOWR, CENUD, CENUZ", cFirma, towr, 10.0, 7.5);
             int kzak = fBaza.Wstaw("KZAK", "IDFIRM, IDTOWR, IDDOST, DATZK, BUFOR, WSKUS, EMPTY, VATSP, CSABR", cFirma, towr, dost, dzien, 0, 0, 0, 8.0, 0.0);
             fBaza.Wstaw("KZAK", "IDFIRM, IDTOWR, IDDOST, DATZK, BUFOR, WSKUS, EMPTY, VATSP, CSABR", cFirma, towr, dost, dzien.AddDays(1), 0, 0, 0, 8.0, 0.0);
-            int korz = fBaza.Wstaw("KORZ", "IDFIRM, IDKZAK, DATZ2, IDTOW1, IDTOW2", cFirma, kzak, dzien, towr, towr);
+            int korz = fBaza.Wstaw("KORZ", "IDFIRM, IDKZAK, DATZ2, ID_TOW1, ID_TOW2", cFirma, kzak, dzien, towr, towr);
             const string dokf = "IDFIRM, IDDEDF, IDDOST, IDZEWN, TYPKH, TPGEN, BUFOR, WSKUS, DATAU, DATAS, ZPPOZ";
             int dok = fBaza.Wstaw("DOKF", dokf, cFirma, 513, dost, 0, 1, 0, 0, 0, dzien, dzien, 0.0);
             fBaza.Wstaw("DOKF", dokf, cFirma, 513, dost, 0, 1, 0, 0, 1, dzien, dzien, 0.0);

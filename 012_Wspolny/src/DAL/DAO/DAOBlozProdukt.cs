@@ -23,7 +23,7 @@ namespace Wspolny.DAL.DAO
         /// Konstruktor.
         /// </summary>
         /// <param name="aSesja">Sesja</param>
-        public DAOBlozProdukt(ISession aSesja)
+        public DAOBlozProdukt(ISession aSesja) : base(aSesja)
         {
             Session = aSesja;
         }

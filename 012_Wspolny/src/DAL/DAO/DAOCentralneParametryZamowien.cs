@@ -37,9 +37,9 @@ namespace Wspolny.DAL.DAO
             try
             {
                 // The old rows are removed inside the same transaction as the inserts, so a
-                // failure rolls back both and keeps the earlier set. Passing aZewnTransakcja on
+                // failure rolls back both and keeps the earlier set. Passing true
                 // keeps the removal from starting a transaction of its own.
-                UsunWszystkieCPDW(TypDeaktywacji.UsunWartosci, aZewnTransakcja);
+                UsunWszystkieCPDW(TypDeaktywacji.UsunWartosci, true);
                 foreach (var cpdw in cpdwList)
                 {
                     Session.SaveOrUpdate(cpdw);
@@ -191,7 +191,7 @@ namespace Wspolny.DAL.DAO
                 transaction = Session.BeginTransaction();
             try
             {
-                UsunWszystkieCPGD(TypDeaktywacji.UsunWartosci, aZewnTransakcja);
+                UsunWszystkieCPGD(TypDeaktywacji.UsunWartosci, true);
                 foreach (var it in itList)
                 {
                     Session.SaveOrUpdate(it);
@@ -285,7 +285,7 @@ namespace Wspolny.DAL.DAO
                 transaction = Session.BeginTransaction();
             try
             {
-                UsunWszystkieCPTD(TypDeaktywacji.UsunWartosci, aZewnTransakcja);
+                UsunWszystkieCPTD(TypDeaktywacji.UsunWartosci, true);
                 foreach (var it in itList)
                 {
                     Session.SaveOrUpdate(it);
@@ -323,7 +323,7 @@ namespace Wspolny.DAL.DAO
                         // A product matches by central product ID or by BLOZ07. A blank BLOZ07 or
                         // "0000000" is not treated as an identifier.
                         var tl = Session.Query<ETowarLokalny>()
-                                 .Where(x => (x.IDCTOWR > 0 || (!string.IsNullOrWhiteSpace(x.BLOZ07) && x.BLOZ07 != "0000000"))
+                                 .Where(x => (x.IDCTOWR > 0 || (x.BLOZ07 != null && x.BLOZ07.Trim() != "" && x.BLOZ07 != "0000000"))
                                              && (x.IDCTOWR == cptdToDel.IDCTOWR || x.BLOZ07 == cptdToDel.BLOZ7) && x.WSKUS == 0 && x.ID > 0).ToList();
                         foreach (var tl1 in tl)
                         {

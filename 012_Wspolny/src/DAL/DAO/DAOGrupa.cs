@@ -168,9 +168,7 @@ namespace Wspolny.DAL.DAO
         {
             ICriteria query = Session.CreateCriteria<EGrupaPozycja>();
             query.Add(Restrictions.Eq("IDNaglowka", aIDGrupy));
-            // This filters on property "BLOZ7" while the other lookups use "BLOZ07"; both names
-            // must exist in the mapping for the queries to run.
-            query.Add(Restrictions.Eq("BLOZ7", aBLOZ07));
+            query.Add(Restrictions.Eq("BLOZ07", aBLOZ07));
 
             int count = query.SetProjection(Projections.Count("ID"))
                 .UniqueResult<int>();

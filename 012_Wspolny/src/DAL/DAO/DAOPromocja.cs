@@ -279,6 +279,8 @@ namespace Wspolny.DAL.DAO
                 query.SetInt32("idPRMN", aIDPromocjiLokalne);
                 query.SetDateTime("dataOd", aDataOd);
                 query.SetDateTime("dataDo", aDataDo);
+                // COUNT comes back as BIGINT (Firebird) or NUMBER (Oracle); the scalars give the DTO's types.
+                query.AddScalar("Data", NHibernateUtil.DateTime).AddScalar("Ilosc", NHibernateUtil.Int32).AddScalar("Kwota", NHibernateUtil.Double);
                 // AliasToBean maps the column aliases Data, Ilosc and Kwota to properties of the
                 // DTO. Renaming an alias breaks that mapping.
                 query.SetResultTransformer(NHibernate.Transform.Transformers.AliasToBean(typeof(RaportPromocjiDTO)));

@@ -725,10 +725,8 @@ namespace Wspolny.DAL.DAO
             dost.MODEM = "";
             dost.KONCS = "";
             dost.RDZPH = "";
-            // This stores the code without padding, for example "42", while DajIdDost searches for
-            // "000042". A newly added supplier is therefore not found on the next call, and
-            // another one gets created.
-            dost.KODHR = ksid.ToString();
+            // Padded to six digits, e.g. "000042", the form DajIdDost searches for.
+            dost.KODHR = string.Format("{0,6:D6}", ksid);
             dost.HSMDM = "";
             dost.WSMDM = "3";
             dost.REGON = "";

@@ -131,7 +131,9 @@ namespace Wspolny.DAL.DAO
                 catch (Exception ex)
                 {
                     transakcja.Rollback();
-                    trP.Rollback();
+                    // trP is already committed (and closed) once the parameter was switched.
+                    if (trP.IsActive)
+                        trP.Rollback();
                     throw new DAOException(Bledy.BladZapisuSposobZam, ex);
                 }
         }

@@ -138,12 +138,12 @@ namespace Wspolny.DAL.DAO
                 query.SetInt32("IDFIRM", idfirm);
                 query.SetDateTime("DATSP", dt);
 
-                query.AddScalar("NRKLN", NHibernateUtil.Int32);
-                query.AddScalar("ZPLCL", NHibernateUtil.Decimal);
-                query.AddScalar("WRTMR", NHibernateUtil.Decimal);
-                query.AddScalar("TAXAL", NHibernateUtil.Decimal);
-                query.AddScalar("CENAD", NHibernateUtil.Decimal);
-                query.AddScalar("ILOSP", NHibernateUtil.Decimal);
+                query.AddScalar("NRKLN", NHibernateUtil.Decimal);
+                query.AddScalar("ZPLCL", NHibernateUtil.Double);
+                query.AddScalar("WRTMR", NHibernateUtil.Double);
+                query.AddScalar("TAXAL", NHibernateUtil.Double);
+                query.AddScalar("CENAD", NHibernateUtil.Double);
+                query.AddScalar("ILOSP", NHibernateUtil.Double);
 
                 query.SetResultTransformer(Transformers.AliasToBean<SynchronizacjaSprzedazyDTO>());
 
@@ -410,8 +410,8 @@ where s.idfirm = :IDFIRM
                     query.SetInt32("IDSPRZ", idSprz);
                 }
 
-                // There are no AddScalar calls, so the column names as returned by the database
-                // must match the DTO properties.
+                // The DTO holds decimals, whatever integer type the database returns.
+                query.AddScalar("IDZEWN", NHibernateUtil.Decimal).AddScalar("RODZJ", NHibernateUtil.Decimal);
                 query.SetResultTransformer(Transformers.AliasToBean<DaneSprzWiazanejDTO>());
 
                 return query.List<DaneSprzWiazanejDTO>().FirstOrDefault();

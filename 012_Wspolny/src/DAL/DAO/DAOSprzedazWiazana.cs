@@ -20,7 +20,7 @@ namespace Wspolny.DAL.DAO
         {
         }
 
-        public DAOSprzedazWiazana(ISession aSesja) : this()
+        public DAOSprzedazWiazana(ISession aSesja) : base(aSesja)
         {
             Session = aSesja;
         }

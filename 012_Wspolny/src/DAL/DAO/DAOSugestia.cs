@@ -195,14 +195,25 @@ namespace Wspolny.DAL.DAO
             }
         }
 
+        /// <summary>
+        /// RaportSugestiiDTO holds decimals (Oracle NUMBER); the scalars convert Firebird's INTEGER and DOUBLE columns to them.
+        /// </summary>
+        private static ISQLQuery SkalaryRaportu(ISQLQuery aZapytanie)
+        {
+            foreach (string kolumna in new[] { "IDZWST", "IDZWGR", "IDFIRM", "IDSPRZ", "ID_SPR", "GDZSP", "ZREAL", "ILOSP", "CENADETAL_Z", "CENADETAL_D",
+                                               "CENAZAK_Z", "CENAZAK_D", "VAT_Z", "VAT_D", "IDCTZ", "IDCTD" })
+                aZapytanie.AddScalar(kolumna, NHibernateUtil.Decimal);
+            return aZapytanie.AddScalar("DATSP", NHibernateUtil.DateTime).AddScalar("BLOZ07CTZ", NHibernateUtil.String).AddScalar("BLOZ07CTD", NHibernateUtil.String);
+        }
+
         public IList<RaportSugestiiDTO> DajRaportySugestii(int aIDFirmy, int aIDLokalneSugestii)
         {
             // Reports only statistics in state 1, meaning marked but not yet confirmed as sent,
             // ordered by zreal.
-            return Session.CreateSQLQuery(BazowySQLDoRaportu + @" where zwst.idzwgr = :parIDLokalneSugestii 
+            return SkalaryRaportu(Session.CreateSQLQuery(BazowySQLDoRaportu + @" where zwst.idzwgr = :parIDLokalneSugestii 
                     and zwst.idfirm = :parIDFirmy 
                     and zwst.STWOM = 1 
-                    order by zreal")
+                    order by zreal"))
                     .SetInt32("parIDLokalneSugestii", aIDLokalneSugestii)
                     .SetInt32("parIDFirmy", aIDFirmy)
                     .SetResultTransformer(Transformers.AliasToBean(typeof(RaportSugestiiDTO))).List<RaportSugestiiDTO>();
@@ -212,9 +223,9 @@ namespace Wspolny.DAL.DAO
         {
             // Both range ends are inclusive. This overload has no company or STWOM filter, so it
             // returns every statistics state.
-            return Session.CreateSQLQuery(BazowySQLDoRaportu + @" where
+            return SkalaryRaportu(Session.CreateSQLQuery(BazowySQLDoRaportu + @" where
                     zwst.DGAKT >= :dataOd and
-                    zwst.DGAKT <= :dataDo")
+                    zwst.DGAKT <= :dataDo"))
                     .SetDateTime("dataOd", dataOd)
                     .SetDateTime("dataDo", dataDo)
                     .SetResultTransformer(Transformers.AliasToBean(typeof(RaportSugestiiDTO))).List<RaportSugestiiDTO>();
