@@ -81,7 +81,10 @@ namespace Wspolny.DAL.Tests
                 F, 0, 1, 0, 1, 0, 0, 0, 0, 0.0, 0, 0, 1, 0, 0, 0, D, "Faktura zakupu", 1);
             int dokf = fBaza.Wstaw("DOKF", "IDFIRM, IDDEDF, IDDOST, IDZEWN, SYMZR, TYPKH, TPGEN, BUFOR, WSKUS, DATAU, DATAS, ZPPOZ", F, dedf, 0, 0, "FV/11", 0, 1, 0, 0, D, D, 0.0);
             int kzak = Karta(towr, dokf, 1, 10.0);
+            int sprz = fBaza.Wstaw("SPRZ", "IDFIRM, IDTOWR, IDDOKF, IDKZAK, DATSP, CENAD, ILOSP, WSRDS, WSKUS, BUFOR", F, towr, dokf, kzak, D, 9.0, 2.0, 0, 0, 0);
+            fBaza.Wstaw("OSZB", "IDFIRM, RODZR, BLOZ7, WSKZA", F, 7, "1100002", 1);
             var nagl = Przecena(11002, "potw", (towr, "1100002"));
+            EKorektaZakupu korz;
             using (var dao = new DAOPrzecena())
             {
                 dao.DodajPrzecene(nagl);
@@ -98,7 +101,14 @@ namespace Wspolny.DAL.Tests
                 var poz = (KzakPozAllResultDto)dao.DajDokumentyZakupowe(F, dokf, false, 0, false, false, 0, ref zIdSprzedazy).Single();
                 Assert.Equal(new object[] { kzak, 8.5, "Lek 1100002", "Mi 1100002", 5m }, new object[] { poz.IDKZAK, poz.CSABR, poz.T_NAZWA, poz.L_NZWMI, poz.ILOSC });
                 Assert.False(zIdSprzedazy);
+                var sp = (SrzPozAllResultDto)dao.DajDokumentyZakupowe(F, dokf, false, 0, true, false, 0, ref zIdSprzedazy).Single();
+                Assert.Equal(new object[] { sprz, kzak, 12.0, 2m, true }, new object[] { sp.IDSPRZ, sp.IDKZAK, sp.CSBIA, sp.ILOSC, zIdSprzedazy });
+                var info = dao.DajInformacjeOTowarach(F, "1100002").Single();
+                Assert.Equal(new object[] { "1100002", towr, 1 }, new object[] { info.BLOZ7, info.IDTOWR, info.WSKZA });
+                korz = new EKorektaZakupu { IDTOW1 = towr, IDTOW2 = towr, Dokument = dao.Session.Load<EDokFinansowy>(dokf) };
+                using (var tx = dao.Session.BeginTransaction()) { dao.DodajKorekteZak(korz); tx.Commit(); }
             }
+            Assert.Equal(dokf, fBaza.Odczytaj("SELECT IDDOKF FROM KORZ WHERE ID = @p0", korz.ID));
             Assert.Equal(1.0, fBaza.Odczytaj("SELECT NCPNG FROM KZAK WHERE ID = @p0", kzak));
             Assert.Equal(new object[] { 2, 1 }, new[] { fBaza.Odczytaj("SELECT STATS FROM CPNG WHERE ID = @p0", nagl.ID), fBaza.Odczytaj("SELECT ILPRB FROM CPNG WHERE ID = @p0", nagl.ID) });
         }
