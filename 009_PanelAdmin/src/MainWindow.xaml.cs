@@ -489,6 +489,7 @@ namespace PanelAdmin
             fDiagnostyka.OnAgentStatusChange += fMonitorAgenta_OnAgentStatusChange;
             fDiagnostyka.OnLogDiagnostykaChange += fDiagnostyka_OnLogDiagnostykaChange;
             fDiagnostyka.OnLogDiagnostykaStatusChange += fDiagnostyka_OnLogDiagnostykaStatusChange;
+            fDiagnostyka.WlaczMonitorAgenta();
 
             // Inicjalizuj dziennik zdarzen i wlacz do niego tylko komunikaty Klient IPC <-> GUI
             // Wszystkie pozostale komponenty aplikacji moga raportowac do tego dziennika, ale komunikaty
@@ -1032,7 +1033,7 @@ namespace PanelAdmin
             }
             else
             {
-                fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Najpierw uruchom usługę");
+                fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Najpierw uruchom usługę");
             }
         }
 
@@ -1048,13 +1049,13 @@ namespace PanelAdmin
         private void StartUsluga()
         {
             if (fUslugaStatusMonitor.Status == UslugaStatus.Uruchomiona) {
-                fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Usługa już została uruchomiona");
+                fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Usługa już została uruchomiona");
                 return;
             }
 
             // The server light shows Sprawdzanie until the server status is reported again.
             CzyOstUdanePolSerwer = SerwerStatus.Sprawdzanie;
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa uruchamianie usługi");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa uruchamianie usługi");
             var bgWorker = new BackgroundWorker();
             bgWorker.WorkerSupportsCancellation = true;
 
@@ -1076,7 +1077,7 @@ namespace PanelAdmin
                         return;
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z uruchomienie usługi: " + exx.ToString());
                         // Marks the run as failed so that RunWorkerCompleted skips the success
                         // message.
@@ -1087,7 +1088,7 @@ namespace PanelAdmin
 
             bgWorker.RunWorkerCompleted += (senderDelegate, ex) => {
                 if (ex.Cancelled == false) {
-                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                 "Usługa uruchomiona prawidłowo");
                 }
             };
@@ -1101,11 +1102,11 @@ namespace PanelAdmin
         private void ZatrzymajUsluga()
         {
             if (fUslugaStatusMonitor.Status == UslugaStatus.Zatrzymana) {
-                fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Usługa już została zatrzymana");
+                fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Usługa już została zatrzymana");
                 return;
             }
 
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa zatrzymywanie usługi");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa zatrzymywanie usługi");
             var bgWorker = new BackgroundWorker();
 
             bgWorker.DoWork += (senderDelegate, ex) => {
@@ -1121,12 +1122,12 @@ namespace PanelAdmin
                             WyrejestrujKlientaIPC();
                             uslugaKlient.Stop();
                             uslugaKlient.WaitForStatus(ServiceControllerStatus.Stopped, Timeout);
-                            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                         "Usługa zatrzymana prawidłowo");
                         }
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z zatrzymaniem usługi: " + exx.ToString());
                     }
                 }
@@ -1140,7 +1141,7 @@ namespace PanelAdmin
         /// </summary>
         private void RestartUsluga()
         {
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa restartowanie usługi");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa restartowanie usługi");
             var bgWorker = new BackgroundWorker();
 
             bgWorker.DoWork += (senderDelegate, ex) => {
@@ -1172,11 +1173,11 @@ namespace PanelAdmin
                             uslugaKlient.Start();
                             uslugaKlient.WaitForStatus(ServiceControllerStatus.Running, Timeout);
                         }
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Usługa zrestartowana prawidłowo");
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z restartem usługi: " + exx.ToString());
                     }
                 }
@@ -1193,11 +1194,11 @@ namespace PanelAdmin
             // Same flow as StartUsluga, for the updater service. No IPC client is registered or
             // released for the updater.
             if (fUslugaAktStatusMonitor.Status == UslugaStatus.Uruchomiona) {
-                fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Usługa automatycznej aktualizacji już została uruchomiona");
+                fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Usługa automatycznej aktualizacji już została uruchomiona");
                 return;
             }
 
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa uruchamianie usługi automatycznej aktualizacji");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa uruchamianie usługi automatycznej aktualizacji");
             var bgWorker = new BackgroundWorker();
             bgWorker.WorkerSupportsCancellation = true;
 
@@ -1215,7 +1216,7 @@ namespace PanelAdmin
                         return;
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z uruchomienie usługi automatycznej aktualizacji: " + exx.ToString());
                         ex.Cancel = true;
                     }
@@ -1224,7 +1225,7 @@ namespace PanelAdmin
 
             bgWorker.RunWorkerCompleted += (senderDelegate, ex) => {
                 if (ex.Cancelled == false) {
-                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                 "Usługa automatycznej aktualizacji uruchomiona prawidłowo");
                 }
             };
@@ -1238,11 +1239,11 @@ namespace PanelAdmin
         private void ZatrzymajUslugaAkt()
         {
             if (fUslugaAktStatusMonitor.Status == UslugaStatus.Zatrzymana) {
-                fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Usługa automatycznej aktualizacji już została zatrzymana");
+                fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Usługa automatycznej aktualizacji już została zatrzymana");
                 return;
             }
 
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa zatrzymywanie usługi automatycznej aktualizacji");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa zatrzymywanie usługi automatycznej aktualizacji");
             var bgWorker = new BackgroundWorker();
 
             bgWorker.DoWork += (senderDelegate, ex) => {
@@ -1255,12 +1256,12 @@ namespace PanelAdmin
                             var Timeout = TimeSpan.FromMilliseconds(10000); // Sekundy
                             uslugaAktualizacji.Stop();
                             uslugaAktualizacji.WaitForStatus(ServiceControllerStatus.Stopped, Timeout);
-                            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                         "Usługa automatycznej aktualizacji zatrzymana prawidłowo");
                         }
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z zatrzymaniem usługi automatycznej aktualizacji: " + exx.ToString());
                     }
                 }
@@ -1274,7 +1275,7 @@ namespace PanelAdmin
         /// </summary>
         private void RestartUslugaAkt()
         {
-            fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0, "Trwa restartowanie usługi automatycznej aktualizacji");
+            fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0, "Trwa restartowanie usługi automatycznej aktualizacji");
             var bgWorker = new BackgroundWorker();
 
             bgWorker.DoWork += (senderDelegate, ex) => {
@@ -1298,11 +1299,11 @@ namespace PanelAdmin
                             uslugaAktualizacji.Start();
                             uslugaAktualizacji.WaitForStatus(ServiceControllerStatus.Running, Timeout);
                         }
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Usługa automatycznej aktualizacji zrestartowana prawidłowo");
                     }
                     catch (Exception exx) {
-                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogInformacja, 0,
+                        fDziennikKlienta.Dodaj(TypZdarzeniaLog.Informacja, 0,
                                                     "Problem z restartem usługi automatycznej aktualizacji: " + exx.ToString());
                     }
                 }
@@ -2204,7 +2205,7 @@ namespace PanelAdmin
                 }
                 catch (Exception ex)
                 {
-                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.LogBlad, 0, "Błąd podczas sprawdzania stanu iRapa. Szczegóły: " + ex);
+                    fDziennikKlienta.Dodaj(TypZdarzeniaLog.Blad, 0, "Błąd podczas sprawdzania stanu iRapa. Szczegóły: " + ex);
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using Wspolny.Logika.DziennikiZdarzen;
 using ZSDKlient.Logika;
 using ZSDKlient.Logika.IPC;
 
@@ -38,6 +39,7 @@ namespace PanelAdmin.Logika
         public const string PrzekroczonyCzasOdpAgent = "Przekroczony czas oczekiwania na odpowiedź";
         public const string TrwaOczekiwanieNaOdp = "Trwa oczekiwanie na odpowiedź...";
         public const string OK = "OK";
+        public const string NazwaAplikacji = "KS-LanlaVex";
 
         //Diagnostyka - tytuły
         public const string SprawdzanieCzyUslugaInstal = "Sprawdzanie czy usługa zainstalowana";
@@ -45,6 +47,12 @@ namespace PanelAdmin.Logika
         public const string PZainstalujUsluge = "Zainstaluj usługę";
         public const string SprawdzanieCzyUslugaUruchom = "Sprawdzanie czy usługa uruchomiona";
         public const string UsługaNieuruchomiona = "Usługa nieuruchomiona";
+        public const string SprawdzanieCzyUslugaAktInstal = "Sprawdzanie czy usługa automatycznej aktualizacji zainstalowana";
+        public const string BrakInstalUslugaAkt = "Brak zainstalowanej usługi automatycznej aktualizacji w systemie";
+        public const string PZainstalujUslugeAkt = "Zainstaluj usługę automatycznej aktualizacji";
+        public const string SprawdzanieCzyUslugaAktUruchom = "Sprawdzanie czy usługa automatycznej aktualizacji uruchomiona";
+        public const string UslugaAktNieuruchomiona = "Usługa automatycznej aktualizacji nieuruchomiona";
+        public const string PUruchomUslugeAkt = "Proszę uruchomić usługę automatycznej aktualizacji. W tym celu w menu panelu administracyjnego KS-LanlaVex należy wybrać: Narzędzia -> Usługa automatycznej aktualizacji -> Uruchom";
         public const string PUruchomUsluge = "Proszę uruchomić usługę. W tym celu w menu panelu administracyjnego KS-LanlaVex należy wybrać: Narzędzia -> Sterowanie usługą -> Uruchom";
         public const string SprawdzaniePolBaza = "Sprawdzanie czy istnieje prawidłowe połączenie z bazą danych";
         public const string WersjaBD = "Wersja bazy danych: {0}";
@@ -69,6 +77,9 @@ namespace PanelAdmin.Logika
                                                    "Proszę sprawdzić uprawnienia dostępu (zapisu) do katalogu wymiany. ";
 
         public const string SprawdzaniePolIrap = "Sprawdzanie czy istnieje prawidłowe połączenie z usługą iRap";
+        public const string PolIrapNiepoprawne = "Brak połączenia z usługą iRap. ";
+        public const string PolIrapNiepoprawneDodInfo = "Brak połączenia z usługą iRap: {0}";
+        public const string PPolIrapNiepoprawne = "Proszę sprawdzić czy usługa Klienta jest uruchomiona i czy usługa iRap jest dostępna.";
         public const string SprawdzanieCert = "Sprawdzanie czy prawidłowo zainstalowano certyfikaty ";
         public const string BrakInstalCertKlient = "Brak zainstalowanego certyfikatu klienta. ";
         public const string PBrakInstalCertKlient = "Proszę zainstalować prawidłowy certyfikat klienta. ";
@@ -110,8 +121,8 @@ namespace PanelAdmin.Logika
         public const string SprawdzenieZgodWersjiBD = "Sprawdzanie wersji bazy danych";
         public const string BladOdczytBDBrakPol = "Błąd odczytu wersji bazy danych z uwagi na brak połączenia bazą. ";
         public const string PBladOdczytBDBrakPol = "Proszę prawidłowo skonfigurować połączenie z bazą danych. ";
-        public const string WersjaKlienta = "Wersja klienta KS-LanlaVex: {0}";
-        public const string WersjaSerwera = "Wersja serwera KS-LanlaVex: {0}";
+        public const string WersjaKlienta = "Wersja klienta {0}: {1}";
+        public const string WersjaSerwera = "Wersja serwera {0}: {1}";
         public const string PorblemOdczytuNumeruWersji = "-";
 
         public const string PanelAdminTekst = "Panel administracyjny KS-LanlaVex";
@@ -121,6 +132,14 @@ namespace PanelAdmin.Logika
 
         //Informacja o potrzebie restartu usługi
         public const string ZmianaPolaczeniaZBaza = "Aby zastosować zmiany w połączeniu z bazą danych \nnależy ponownie uruchomić usługę.";
+        public const string ZmianaPolaczeniaZBazaRestartAktualizatora = "Aby zastosować zmiany w połączeniu z bazą danych \nnależy ponownie uruchomić usługę i usługę automatycznej aktualizacji.";
+
+        //Test połączenia z bazą danych (konfiguracja)
+        public const string PolaczenieTestoweDoBazyTrwaLaczenie = "Trwa łączenie z bazą danych...";
+        public const string PolaczenieTestoweDoBazyOK = "Połączenie z bazą danych prawidłowe";
+        public const string PolaczenieTestoweDoBazyNieudane = "Nie udało się połączyć z bazą danych";
+        public const string PolaczenieTestoweDoBazyNieznane = "Stan połączenia z bazą danych nieznany";
+        public const string PolaczenieTestoweBrakUslugi = "Test wymaga uruchomionej usługi";
     }
 }
 
@@ -145,7 +164,8 @@ namespace PanelAdmin.Logika.Diagnostyka
     public enum DiagnostykaStan
     {
         Uruchomiony,
-        Zakonczony
+        Zakonczony,
+        Zatrzymana
     }
 
     public enum DiagnStatus
@@ -179,7 +199,7 @@ namespace PanelAdmin.Logika.Diagnostyka
 namespace PanelAdmin.SerwisIPC
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="SerwisIPC.WCFIPC", CallbackContract=typeof(PanelAdmin.SerwisIPC.WCFIPCCallback), SessionMode=System.ServiceModel.SessionMode.Required)]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="PanelAdmin.SerwisIPC.WCFIPC", CallbackContract=typeof(PanelAdmin.SerwisIPC.WCFIPCCallback), SessionMode=System.ServiceModel.SessionMode.Required)]
     public interface WCFIPC
     {
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/WCFIPC/Rejestruj", IsOneWay=true)]

@@ -78,7 +78,7 @@ namespace PanelAdmin.Logika.Diagnostyka
                         catch(Exception e)
                         {
                             DziennikZdarzen dziennikZdarzen = (DziennikZdarzen)ManagerDziennikow.DajDziennikKlienta();
-                            dziennikZdarzen.Dodaj(TypZdarzeniaLog.Krytyczny, 0, e.ToString());
+                            dziennikZdarzen.Dodaj(TypZdarzeniaLog.BladKrytyczny, 0, e.ToString());
                         }
                  
                     }

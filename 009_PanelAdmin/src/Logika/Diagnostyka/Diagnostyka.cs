@@ -893,7 +893,7 @@ namespace PanelAdmin.Logika.Diagnostyka
             }
             else
             {
-                lWersja.WersjaAgenta = lWersja.WersjaBDPunktuDetal = Teksty.ProblemOdczytuNumeruWersji;
+                lWersja.WersjaAgenta = lWersja.WersjaBDPunktuDetal = Teksty.PorblemOdczytuNumeruWersji;
             }
 
             return lWersja;

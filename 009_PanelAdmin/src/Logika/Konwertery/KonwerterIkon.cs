@@ -134,7 +134,7 @@ namespace PanelAdmin.Logika.Konwertery
                 // prints as digits, which Enum.Parse still accepts, and it reaches default.
                 switch ((TypZdarzeniaLog)Enum.Parse(typeof(TypZdarzeniaLog), value.ToString()))
                 {
-                    case TypZdarzeniaLog.Krytyczny:
+                    case TypZdarzeniaLog.BladKrytyczny:
                         return "Ikony/BladKrytyczny_17x17.png";
 
                     case TypZdarzeniaLog.Blad:
@@ -148,7 +148,7 @@ namespace PanelAdmin.Logika.Konwertery
                     case TypZdarzeniaLog.Informacja:
                         return "Ikony/Informacja_17x17.png";
 
-                    case TypZdarzeniaLog.Debugowanie:
+                    case TypZdarzeniaLog.Debug:
                         return "Ikony/Debugowanie_17x17.png";
 
                     default:

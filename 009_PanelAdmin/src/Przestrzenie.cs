@@ -1,0 +1,2 @@
+// Named by using directives; none of its types is used.
+namespace PanelAdmin.Zasoby { }
