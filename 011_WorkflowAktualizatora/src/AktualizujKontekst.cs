@@ -37,14 +37,16 @@ namespace WorkflowAktualizatora
             foreach (UslugaAktualizacji.StrukturaWersjiSystemu.ObrazKomponentu komponent in aktualnaWersja.Komponenty)
             {
                 // Components already mapped keep their existing address; only new component names
-                // get the current KwId, so a rerun adds no duplicates.
-                if (!infSystemu.AdresyKwKomponentow.Keys.Contains(komponent.Nazwa))
+                // get the current KwId, so a rerun adds no duplicates. The image's names are
+                // lower-case, the schema's are not, hence the comparison ignoring case.
+                if (!infSystemu.AdresyKwKomponentow.Keys.Any(k => string.Compare(k, komponent.Nazwa, true) == 0))
                 {
                     infSystemu.AdresyKwKomponentow.Add(komponent.Nazwa, kontekst.KwId);
                 }
             }
 
-            string plikKonfiguracji = Path.Combine(kontekst.KatalogInstalacji, "Konfiguracja.xml");
+            // Lower-case, as the agent installs every file of the system.
+            string plikKonfiguracji = Path.Combine(kontekst.KatalogInstalacji, "konfiguracja.xml");
             XmlDocument dok = new XmlDocument();
             // No resolver is set, so external DTDs or entities referenced by the file are not
             // fetched.

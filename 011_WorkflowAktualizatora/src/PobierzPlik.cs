@@ -76,6 +76,8 @@ namespace WorkflowAktualizatora
                     else if (adres.Contains("net.tcp"))
                     {
                         var wiazanieSerwera = new NetTcpBinding();
+                        // As over http: the default array quota is below one 32768-byte partition.
+                        if (wiazanieSerwera.ReaderQuotas.MaxArrayLength < 32768) wiazanieSerwera.ReaderQuotas.MaxArrayLength = 32768;
                         var adresSerwera = new EndpointAddress(adres + "/Pliki");
                         var fabrykaSerwera = new ChannelFactory<ISerwerPlikow>(wiazanieSerwera, adresSerwera);
                         serwer = fabrykaSerwera.CreateChannel();
@@ -92,7 +94,13 @@ namespace WorkflowAktualizatora
                     {
                         try
                         {
-                            var zadanie = scalanyPlik.PobierzZadanie();
+                            ZadaniePartycjiPliku zadanie;
+                            // Another server's thread may have completed the file since the loop test.
+                            lock (scalanyPlik)
+                            {
+                                if (scalanyPlik.CzyKompletny) break;
+                                zadanie = scalanyPlik.PobierzZadanie();
+                            }
                             var partycja = serwer.PobierzPartycjePliku(zadanie);
 
                             if (partycja == null) break;

@@ -151,6 +151,12 @@ namespace WorkflowAktualizatora
                                         NazwaSystemu = new InArgument<string>(env => nazwaSystemu.Get(env)),
                                         WersjaDocelowa = new InArgument<string>(env => wersjaDocelowa.Get(env))
                                     },
+                                    new DodajWpisDziennika
+                                    {
+                                        ID = 1,
+                                        TypZdarzenia = ETypZdarzenia.Informacja,
+                                        Komunikat = new InArgument<string>(env => "Zmieniono wersję systemu " + nazwaSystemu.Get(env) + " na " + wersjaDocelowa.Get(env))
+                                    },
                                     new Assign<EStatusAktualizacji>
                                     {
                                         To = new ArgumentReference<EStatusAktualizacji>(nameof(statusAktualizacji)),

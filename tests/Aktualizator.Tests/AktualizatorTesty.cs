@@ -34,7 +34,7 @@ public class AktualizatorTesty : IDisposable
         work = Path.Combine(katalog, "work");
         Directory.CreateDirectory(inst);
         Directory.CreateDirectory(work);
-        File.WriteAllText(Path.Combine(inst, "Konfiguracja.xml"), "<Konfiguracja />");
+        File.WriteAllText(Path.Combine(inst, "konfiguracja.xml"), "<Konfiguracja />");
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
         port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -161,7 +161,7 @@ public class AktualizatorTesty : IDisposable
         Assert.Equal(new WersjaWewnetrzna(1, 0, 0, 0), system.Wersja);
         Assert.Equal(-3, system.AdresyKwKomponentow["Klient"]);
         Assert.Contains("<Wersja>1.0.0.0</Wersja>", File.ReadAllText(Path.Combine(katalog, "Konfiguracja.xml")));
-        Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", File.ReadAllText(Path.Combine(inst, "Konfiguracja.xml")));
+        Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", File.ReadAllText(Path.Combine(inst, "konfiguracja.xml")));
 
         // The next pass surveys the installed components and finds nothing to change.
         Directory.Delete(Path.Combine(inst, "raporty"));

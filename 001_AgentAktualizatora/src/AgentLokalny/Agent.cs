@@ -776,10 +776,10 @@ namespace AgentLokalny
             {
                 string plikCel = plikZrodlo.Replace(fKatalogInstalacji, fKatalogZapasowy);
 
-                // File.Copy without overwrite throws if the target already exists, and it needs
-                // the target folder to exist. KopiaFolderu creates that folder first only when the
-                // file path matches the folder walk.
-                File.Copy(plikZrodlo, plikCel);
+                // A repeated backup of the same version replaces the earlier copy. The target
+                // folder must exist; KopiaFolderu creates it first only when the file path matches
+                // the folder walk.
+                File.Copy(plikZrodlo, plikCel, true);
             }
         }
 

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.ServiceModel;
+using System.Threading;
+using Aktualizator;
+using AktualizatorWspolne.Dziennik;
+using AktualizatorWspolne.Konfiguracja;
+using DaneInstalacji.Encje;
+using DaneInstalacji.Model;
+using SerwerAktualizacji;
+using UslugaAktualizacji;
+using UslugaAktualizacji.SerwerPlikow;
+using Xunit;
+
+// Both classes set the updater's static configuration and log.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One pass of the service against the update server's stand-in serving its example repository (system Mitaria).
+public class SerwerAktualizacjiTesty : IDisposable
+{
+    readonly string katalog = Path.Combine(Path.GetTempPath(), "sa" + Guid.NewGuid().ToString("N"));
+    readonly string inst, work, repo;
+    readonly List<ServiceHost> serwery = new List<ServiceHost>();
+
+    public SerwerAktualizacjiTesty()
+    {
+        inst = Directory.CreateDirectory(Path.Combine(katalog, "inst")).FullName;
+        work = Directory.CreateDirectory(Path.Combine(katalog, "work")).FullName;
+        repo = Directory.CreateDirectory(Path.Combine(katalog, "repo")).FullName;
+        File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(DaneInstalcjiKontekstNowy).Assembly.Location), "Dane", "DaneInstalacjiKonfiguracja.xml"), "<DaneInstalacjiDataSet />");
+        Konfiguracja.SciezkaNiestandardowa = katalog;
+        Dziennik.SciezkaNiestandardowa = katalog;
+        Dziennik.WlaczZapisDoPliku();
+        // The stand-in answers on the pool threads that the updater's blocking calls hold.
+        ThreadPool.SetMinThreads(32, 32);
+    }
+
+    public void Dispose()
+    {
+        Dziennik.WylaczZapisDoPliku();
+        serwery.ForEach(s => s.Close());
+        Konfiguracja.SciezkaNiestandardowa = string.Empty;
+        Directory.Delete(katalog, true);
+    }
+
+    static DziennikZdarzenAktualizatora Dziennik => (DziennikZdarzenAktualizatora)ManagerDziennika.PobierzDziennik();
+
+    string Log()
+    {
+        using (var r = new StreamReader(new FileStream(Dziennik.SciezkaNiestandardowa, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            return r.ReadToEnd();
+    }
+
+    static int WolnyPort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        var port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    string NowySerwer(bool tcp = false)
+    {
+        var host = Serwer.Uruchom(WolnyPort(), repo, tcp);
+        serwery.Add(host);
+        return host.BaseAddresses[0].ToString();
+    }
+
+    // The updater's Konfiguracja.xml (system Mitaria not installed, the stand-in as main server), then one pass.
+    void Przebieg(bool tcp = false, params string[] dodatkowe)
+    {
+        if (serwery.Count == 0) NowySerwer(tcp);
+        File.WriteAllText(Path.Combine(katalog, "Konfiguracja.xml"), $@"<Konfiguracja><KontekstAktualizatora><Systemy><System Nazwa=""Mitaria""><Wersja>0.0.0.0</Wersja>
+<AdresyKwKomponentow /><TypBazyDanych>NieDotyczy</TypBazyDanych></System></Systemy><ProtokolKomunikacyjny>{(tcp ? "tcp" : "http")}</ProtokolKomunikacyjny>
+<GlownySerwer>{serwery[0].BaseAddresses[0]}</GlownySerwer><SerweryDodatkowe>{string.Concat(dodatkowe.Select(d => "<SerwerDodatkowy>" + d + "</SerwerDodatkowy>"))}</SerweryDodatkowe>
+<KatalogRoboczy>{work}</KatalogRoboczy><KatalogTymczasowy>tmp</KatalogTymczasowy><KatalogInstalacji>{inst}</KatalogInstalacji><KatalogPobierania>Pliki</KatalogPobierania><KwId>-3</KwId></KontekstAktualizatora>
+<KonfiguracjaBazyDanych><TypBazyDanych>NieDotyczy</TypBazyDanych></KonfiguracjaBazyDanych><Harmonogram><InterwalOdpytywania>300</InterwalOdpytywania><GodzinaHarmonogramu>12:00</GodzinaHarmonogramu><HarmonogramWylaczony>True</HarmonogramWylaczony></Harmonogram></Konfiguracja>");
+        Konfiguracja.Wczytaj();
+        new ProcesAktualizatora().Wykonaj();
+    }
+
+    // The service's next pass, with the configuration the last one saved.
+    static void Kolejny() => new ProcesAktualizatora().Wykonaj();
+
+    string Inst(string plik) => File.ReadAllText(Path.Combine(inst, plik));
+
+    string Pobrane(string plik) => Path.Combine(work, "tmp", "Pliki", plik);
+
+    // The version recorded in both Konfiguracja.xml files.
+    void Wersja(string wersja)
+    {
+        Assert.Equal(wersja, Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Mitaria"].Wersja.ToString());
+        Assert.Contains($"<Wersja>{wersja}</Wersja>", File.ReadAllText(Path.Combine(katalog, "Konfiguracja.xml")));
+        Assert.Contains($"<WersjaSrodowiska>{wersja}</WersjaSrodowiska>", Inst("konfiguracja.xml"));
+    }
+
+    // Records a download as PobierzPlik does, under a guid the test knows.
+    static Guid Zapisany(string nazwa)
+    {
+        var dane = new DaneInstalcjiKontekstNowy();
+        var plik = new Plik { Nazwa = nazwa };
+        var wersja = new WersjaPliku { Wersja = new Wersja(1) };
+        plik.DodajWersje(wersja);
+        dane.Pliki.AddObject(plik);
+        dane.WersjePlikow.Add(wersja);
+        dane.SaveChanges();
+        return wersja.GuidPliku;
+    }
+
+    [Fact]
+    public void AktualizujMetadane_PrzezTcpZapisujeSchematyNajnowszejWersji()
+    {
+        Przyklad.Zapisz(repo, 2);
+        Przebieg(tcp: true);
+        SchematyWersji schematy;
+        using (var f = File.OpenRead(Path.Combine(work, "Schematy", "Mitaria_schematy.bin")))
+            schematy = (SchematyWersji)new BinaryFormatter().Deserialize(f);
+        Assert.Equal(new[] { "1.0.0.0", "2.0.0.0" }, schematy.Wersje.Select(w => w.Wersja.ToString()));
+        Assert.Equal(new[] { "Klient", "Raporty" }, schematy.Komponenty.Select(k => k.Nazwa));
+        Wersja("2.0.0.0");
+    }
+
+    [Fact]
+    public void SprawdzAnkiety_NowaInstalacjaWprostDoNajnowszejWersji()
+    {
+        Przyklad.Zapisz(repo, 2);
+        Przebieg();
+        Wersja("2.0.0.0");
+        Assert.Equal("Mitaria 2.0\n", Inst("bin/mitaria.exe"));
+        Assert.Equal(File.ReadAllText(Path.Combine(repo, "Mitaria", "1.0.0.0", "cennik.txt")), Inst("raporty/cennik.txt"));
+        Assert.True(File.Exists(Path.Combine(inst, "raporty", "zestawienie.txt")));
+        // Only the files of the target image are downloaded; the plan's version 1 files are swapped for them.
+        Assert.Equal(4, Directory.GetFiles(Path.Combine(work, "tmp", "Pliki")).Length);
+        Assert.Contains("Zmieniono wersję systemu Mitaria na 2.0.0.0", Log());
+        Assert.Equal(new[] { "Klient", "Raporty" }, Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Mitaria"].AdresyKwKomponentow.Keys);
+    }
+
+    [Fact]
+    public void PobierzPlik_WznawiaCzescPomijaZgodnyIPobieraZDwochSerwerow()
+    {
+        Przyklad.Zapisz(repo, 1);
+        var glowny = NowySerwer();
+        var cennik = Path.Combine(repo, "Mitaria", "1.0.0.0", "cennik.txt");
+        var oryginal = File.ReadAllBytes(cennik);
+
+        // An interrupted download: the first of cennik.txt's two partitions is in its .part file.
+        Directory.CreateDirectory(Pobrane(""));
+        var kanal = new ChannelFactory<ISerwerPlikow>(new BasicHttpBinding { MaxReceivedMessageSize = 65536 }, new EndpointAddress(glowny + "/Pliki")).CreateChannel();
+        var czesc = kanal.PobierzPartycjonowanyPlik("Mitaria", "cennik.txt", "1.0.0.0", 32768);
+        czesc.DodajPartycje(kanal.PobierzPartycjePliku(czesc.PobierzZadanie()));
+        czesc.ZapiszDoPliku(Pobrane(Zapisany("cennik.txt") + ".part"));
+        // The server's first partition changes: only a resumed download gives the original file.
+        File.WriteAllBytes(cennik, Enumerable.Repeat((byte)'#', 32768).Concat(oryginal.Skip(32768)).ToArray());
+        // mitaria.exe is already downloaded and matches its checksum: the server no longer has it.
+        var exe = Path.Combine(repo, "Mitaria", "1.0.0.0", "mitaria.exe");
+        File.Move(exe, Pobrane(Zapisany("mitaria.exe").ToString()));
+
+        Przebieg(false, NowySerwer());
+        Wersja("1.0.0.0");
+        Assert.Equal(oryginal, File.ReadAllBytes(Path.Combine(inst, "raporty", "cennik.txt")));
+        Assert.Equal("Mitaria 1.0\n", Inst("bin/mitaria.exe"));
+        Assert.Empty(Directory.GetFiles(Pobrane(""), "*.part"));
+    }
+
+    [Fact]
+    public void PrzeprowadzZmianeWersji_NaprawiaKopiujeIPodnosiWersje()
+    {
+        Przyklad.Zapisz(repo, 1);
+        Przebieg();
+        Wersja("1.0.0.0");
+        File.Delete(Path.Combine(inst, "raporty", "cennik.txt"));
+        Przyklad.Zapisz(repo, 2);
+        Kolejny();
+
+        Assert.Contains("System wymaga naprawy", Log());
+        Assert.Contains("System wymaga aktualizacji", Log());
+        Wersja("2.0.0.0");
+        Assert.Equal("Mitaria 2.0\n", Inst("bin/mitaria.exe"));
+        Assert.True(File.Exists(Path.Combine(inst, "raporty", "cennik.txt")));
+        // The backup holds version 1 of each component as it was before the change.
+        var kopia = Path.Combine(work, "KopiaZapasowa", "1.0.0.0");
+        Assert.Equal("Mitaria 1.0\n", File.ReadAllText(Path.Combine(kopia, "Klient", "bin", "mitaria.exe")));
+        Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", File.ReadAllText(Path.Combine(kopia, "Klient", "konfiguracja.xml")));
+        Assert.False(File.Exists(Path.Combine(kopia, "Raporty", "raporty", "cennik.txt")));
+    }
+
+    [Fact]
+    public void WycofajZmianeWersji_BladKomponentuPozostawiaStaraWersje()
+    {
+        Przyklad.Zapisz(repo, 1);
+        Przebieg();
+        Przyklad.Zapisz(repo, 2);
+        // A file stands where Raporty's folder belongs: its repair fails after Klient went to 2.0.
+        var raporty = Path.Combine(inst, "raporty");
+        Directory.Delete(raporty, true);
+        File.WriteAllText(raporty, "");
+        Kolejny();
+
+        var log = Log();
+        Assert.Contains("Instalacja systemu Mitaria nie powiodła się, zmiany zostaną wycofane", log);
+        Assert.Contains("Błąd obsługi akcji DodajFolder", log);
+        Assert.Contains("Wycofano zmianę wersji systemu Mitaria do wersji 1.0.0.0", log);
+        Assert.Equal("Mitaria 1.0\n", Inst("bin/mitaria.exe"));
+        Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", Inst("konfiguracja.xml"));
+        Assert.Equal("1.0.0.0", Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Mitaria"].Wersja.ToString());
+
+        // Without that file the next pass backs version 1 up again and upgrades.
+        File.Delete(raporty);
+        Kolejny();
+        Wersja("2.0.0.0");
+    }
+}
