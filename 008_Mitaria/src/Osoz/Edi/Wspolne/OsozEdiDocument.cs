@@ -833,22 +833,11 @@ namespace Osoz.Edi.Wspolne
         public bool IsLabs { get; set; }
     }
 
-    public class OsozEdiSystemInfo
+    /// <summary>
+    /// The system-info of the English documents: the same element set as the margin-strategy one.
+    /// </summary>
+    public class OsozEdiSystemInfo : Mitaria.Lanlavex.Osoz.Edi.StartegieMarzowe.SystemInfo
     {
-        [System.Xml.Serialization.XmlElementAttribute("code")]
-        public string Code { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute("name")]
-        public string Name { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute("producer")]
-        public string Producer { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute("e-mail")]
-        public string Email { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute("version")]
-        public OsozEdiVersion Version { get; set; }
     }
 
     public class OsozEdiRecipient

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using System.Xml.Serialization;
 using Mitaria.Lanlavex.Osoz.Edi.CommonTypes_v_1_1;
 
 namespace Mitaria.Lanlavex.Osoz.Edi.SprzedazWiazana
@@ -36,15 +35,9 @@ namespace Mitaria.Lanlavex.Osoz.Edi.SprzedazWiazana
             }
             // The definition keeps the element names of its XmlElement attributes; null values
             // are written as xsi:nil.
-            XDocument definition = new XDocument();
-            XmlSerializerNamespaces noNamespaces = new XmlSerializerNamespaces();
-            noNamespaces.Add("", "");
-            using (var writer = definition.CreateWriter())
-            {
-                new XmlSerializer(typeof(OsozEdiSprzedazWiazanaDefinition), new XmlRootAttribute("definition"))
-                    .Serialize(writer, document.Definition, noNamespaces);
-            }
-            return Root(document.Info, definition.Root, products);
+            XElement definition = XElement.Parse(XmlSerializationHelper<OsozEdiSprzedazWiazanaDefinition>.Serialize(document.Definition, true));
+            definition.Name = "definition";
+            return Root(document.Info, definition, products);
         }
 
         public static XDocument ToXDocument(this TideSaleCancellationDocumentType document)
