@@ -56,10 +56,13 @@ namespace Wspolny.DAL.Tests
         public object Odczytaj(string sql, params object[] parametry) =>
             Polecenie(sql, parametry, p => { object w = p.ExecuteScalar(); return w is DBNull ? null : w; });
 
+        /// <summary>Odczytaj as an int, e.g. a COUNT(*).</summary>
+        public int Liczba(string sql, params object[] parametry) => Convert.ToInt32(Odczytaj(sql, parametry));
+
         /// <summary>Puts in a row with an ID from the id sequence: Wstaw("KOMP", "IDFIRM, NZKMP", 7, "X"); returns the ID.</summary>
         public int Wstaw(string tabela, string kolumny, params object[] wartosci) =>
-            Convert.ToInt32(Odczytaj("INSERT INTO " + tabela + " (ID, " + kolumny + ") VALUES (NEXT VALUE FOR HIBERNATE_SEQUENCE, "
-                + string.Join(", ", wartosci.Select((w, i) => "@p" + i)) + ") RETURNING ID", wartosci));
+            Liczba("INSERT INTO " + tabela + " (ID, " + kolumny + ") VALUES (NEXT VALUE FOR HIBERNATE_SEQUENCE, "
+                + string.Join(", ", wartosci.Select((w, i) => "@p" + i)) + ") RETURNING ID", wartosci);
 
         public void Dispose()
         {

@@ -33,8 +33,6 @@ namespace Wspolny.DAL.Tests
         private int CDost(string aKodHr, string aNip = null, int aWskus = 0) =>
             fBaza.Wstaw("CDOST", "KODHR, NRNIP, NAZWA, WSKUS, DGAKT", aKodHr, aNip, "Centralny " + aKodHr, aWskus, DateTime.Now);
 
-        private int Liczba(string aSql, params object[] aParametry) => Convert.ToInt32(fBaza.Odczytaj(aSql, aParametry));
-
         [Fact]
         public void TowarLokalnyZLekamiZapisOdczytIAktualizacja()
         {
@@ -51,7 +49,7 @@ namespace Wspolny.DAL.Tests
                 dao.ZapiszTowar(towar, Historia(id), true);
             }
             Assert.Equal("Po zmianie", fBaza.Odczytaj("SELECT NAZWA FROM TOWR WHERE ID = @p0", id));
-            Assert.Equal(2, Liczba("SELECT COUNT(*) FROM HSTW WHERE IDTOWR = @p0 AND IDFIRM = @p1", id, cFirma));
+            Assert.Equal(2, fBaza.Liczba("SELECT COUNT(*) FROM HSTW WHERE IDTOWR = @p0 AND IDFIRM = @p1", id, cFirma));
         }
 
         [Fact]
@@ -148,7 +146,7 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal("1", dao.DajParametr("T10_CTWBF").WARTP);
                 dao.WyczyscBuforCKT();
             }
-            Assert.Equal(0, Liczba("SELECT COUNT(*) FROM CTWBF"));
+            Assert.Equal(0, fBaza.Liczba("SELECT COUNT(*) FROM CTWBF"));
         }
 
         [Fact]
@@ -263,7 +261,7 @@ namespace Wspolny.DAL.Tests
             }
             Assert.Equal(c2, fBaza.Odczytaj("SELECT IDCDOST FROM DOST WHERE ID = @p0", d2));
             Assert.Equal("T10NIP3", fBaza.Odczytaj("SELECT NRNIP FROM DOST WHERE IDCDOST = @p0 AND IDFIRM = @p1", c3, cFirma));
-            Assert.Equal(1, Liczba("SELECT COUNT(*) FROM DOST WHERE ID = @p0 AND UWOPT = 1", d1));
+            Assert.Equal(1, fBaza.Liczba("SELECT COUNT(*) FROM DOST WHERE ID = @p0 AND UWOPT = 1", d1));
         }
 
         [Fact]
@@ -281,7 +279,7 @@ namespace Wspolny.DAL.Tests
             Assert.Equal(-5, fBaza.Odczytaj("SELECT PRZAM FROM DOST WHERE ID = @p0", wykluczony));
             Assert.Equal(3, fBaza.Odczytaj("SELECT PRZAM FROM DOST WHERE ID = @p0", uzywany));
             Assert.Equal("T10C09", fBaza.Odczytaj("SELECT LIST(KODHR) FROM CPDW"));
-            Assert.Equal(1, Liczba("SELECT COUNT(*) FROM CPDU"));
+            Assert.Equal(1, fBaza.Liczba("SELECT COUNT(*) FROM CPDU"));
         }
 
         [Fact]
@@ -307,7 +305,7 @@ namespace Wspolny.DAL.Tests
             Assert.Null(fBaza.Odczytaj("SELECT IDDOSTAWCYZAM FROM GRPN WHERE ID = @p0", grupaStara));
             Assert.Equal(dostawca, fBaza.Odczytaj("SELECT IDDOST FROM TOWR WHERE ID = @p0", towar));
             Assert.Equal(0, fBaza.Odczytaj("SELECT IDDOST FROM TOWR WHERE ID = @p0", towarStary));
-            Assert.Equal(0, Liczba("SELECT COUNT(*) FROM CPGD") + Liczba("SELECT COUNT(*) FROM CPTD"));
+            Assert.Equal(0, fBaza.Liczba("SELECT COUNT(*) FROM CPGD") + fBaza.Liczba("SELECT COUNT(*) FROM CPTD"));
         }
 
         [Fact]
@@ -329,11 +327,11 @@ namespace Wspolny.DAL.Tests
                 odczyt.Nazwa = "Cennik T10 b";
                 dao.Zapisz(odczyt, true);
                 Assert.Contains(dao.DajNieuzywaneUkryteCenniki(3).ToList(), c => c.ID == cennik.ID);
-                Assert.Equal(1, Liczba("SELECT COUNT(*) FROM CNKP WHERE IDCNKN = @p0", cennik.ID));
+                Assert.Equal(1, fBaza.Liczba("SELECT COUNT(*) FROM CNKP WHERE IDCNKN = @p0", cennik.ID));
                 Assert.Equal("Cennik T10 b", fBaza.Odczytaj("SELECT NAZWA FROM CNKN WHERE ID = @p0", cennik.ID));
                 dao.UsunCennikZPozycjami(cennik.ID, cFirma);
             }
-            Assert.Equal(0, Liczba("SELECT COUNT(*) FROM CNKN WHERE ID = @p0", cennik.ID) + Liczba("SELECT COUNT(*) FROM CNKP WHERE IDCNKN = @p0", cennik.ID));
+            Assert.Equal(0, fBaza.Liczba("SELECT COUNT(*) FROM CNKN WHERE ID = @p0", cennik.ID) + fBaza.Liczba("SELECT COUNT(*) FROM CNKP WHERE IDCNKN = @p0", cennik.ID));
         }
 
         [Fact]
@@ -358,7 +356,7 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal(new[] { stary.ID }, dao.DajNieuzywaneUpusty().Select(u => u.ID).ToList());
                 dao.UsunUpustZPozycjami(id, cFirma);
             }
-            Assert.Equal(0, Liczba("SELECT COUNT(*) FROM UKNF WHERE ID = @p0", id) + Liczba("SELECT COUNT(*) FROM UKNP WHERE IDUKNF = @p0", id));
+            Assert.Equal(0, fBaza.Liczba("SELECT COUNT(*) FROM UKNF WHERE ID = @p0", id) + fBaza.Liczba("SELECT COUNT(*) FROM UKNP WHERE IDUKNF = @p0", id));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Wspolny.DAL.Tests
         }
 
         private int Ile(string aTabela, string aWarunek, params object[] aPar) =>
-            Convert.ToInt32(fBaza.Odczytaj("SELECT COUNT(*) FROM " + aTabela + " WHERE " + aWarunek, aPar));
+            fBaza.Liczba("SELECT COUNT(*) FROM " + aTabela + " WHERE " + aWarunek, aPar);
 
         private int Dokf(DateTime d, int aDedf, int aTpvat, int aTpkor = 0, string aSymzr = null, double aZpcal = 0, int aTpgen = 0) =>
             fBaza.Wstaw("DOKF", "IDFIRM, IDDEDF, IDDOST, IDZEWN, TYPKH, TPGEN, BUFOR, WSKUS, DATAU, DATAS, DATAW, ZPPOZ, TPVAT, TPKOR, SYMZR, ZPCAL",
@@ -422,7 +422,7 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal(2, dao.UstawZkngNaOdrzucone(91321, 2, 913));
                 Assert.Equal(new[] { true, false }, new[] { 91322, 91323 }.Select(i => dao.IstniejeDokf("MM/1", i)));
             }
-            Assert.Equal(new[] { 1, 1, 0, 0 }, id.Select(i => Convert.ToInt32(fBaza.Odczytaj("SELECT WSKUS FROM ZKNG WHERE ID = @p0", i))));
+            Assert.Equal(new[] { 1, 1, 0, 0 }, id.Select(i => fBaza.Liczba("SELECT WSKUS FROM ZKNG WHERE ID = @p0", i)));
             Assert.Equal("Usunięte przez centralę", fBaza.Odczytaj("SELECT OINFO FROM ZKNG WHERE ID = @p0", id[0]));
         }
 
@@ -449,7 +449,7 @@ namespace Wspolny.DAL.Tests
                 fBaza.Wstaw("RLST", "IDFIRM, IDRLNG", cFirma, rlng);
                 dao.AnulujReklamacje(cFirma, rlng);
             }
-            Assert.Equal(2, Convert.ToInt32(fBaza.Odczytaj("SELECT NRKOL FROM NUMR WHERE IDFIRM = @p0 AND IDENT = 'RK000001'", cFirma)));
+            Assert.Equal(2, fBaza.Liczba("SELECT NRKOL FROM NUMR WHERE IDFIRM = @p0 AND IDENT = 'RK000001'", cFirma));
             Assert.Equal(0, Ile("RLNG", "ID = @p0", rlng) + Ile("RLPZ", "IDRLNG = @p0", rlng) + Ile("RLRZ", "IDRLNG = @p0", rlng) + Ile("RLST", "IDRLNG = @p0", rlng));
         }
 
@@ -467,7 +467,7 @@ namespace Wspolny.DAL.Tests
             {
                 int[] id = new[] { r(65, 20, 1, "5/24"), r(65, 5, 2, "5/24"), r(1, 20, 3, "6/24") }.Select(x => dao.DodajReklamacje(x)).ToArray();
                 dao.AnulujReklamacjePo15Dniach(firma);
-                Assert.Equal(new[] { 4, 0, 0 }, id.Select(i => Convert.ToInt32(fBaza.Odczytaj("SELECT STATS FROM RLNG WHERE ID = @p0", i))));
+                Assert.Equal(new[] { 4, 0, 0 }, id.Select(i => fBaza.Liczba("SELECT STATS FROM RLNG WHERE ID = @p0", i)));
                 Assert.Equal(new[] { false, true, false }, new[] { Tuple.Create(dost, 2), Tuple.Create(dost, 9), Tuple.Create(dost + 1, 9) }.Select(t => dao.NrReklamacjiVaild(firma, t.Item1, t.Item2, "5/24")));
                 dao.AktualizujNaglowekZIdCen(firma, id[0], "C1");
                 Assert.Equal("C1", fBaza.Odczytaj("SELECT IDCEN FROM RLNG WHERE ID = @p0 AND DATAR > @p1", id[0], DateTime.Now.AddMinutes(-1)));
