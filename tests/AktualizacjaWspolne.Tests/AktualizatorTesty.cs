@@ -11,7 +11,7 @@ using Xunit;
 
 public class AktualizatorTesty
 {
-    static void WKatalogu(Action<string> test)
+    internal static void WKatalogu(Action<string> test)
     {
         var katalog = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
         try { test(katalog); }

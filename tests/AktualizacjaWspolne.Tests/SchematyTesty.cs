@@ -196,32 +196,27 @@ public class SchematyTesty
     }
 
     [Fact]
-    public void RepozytoriumBinarneWersji_OdpowiadaJakIMetadaneWersji()
+    public void RepozytoriumBinarneWersji_OdpowiadaJakIMetadaneWersji() => AktualizatorTesty.WKatalogu(katalog =>
     {
-        var katalog = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-        try
-        {
-            var plik = Path.Combine(katalog, "metadane.bin");
-            using (var f = File.Create(plik))
-                new BinaryFormatter().Serialize(f, new List<SchematyWersji> { Schematy() });
-            var repo = new RepozytoriumBinarneWersji(File.OpenRead(plik));
-            repo.Wczytaj();
-            IMetadaneWersji metadane = repo;
-            Assert.Equal(W("2"), metadane.PobierzOznaczenieNajnowszejWersji("APTEKA"));
-            Assert.Equal(new WersjaWewnetrzna(), metadane.PobierzOznaczenieNajnowszejWersji("Inny"));
-            Assert.Null(metadane.PobierzSchematyWersjiSystemu("Inny"));
+        var plik = Path.Combine(katalog, "metadane.bin");
+        using (var f = File.Create(plik))
+            new BinaryFormatter().Serialize(f, new List<SchematyWersji> { Schematy() });
+        var repo = new RepozytoriumBinarneWersji(File.OpenRead(plik));
+        repo.Wczytaj();
+        IMetadaneWersji metadane = repo;
+        Assert.Equal(W("2"), metadane.PobierzOznaczenieNajnowszejWersji("APTEKA"));
+        Assert.Equal(new WersjaWewnetrzna(), metadane.PobierzOznaczenieNajnowszejWersji("Inny"));
+        Assert.Null(metadane.PobierzSchematyWersjiSystemu("Inny"));
 
-            // The schemas travel to the updater through WCF (DataContractSerializer).
-            var dcs = new DataContractSerializer(typeof(SchematyWersji));
-            var ms = new MemoryStream();
-            dcs.WriteObject(ms, metadane.PobierzSchematyWersjiSystemu("apteka"));
-            ms.Position = 0;
-            var schematy = (SchematyWersji)dcs.ReadObject(ms);
-            Assert.IsType<UruchomProces>(schematy.Komponenty[0].Wersje[0].AkcjeInstalacji.AkcjeKoncowe.Single());
-            Assert.Equal("A2", AppExe(new FabrykaObrazuWersjiSystemu(schematy).PobierzStruktureWersji("2.0.0.0")).SumaKontrolna);
-        }
-        finally { Directory.Delete(katalog, true); }
-    }
+        // The schemas travel to the updater through WCF (DataContractSerializer).
+        var dcs = new DataContractSerializer(typeof(SchematyWersji));
+        var ms = new MemoryStream();
+        dcs.WriteObject(ms, metadane.PobierzSchematyWersjiSystemu("apteka"));
+        ms.Position = 0;
+        var schematy = (SchematyWersji)dcs.ReadObject(ms);
+        Assert.IsType<UruchomProces>(schematy.Komponenty[0].Wersje[0].AkcjeInstalacji.AkcjeKoncowe.Single());
+        Assert.Equal("A2", AppExe(new FabrykaObrazuWersjiSystemu(schematy).PobierzStruktureWersji("2.0.0.0")).SumaKontrolna);
+    });
 
     [Fact]
     public void WersjaWewnetrzna_ParsowanieKolejnoscIKluczSlownika()
