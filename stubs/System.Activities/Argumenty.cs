@@ -50,7 +50,6 @@ namespace System.Activities
         public override ArgumentDirection Direction => ArgumentDirection.Out;
 
         public T Get(ActivityContext context) => context.GetValue(this);
-        public void Set(ActivityContext context, T value) => context.SetValue(this, value);
 
         internal override Location NowaLokacja() => new Location<T>();
         internal override void Wyjscie(Location wlasna, Zakres zakres)
@@ -71,7 +70,6 @@ namespace System.Activities
         public override ArgumentDirection Direction => ArgumentDirection.InOut;
 
         public T Get(ActivityContext context) => context.GetValue(this);
-        public void Set(ActivityContext context, T value) => context.SetValue(this, value);
 
         internal override Location NowaLokacja() => new Location<T>();
         /// <summary>Shares the bound location, so changes are seen at once by the binding's owner.</summary>
@@ -90,15 +88,12 @@ namespace System.Activities
 
     public sealed class Variable<T> : Variable
     {
-        public Variable() { }
         public Variable(string name) { Name = name; }
-        public Variable(string name, T defaultValue) : this(name) { Default = new Literal<T>(defaultValue); }
         public Variable(string name, Expression<Func<ActivityContext, T>> defaultExpression) : this(name) { Default = new LambdaValue<T>(defaultExpression); }
 
         public Activity<T> Default { get; set; }
 
         public T Get(ActivityContext context) => context.Daj<T>(this);
-        public void Set(ActivityContext context, T value) => context.Ustaw(this, value);
 
         internal override Location NowaLokacja(Zakres zakres)
             => new Location<T> { Value = Default == null ? default(T) : Default.Oblicz(zakres) };
@@ -111,7 +106,6 @@ namespace System.Activities
 
     public sealed class DelegateInArgument<T> : DelegateArgument
     {
-        public DelegateInArgument() { }
         public DelegateInArgument(string name) { Name = name; }
 
         public T Get(ActivityContext context) => context.Daj<T>(this);

@@ -6,7 +6,6 @@ namespace System.Activities.Expressions
 {
     public sealed class Literal<T> : Activity<T>
     {
-        public Literal() { }
         public Literal(T value) { Value = value; }
         public T Value { get; set; }
         internal override T Oblicz(Zakres zakres) => Value;
@@ -14,7 +13,6 @@ namespace System.Activities.Expressions
 
     public sealed class VariableValue<T> : Activity<T>
     {
-        public VariableValue() { }
         public VariableValue(Variable variable) { Variable = variable; }
         public Variable Variable { get; set; }
         internal override T Oblicz(Zakres zakres) => (T)zakres.Znajdz(Variable).Value;
@@ -22,7 +20,6 @@ namespace System.Activities.Expressions
 
     public sealed class VariableReference<T> : Activity<Location<T>>
     {
-        public VariableReference() { }
         public VariableReference(Variable variable) { Variable = variable; }
         public Variable Variable { get; set; }
         internal override Location<T> Oblicz(Zakres zakres) => (Location<T>)zakres.Znajdz(Variable);
@@ -30,7 +27,6 @@ namespace System.Activities.Expressions
 
     public sealed class DelegateArgumentValue<T> : Activity<T>
     {
-        public DelegateArgumentValue() { }
         public DelegateArgumentValue(DelegateArgument delegateArgument) { DelegateArgument = delegateArgument; }
         public DelegateArgument DelegateArgument { get; set; }
         internal override T Oblicz(Zakres zakres) => (T)zakres.Znajdz(DelegateArgument).Value;
@@ -39,7 +35,6 @@ namespace System.Activities.Expressions
     /// <summary>An argument, by name, of the activity whose Implementation holds this expression.</summary>
     public sealed class ArgumentReference<T> : Activity<Location<T>>
     {
-        public ArgumentReference() { }
         public ArgumentReference(string argumentName) { ArgumentName = argumentName; }
         public string ArgumentName { get; set; }
         internal override Location<T> Oblicz(Zakres zakres) => (Location<T>)zakres.Znajdz(ArgumentName);

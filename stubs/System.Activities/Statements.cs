@@ -83,7 +83,6 @@ namespace System.Activities.Statements
     {
         public Activity Try { get; set; }
         public Collection<Catch> Catches { get; } = new Collection<Catch>();
-        public Activity Finally { get; set; }
 
         /// <summary>The catch with the most derived matching type handles the exception; with none, it goes on.</summary>
         internal override void Wykonaj(Zakres wlasny, Zakres zakres)
@@ -99,10 +98,6 @@ namespace System.Activities.Statements
                     .FirstOrDefault();
                 if (c == null) throw;
                 c.Obsluz(wyjatek, zakres);
-            }
-            finally
-            {
-                Finally?.Uruchom(zakres);
             }
         }
     }

@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Aktualizator;
-using AktualizatorWspolne.Dziennik;
 using AktualizatorWspolne.Konfiguracja;
 using UslugaAktualizacji;
 using UslugaAktualizacji.AkcjeInstalacjiKomponentu;
 using UslugaAktualizacji.MetadanePlikow;
 using Xunit;
 
-public class AktualizatorTesty : IDisposable
+public class AktualizatorTesty : TestAktualizatora
 {
     class Usluga : Aktualizator.Aktualizator
     {
@@ -22,61 +19,24 @@ public class AktualizatorTesty : IDisposable
         public void Stop() => OnStop();
     }
 
-    // Lower-case paths: the agent lower-cases the paths it checks.
-    readonly string katalog = Path.Combine(Path.GetTempPath(), "akt" + Guid.NewGuid().ToString("N"));
-    readonly string inst, work;
-    readonly int port;
-    ServiceHost host;
+    readonly int port = WolnyPort();
 
     public AktualizatorTesty()
     {
-        inst = Path.Combine(katalog, "inst");
-        work = Path.Combine(katalog, "work");
-        Directory.CreateDirectory(inst);
-        Directory.CreateDirectory(work);
         File.WriteAllText(Path.Combine(inst, "konfiguracja.xml"), "<Konfiguracja />");
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        Konfiguracja.SciezkaNiestandardowa = katalog;
-        Dziennik.SciezkaNiestandardowa = katalog;
-    }
-
-    public void Dispose()
-    {
-        Dziennik.WylaczZapisDoPliku();
-        host?.Close();
-        Konfiguracja.SciezkaNiestandardowa = string.Empty;
-        Directory.Delete(katalog, true);
-    }
-
-    static DziennikZdarzenAktualizatora Dziennik => (DziennikZdarzenAktualizatora)ManagerDziennika.PobierzDziennik();
-
-    string Log()
-    {
-        using (var r = new StreamReader(new FileStream(Dziennik.SciezkaNiestandardowa, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            return r.ReadToEnd();
     }
 
     int Ile(string tekst) => Regex.Matches(Log(), Regex.Escape(tekst)).Count;
 
     void Konfiguruj(string interwal, string harmonogram, bool wylaczony, params string[] systemy)
-    {
-        var s = string.Concat(Array.ConvertAll(systemy, n => $"<System Nazwa=\"{n}\"><Wersja>0.0.0.0</Wersja><AdresyKwKomponentow /><TypBazyDanych>NieDotyczy</TypBazyDanych></System>"));
-        File.WriteAllText(Path.Combine(katalog, "Konfiguracja.xml"), $@"<Konfiguracja><KontekstAktualizatora><Systemy>{s}</Systemy>
-<ProtokolKomunikacyjny>http</ProtokolKomunikacyjny><GlownySerwer>http://127.0.0.1:{port}/Aktualizacje</GlownySerwer><SerweryDodatkowe />
-<KatalogRoboczy>{work}</KatalogRoboczy><KatalogTymczasowy>tmp</KatalogTymczasowy><KatalogInstalacji>{inst}</KatalogInstalacji>
-<KatalogPobierania>Pliki</KatalogPobierania><KwId>-3</KwId></KontekstAktualizatora>
-<KonfiguracjaBazyDanych><TypBazyDanych>NieDotyczy</TypBazyDanych></KonfiguracjaBazyDanych>
-<Harmonogram><InterwalOdpytywania>{interwal}</InterwalOdpytywania><GodzinaHarmonogramu>{harmonogram}</GodzinaHarmonogramu><HarmonogramWylaczony>{wylaczony}</HarmonogramWylaczony></Harmonogram></Konfiguracja>");
-    }
+        => ZapiszKonfiguracje("http", $"http://127.0.0.1:{port}/Aktualizacje", new string[0], systemy, interwal, harmonogram, wylaczony);
 
     // The update server's metadata service, backed by the file-based repository of 002.
     void Serwer(SchematyWersji schematy)
     {
         var repo = new RepozytoriumBinarneWersji(null) { fListaSchematow = new List<SchematyWersji> { schematy } };
-        host = new ServiceHost(repo, new Uri($"http://127.0.0.1:{port}/Aktualizacje"));
+        var host = new ServiceHost(repo, new Uri($"http://127.0.0.1:{port}/Aktualizacje"));
+        serwery.Add(host);
         host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.Single;
         host.AddServiceEndpoint(typeof(IMetadaneWersji), new BasicHttpBinding(), "Metadane");
         host.Open();

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceModel;
 using System.Threading;
 using Aktualizator;
-using AktualizatorWspolne.Dziennik;
 using AktualizatorWspolne.Konfiguracja;
 using DaneInstalacji.Encje;
 using DaneInstalacji.Model;
@@ -17,52 +14,18 @@ using UslugaAktualizacji;
 using UslugaAktualizacji.SerwerPlikow;
 using Xunit;
 
-// Both classes set the updater's static configuration and log.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 // One pass of the service against the update server's stand-in serving its example repository (system Mitaria).
-public class SerwerAktualizacjiTesty : IDisposable
+public class SerwerAktualizacjiTesty : TestAktualizatora
 {
-    readonly string katalog = Path.Combine(Path.GetTempPath(), "sa" + Guid.NewGuid().ToString("N"));
-    readonly string inst, work, repo;
-    readonly List<ServiceHost> serwery = new List<ServiceHost>();
+    readonly string repo;
 
     public SerwerAktualizacjiTesty()
     {
-        inst = Directory.CreateDirectory(Path.Combine(katalog, "inst")).FullName;
-        work = Directory.CreateDirectory(Path.Combine(katalog, "work")).FullName;
         repo = Directory.CreateDirectory(Path.Combine(katalog, "repo")).FullName;
         File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(DaneInstalcjiKontekstNowy).Assembly.Location), "Dane", "DaneInstalacjiKonfiguracja.xml"), "<DaneInstalacjiDataSet />");
-        Konfiguracja.SciezkaNiestandardowa = katalog;
-        Dziennik.SciezkaNiestandardowa = katalog;
         Dziennik.WlaczZapisDoPliku();
         // The stand-in answers on the pool threads that the updater's blocking calls hold.
         ThreadPool.SetMinThreads(32, 32);
-    }
-
-    public void Dispose()
-    {
-        Dziennik.WylaczZapisDoPliku();
-        serwery.ForEach(s => s.Close());
-        Konfiguracja.SciezkaNiestandardowa = string.Empty;
-        Directory.Delete(katalog, true);
-    }
-
-    static DziennikZdarzenAktualizatora Dziennik => (DziennikZdarzenAktualizatora)ManagerDziennika.PobierzDziennik();
-
-    string Log()
-    {
-        using (var r = new StreamReader(new FileStream(Dziennik.SciezkaNiestandardowa, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            return r.ReadToEnd();
-    }
-
-    static int WolnyPort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
     }
 
     string NowySerwer(bool tcp = false)
@@ -76,11 +39,7 @@ public class SerwerAktualizacjiTesty : IDisposable
     void Przebieg(bool tcp = false, params string[] dodatkowe)
     {
         if (serwery.Count == 0) NowySerwer(tcp);
-        File.WriteAllText(Path.Combine(katalog, "Konfiguracja.xml"), $@"<Konfiguracja><KontekstAktualizatora><Systemy><System Nazwa=""Mitaria""><Wersja>0.0.0.0</Wersja>
-<AdresyKwKomponentow /><TypBazyDanych>NieDotyczy</TypBazyDanych></System></Systemy><ProtokolKomunikacyjny>{(tcp ? "tcp" : "http")}</ProtokolKomunikacyjny>
-<GlownySerwer>{serwery[0].BaseAddresses[0]}</GlownySerwer><SerweryDodatkowe>{string.Concat(dodatkowe.Select(d => "<SerwerDodatkowy>" + d + "</SerwerDodatkowy>"))}</SerweryDodatkowe>
-<KatalogRoboczy>{work}</KatalogRoboczy><KatalogTymczasowy>tmp</KatalogTymczasowy><KatalogInstalacji>{inst}</KatalogInstalacji><KatalogPobierania>Pliki</KatalogPobierania><KwId>-3</KwId></KontekstAktualizatora>
-<KonfiguracjaBazyDanych><TypBazyDanych>NieDotyczy</TypBazyDanych></KonfiguracjaBazyDanych><Harmonogram><InterwalOdpytywania>300</InterwalOdpytywania><GodzinaHarmonogramu>12:00</GodzinaHarmonogramu><HarmonogramWylaczony>True</HarmonogramWylaczony></Harmonogram></Konfiguracja>");
+        ZapiszKonfiguracje(tcp ? "tcp" : "http", serwery[0].BaseAddresses[0].ToString(), dodatkowe, new[] { "Mitaria" });
         Konfiguracja.Wczytaj();
         new ProcesAktualizatora().Wykonaj();
     }
