@@ -14,8 +14,7 @@ class Program
             Komentarz = "karta towaru", TypDokumentu = "KARTOTEKA-TOWARY", Guid = Guid.NewGuid().ToString(), System = new OsozEdiSystem() };
         var towar = new OsozEdiTowarRozszerzony { Nazwa = "Apap", NazwaHandlowa = "Apap 500 mg", Postac = "tabl.", Dawka = "500 mg",
             Opakowanie = "12 szt.", StawkaVat = "8", IdTowaruCkt = 1234, KodEan = "5909990000012", ZamCentr = 1,
-            KODCN = "3004", KodGTU = "", WMedKategoria = 0, WMedDataWydaniaDeklaracji = DateTime.Today,
-            WMedDataWaznosciDeklaracji = DateTime.Today, WMedDataWaznosciCertyfikatu = DateTime.Today, CenaDetal = 9.99 };
+            KODCN = "3004", KodGTU = "", CenaDetal = 9.99 };
         var karta = new MemoryStream();
         new OsozEdiTowarGenerator(karta, info).Zapisz(new OsozEdiTowarImport { DaneZrodlowe = 1, IdOperatora = 7,
             ListaTowarow = new List<OsozEdiTowarRozszerzony> { towar } });

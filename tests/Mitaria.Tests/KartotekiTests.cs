@@ -22,8 +22,7 @@ public class KartotekiTests
             WMedDataWaznosciDeklaracji = DateTime.Today, WMedDataWaznosciCertyfikatu = DateTime.Today, SurowiecLimit = 2.5m, CenaDetal = 9.99 };
         var ms = new MemoryStream();
         new OsozEdiTowarGenerator(ms, Info("TOWARY")).Zapisz(new OsozEdiTowarImport { DaneZrodlowe = 3, IdOperatora = 7,
-            ListaTowarow = new List<OsozEdiTowarRozszerzony> { towar, new OsozEdiTowarRozszerzony { Nazwa = "B", WMedKategoria = 0,
-                WMedDataWydaniaDeklaracji = DateTime.Today, WMedDataWaznosciDeklaracji = DateTime.Today, WMedDataWaznosciCertyfikatu = DateTime.Today } } });
+            ListaTowarow = new List<OsozEdiTowarRozszerzony> { towar, new OsozEdiTowarRozszerzony { Nazwa = "B" } } });
         ms.Position = 0;
         var parser = new OsozEdiTowarParser(ms);
         var info = parser.DajOsozEdiInfo();
@@ -35,7 +34,8 @@ public class KartotekiTests
         Assert.Equal("[1]\tApap 500 mg żółty", t[0].ToString());
         Assert.Equal(new object[] { 12, 1, "3004", 2, 2.5m, 9.99 }, new object[] { t[0].IdTowaruCkt, t[0].ZamCentr, t[0].KODCN, t[0].WMedKategoria, t[0].SurowiecLimit, t[0].CenaDetal });
         Assert.Equal(new DateTime(2024, 1, 2), t[0].WMedDataWydaniaDeklaracji);
-        Assert.Equal(new object[] { 2, 0, null }, new object[] { t[1].IdTowaru, t[1].IdTowaruCkt, t[1].SurowiecLimit });
+        // A product without medical-device data: those elements are left out.
+        Assert.Equal(new object[] { 2, 0, null, null }, new object[] { t[1].IdTowaru, t[1].IdTowaruCkt, t[1].SurowiecLimit, t[1].WMedKategoria });
     }
 
     [Fact]
@@ -59,7 +59,7 @@ public class KartotekiTests
         gen.Zapisz(new List<OsozEdiDostawcaRozszerzony> {
             new OsozEdiDostawcaRozszerzony { IdDostawcy = 5, Nazwa = "Hurtownia Łódź", NIP = "1234563218", NRDOM = "7", IdDostawcyLkd = 3,
                 IdDostawcyCentralnego = 44, MinWartZamowienia = 100m, WskaznikUsuniecia = 1 },
-            new OsozEdiDostawcaRozszerzony { IdDostawcy = 6, Nazwa = "B", NRDOM = "", IdDostawcyLkd = -2, WskaznikUsuniecia = 0 } });
+            new OsozEdiDostawcaRozszerzony { IdDostawcy = 6, Nazwa = "B", NRDOM = "", IdDostawcyLkd = -2 } });
         gen.AsStream.Position = 0;
         var parser = new OsozEdiDostawcaParser(gen.AsStream);
         Assert.Equal("DOSTAWCY", parser.DajOsozEdiInfo().TypDokumentu);
@@ -67,7 +67,7 @@ public class KartotekiTests
         Assert.Equal(new object[] { 5, "Hurtownia Łódź", "1234563218", "7", 3, 44, 1 },
             new object[] { d[0].IdDostawcy, d[0].Nazwa, d[0].NIP, d[0].NRDOM, d[0].IdDostawcyLkd, d[0].IdDostawcyCentralnego, d[0].WskaznikUsuniecia });
         // Empty texts and a central id of 0 come back as null; a non-positive local id as 0.
-        Assert.Equal(new object[] { null, null, null, 0 }, new object[] { d[1].NIP, d[1].NRDOM, d[1].IdDostawcyCentralnego, d[1].IdDostawcyLkd });
+        Assert.Equal(new object[] { null, null, null, 0, null }, new object[] { d[1].NIP, d[1].NRDOM, d[1].IdDostawcyCentralnego, d[1].IdDostawcyLkd, d[1].WskaznikUsuniecia });
     }
 
     const string Ns = "http://www.edi-vendor.example/osoz-edi";

@@ -27,10 +27,13 @@ namespace Wspolny.Tests
 
             mk.KonfigUsluga.InterOdpytSerwer = "90";
             mk.KonfigUsluga.HasloProxy = "tajne-proxy";
+            // An Oracle connection set as the panel sets it, beside the Firebird one.
+            mk.KonfigUsluga.KonfigAgent.KonfiguracjaPolaczenia = new KonfiguracjaPolaczeniaOracle { NazwaSerwera = "s", User = "u", Haslo = "tajne-oracle" };
             mk.ZapiszKonfiguracje();
             Assert.Equal("tajne-proxy", mk.KonfigUsluga.HasloProxy);
             string xml = File.ReadAllText(Plik);
             Assert.DoesNotContain("tajne-proxy", xml);
+            Assert.DoesNotContain("tajne-oracle", xml);
             Assert.DoesNotContain(KonfDomyslne.KonfiguracjaFirebirdHaslo, xml);
             Assert.Contains("<HasloProxy>!!ENCODED!!", xml);
 
@@ -38,6 +41,7 @@ namespace Wspolny.Tests
             Assert.Equal("90", mk.KonfigUsluga.InterOdpytSerwer);
             Assert.Equal("tajne-proxy", mk.KonfigUsluga.HasloProxy);
             Assert.Equal(KonfDomyslne.KonfiguracjaFirebirdHaslo, mk.KonfigUsluga.KonfigAgent.KonfiguracjaFirebird.Haslo);
+            Assert.Equal("tajne-oracle", mk.KonfigUsluga.KonfigAgent.KonfiguracjaOracle.Haslo);
             Assert.Equal(TimeSpan.FromSeconds(30), mk.KonfigUsluga.KonfigAgent.CzasOczekiwaniaNaPolaczenie);
         }
 

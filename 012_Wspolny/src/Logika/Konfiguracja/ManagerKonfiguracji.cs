@@ -184,16 +184,16 @@ namespace Wspolny.Logika.Konfiguracja
                 // "</property>"; the password found inside the NHibernate XML depends on which
                 // terminator occurs first.
                 var m = Regex.Match(KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml, @"Password=(?<password>.+?);");
-                // A failed match returns from the whole method, so the Firebird passwords below
-                // are then left undecoded.
-                if (m.Success == false) return;
-
-                string pwd1 = m.Groups["password"].Value;
-                string pwd2 = DecodeDBPassword(pwd1);
-                // Replace swaps every occurrence of "Password=" plus the old value, not only the
-                // matched one.
-                string cfg = KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml.Replace("Password=" + pwd1, "Password=" + pwd2);
-                KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml = cfg;
+                // A failed match skips only this replacement; the Firebird passwords below are decoded all the same.
+                if (m.Success)
+                {
+                    string pwd1 = m.Groups["password"].Value;
+                    string pwd2 = DecodeDBPassword(pwd1);
+                    // Replace swaps every occurrence of "Password=" plus the old value, not only the
+                    // matched one.
+                    string cfg = KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml.Replace("Password=" + pwd1, "Password=" + pwd2);
+                    KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml = cfg;
+                }
             }
 
             // baza Firebird
@@ -226,16 +226,16 @@ namespace Wspolny.Logika.Konfiguracja
                 // Everything up to the first "</property>" is encoded, so any connection-string
                 // parts after the password end up inside the encrypted value.
                 var m = Regex.Match(KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml, @"Password=(?<password>.+?)</property>");
-                // A failed match returns early and leaves the Firebird passwords below unencrypted
-                // in the written file.
-                if (m.Success == false) return;
-
-                string pwd1 = m.Groups["password"].Value;
-                // An already prefixed value would be encrypted a second time, because
-                // EncodeDBPassword does not check the prefix.
-                string pwd2 = EncodeDBPassword(pwd1);
-                string cfg = KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml.Replace("Password=" + pwd1, "Password=" + pwd2);
-                KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml = cfg;
+                // A failed match skips only this replacement; the Firebird passwords below are encoded all the same.
+                if (m.Success)
+                {
+                    string pwd1 = m.Groups["password"].Value;
+                    // An already prefixed value would be encrypted a second time, because
+                    // EncodeDBPassword does not check the prefix.
+                    string pwd2 = EncodeDBPassword(pwd1);
+                    string cfg = KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml.Replace("Password=" + pwd1, "Password=" + pwd2);
+                    KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml = cfg;
+                }
             }
 
             // baza Firebird

@@ -223,9 +223,12 @@ namespace Osoz.Edi.Kartoteki.Dostawcy
                 xml.WriteValue(0);
             }
             xml.WriteEndElement();
-            xml.WriteStartElement("wskaznik-usuniecia");
-            xml.WriteValue(dostawca.WskaznikUsuniecia);
-            xml.WriteEndElement();
+            if (dostawca.WskaznikUsuniecia.HasValue)
+            {
+                xml.WriteStartElement("wskaznik-usuniecia");
+                xml.WriteValue(dostawca.WskaznikUsuniecia.Value);
+                xml.WriteEndElement();
+            }
             // The two order amounts are written only when they have a value, so the element is
             // absent when the value is null. The parser does not read these elements.
             if (dostawca.MinWartZamowienia != null)
@@ -306,9 +309,12 @@ namespace Osoz.Edi.Kartoteki.Dostawcy
                 xml.WriteValue(0);
             }
             xml.WriteEndElement();
-            xml.WriteStartElement("wskaznik-usuniecia");
-            xml.WriteValue(dostawca.WskaznikUsuniecia);
-            xml.WriteEndElement();
+            if (dostawca.WskaznikUsuniecia.HasValue)
+            {
+                xml.WriteStartElement("wskaznik-usuniecia");
+                xml.WriteValue(dostawca.WskaznikUsuniecia.Value);
+                xml.WriteEndElement();
+            }
              xml.WriteEndElement();
         }
 

@@ -523,21 +523,33 @@ namespace Osoz.Edi.Kartoteki.Towary
             xml.WriteValue(towar.KodGTU ?? ""); // wym
             xml.WriteEndElement();
 
-            xml.WriteStartElement("wyrob-medyczny-kategoria");
-            xml.WriteValue(towar.WMedKategoria);
-            xml.WriteEndElement();
+            if (towar.WMedKategoria.HasValue)
+            {
+                xml.WriteStartElement("wyrob-medyczny-kategoria");
+                xml.WriteValue(towar.WMedKategoria.Value);
+                xml.WriteEndElement();
+            }
 
-            xml.WriteStartElement("wyrob-medyczny-data-wydania-deklaracji");
-            xml.WriteValue(towar.WMedDataWydaniaDeklaracji);
-            xml.WriteEndElement();
+            if (towar.WMedDataWydaniaDeklaracji.HasValue)
+            {
+                xml.WriteStartElement("wyrob-medyczny-data-wydania-deklaracji");
+                xml.WriteValue(towar.WMedDataWydaniaDeklaracji.Value);
+                xml.WriteEndElement();
+            }
 
-            xml.WriteStartElement("wyrob-medyczny-data-waznosci-deklaracji");
-            xml.WriteValue(towar.WMedDataWaznosciDeklaracji);
-            xml.WriteEndElement();
+            if (towar.WMedDataWaznosciDeklaracji.HasValue)
+            {
+                xml.WriteStartElement("wyrob-medyczny-data-waznosci-deklaracji");
+                xml.WriteValue(towar.WMedDataWaznosciDeklaracji.Value);
+                xml.WriteEndElement();
+            }
 
-            xml.WriteStartElement("wyrob-medyczny-data-waznosci-certyfikatu");
-            xml.WriteValue(towar.WMedDataWaznosciCertyfikatu);
-            xml.WriteEndElement();
+            if (towar.WMedDataWaznosciCertyfikatu.HasValue)
+            {
+                xml.WriteStartElement("wyrob-medyczny-data-waznosci-certyfikatu");
+                xml.WriteValue(towar.WMedDataWaznosciCertyfikatu.Value);
+                xml.WriteEndElement();
+            }
 
             xml.WriteStartElement("wyrob-medyczny-jednostka-notyfikacyjna");
             xml.WriteValue(towar.WMedJednostkaNotyfikacyjna ?? "");
@@ -555,8 +567,7 @@ namespace Osoz.Edi.Kartoteki.Towary
             xml.WriteValue(towar.SurowiecId ?? "");
             xml.WriteEndElement();
 
-            // This is the only element that is left out entirely when there is no value. Every
-            // other field is written even when empty or zero.
+            // Like the medical-device elements above, left out entirely when there is no value.
             if (towar.SurowiecLimit.HasValue)
             {
                 xml.WriteStartElement("surowiec-limit");
