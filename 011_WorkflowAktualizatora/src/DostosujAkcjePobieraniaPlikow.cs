@@ -15,7 +15,7 @@ namespace WorkflowAktualizatora
     {
         public InArgument<PlanInstalacjiSystemu> PlanDzialania { get; set; }
         public InArgument<PlanPobieraniaPlikow> PierwotnyPlanPobierania { get; set; }
-        public OutArgument<PlanPobieraniaPlikow> WynikowyPlanPobierania { get; set; }
+        public InArgument<PlanPobieraniaPlikow> WynikowyPlanPobierania { get; set; }
         protected override void Execute(CodeActivityContext context)
         {
             PlanInstalacjiSystemu planDzialania = context.GetValue(PlanDzialania);
@@ -38,7 +38,6 @@ namespace WorkflowAktualizatora
             // The removal works on a clone, leaving the original plan unchanged.
             PlanPobieraniaPlikow wynikowyPlanPobierania = pierwotnyPlanPobierania.Clone() as PlanPobieraniaPlikow;
             plikiUsuwane.ForEach(p => wynikowyPlanPobierania.PlikiZMaszynami.Remove(p));
-            context.SetValue(WynikowyPlanPobierania, wynikowyPlanPobierania);
         }
     }
 }

@@ -145,7 +145,7 @@ namespace WorkflowAktualizatora
                         + "Serwery=\"{3}\".",
                         akcja.System, akcja.Nazwa, akcja.Wersja, akcja.Zrodla));
             }
-            var plik = File.OpenWrite(string.Format("{0}\\{1}", folder, sciaganyPlik.GuidPliku));
+            var plik = File.Create(string.Format("{0}\\{1}", folder, sciaganyPlik.GuidPliku));
             var scalone = scalanyPlik.PobierzScalony();
             plik.Write(scalone, 0, scalone.Count());
             plik.Close();

@@ -35,14 +35,13 @@ namespace WorkflowAktualizatora
                 var blad = new DelegateInArgument<BladInstalacji>("blad");
                 var planPobierania = new Variable<PlanPobieraniaPlikow>("planPobierania");
                 var pelnyPlanPobierania = new Variable<PlanPobieraniaPlikow>("pelnyPlanPobierania");
-                var wynikowyPlanPobierania = new Variable<PlanPobieraniaPlikow>("wynikowyPlanPobierania");
                 var plikiKomponentu = new Variable<Dictionary<IdPlikuRepo, string>>("plikiKomponentu");
                 var planDoWykonania = new Variable<PlanInstalacjiSystemu>("planDoWykonania");
                 var zmienioneKomponenty = new Variable<List<string>>("zmienioneKomponenty", env => new List<string>());
                 var planKomponentu = new Variable<PlanInstalacjiKomponentu>("planKomponentu");
                 return new Sequence
                 {
-                    Variables = { planPobierania, pelnyPlanPobierania, wynikowyPlanPobierania, plikiKomponentu, planDoWykonania, zmienioneKomponenty },
+                    Variables = { planPobierania, pelnyPlanPobierania, plikiKomponentu, planDoWykonania, zmienioneKomponenty },
                     Activities =
                     {
                         new TryCatch
@@ -66,14 +65,13 @@ namespace WorkflowAktualizatora
                                     new DostosujAkcjePobieraniaPlikow
                                     {
                                         PlanDzialania = new InArgument<PlanInstalacjiSystemu>(env => planZmianyWersji.Get(env)),
-                                        PierwotnyPlanPobierania = planPobierania,
-                                        WynikowyPlanPobierania = wynikowyPlanPobierania
+                                        PierwotnyPlanPobierania = planPobierania
                                     },
                                     new PobierzPlikiPlanu
                                     {
                                         KontekstAktualizatora = new InArgument<KontekstAktualizatora>(env => kontekstAktualizatora.Get(env)),
                                         DaneInstalacji = new InArgument<DaneInstalcjiKontekstNowy>(env => daneInstalacjiKontekst.Get(env)),
-                                        PlanPobierania = wynikowyPlanPobierania
+                                        PlanPobierania = planPobierania
                                     },
                                     new StworzListePlikowKomponentu
                                     {

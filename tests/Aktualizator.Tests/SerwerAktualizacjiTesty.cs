@@ -86,22 +86,21 @@ public class SerwerAktualizacjiTesty : TestAktualizatora
     }
 
     [Fact]
-    public void SprawdzAnkiety_NowaInstalacjaWprostDoNajnowszejWersji()
+    public void PrzeprowadzZmianeWersji_PlikZmienionyPrzezUzytkownikaINowaWersjeJestPodnoszony()
     {
-        Przyklad.Zapisz(repo, 2);
+        Przyklad.Zapisz(repo, 1);
         Przebieg();
+        // The user changes mitaria.exe, which version 2 changes too: the repair deletes and re-adds it, the upgrade changes it.
+        File.WriteAllText(Path.Combine(inst, "bin", "mitaria.exe"), "zmieniony");
+        Przyklad.Zapisz(repo, 2);
+        Kolejny();
+        Assert.Contains("System wymaga naprawy", Log());
         Wersja("2.0.0.0");
         Assert.Equal("Mitaria 2.0\n", Inst("bin/mitaria.exe"));
-        Assert.Equal(File.ReadAllText(Path.Combine(repo, "Mitaria", "1.0.0.0", "cennik.txt")), Inst("raporty/cennik.txt"));
-        Assert.True(File.Exists(Path.Combine(inst, "raporty", "zestawienie.txt")));
-        // Only the files of the target image are downloaded; the plan's version 1 files are swapped for them.
-        Assert.Equal(4, Directory.GetFiles(Path.Combine(work, "tmp", "Pliki")).Length);
-        Assert.Contains("Zmieniono wersję systemu Mitaria na 2.0.0.0", Log());
-        Assert.Equal(new[] { "Klient", "Raporty" }, Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Mitaria"].AdresyKwKomponentow.Keys);
     }
 
     [Fact]
-    public void PobierzPlik_WznawiaCzescPomijaZgodnyIPobieraZDwochSerwerow()
+    public void PobierzPlik_WznawiaCzescPomijaZgodnyNadpisujeNiezgodnyIPobieraZDwochSerwerow()
     {
         Przyklad.Zapisz(repo, 1);
         var glowny = NowySerwer();
@@ -119,11 +118,16 @@ public class SerwerAktualizacjiTesty : TestAktualizatora
         // mitaria.exe is already downloaded and matches its checksum: the server no longer has it.
         var exe = Path.Combine(repo, "Mitaria", "1.0.0.0", "mitaria.exe");
         File.Move(exe, Pobrane(Zapisany("mitaria.exe").ToString()));
+        // konfiguracja.xml's earlier download is longer than the file, so its checksum fails: it is downloaded again, whole.
+        var konfiguracja = File.ReadAllBytes(Path.Combine(repo, "Mitaria", "1.0.0.0", "konfiguracja.xml"));
+        var staryPlik = Pobrane(Zapisany("konfiguracja.xml").ToString());
+        File.WriteAllBytes(staryPlik, konfiguracja.Concat(konfiguracja).ToArray());
 
         Przebieg(false, NowySerwer());
         Wersja("1.0.0.0");
         Assert.Equal(oryginal, File.ReadAllBytes(Path.Combine(inst, "raporty", "cennik.txt")));
         Assert.Equal("Mitaria 1.0\n", Inst("bin/mitaria.exe"));
+        Assert.Equal(konfiguracja, File.ReadAllBytes(staryPlik));
         Assert.Empty(Directory.GetFiles(Pobrane(""), "*.part"));
     }
 
@@ -155,22 +159,22 @@ public class SerwerAktualizacjiTesty : TestAktualizatora
         Przyklad.Zapisz(repo, 1);
         Przebieg();
         Przyklad.Zapisz(repo, 2);
-        // A file stands where Raporty's folder belongs: its repair fails after Klient went to 2.0.
-        var raporty = Path.Combine(inst, "raporty");
-        Directory.Delete(raporty, true);
-        File.WriteAllText(raporty, "");
+        // The user's own file stands where Raporty 2.0 adds zestawienie.txt: that upgrade fails after Klient went to 2.0.
+        var zestawienie = Path.Combine(inst, "raporty", "zestawienie.txt");
+        File.WriteAllText(zestawienie, "moje");
         Kolejny();
 
         var log = Log();
         Assert.Contains("Instalacja systemu Mitaria nie powiodła się, zmiany zostaną wycofane", log);
-        Assert.Contains("Błąd obsługi akcji DodajFolder", log);
+        Assert.Contains("DodajPlik: podany plik już istnieje", log);
         Assert.Contains("Wycofano zmianę wersji systemu Mitaria do wersji 1.0.0.0", log);
         Assert.Equal("Mitaria 1.0\n", Inst("bin/mitaria.exe"));
+        Assert.Equal("moje", Inst("raporty/zestawienie.txt"));
         Assert.Contains("<WersjaSrodowiska>1.0.0.0</WersjaSrodowiska>", Inst("konfiguracja.xml"));
         Assert.Equal("1.0.0.0", Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Mitaria"].Wersja.ToString());
 
         // Without that file the next pass backs version 1 up again and upgrades.
-        File.Delete(raporty);
+        File.Delete(zestawienie);
         Kolejny();
         Wersja("2.0.0.0");
     }

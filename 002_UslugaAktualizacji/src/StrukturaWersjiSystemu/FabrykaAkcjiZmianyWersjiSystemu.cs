@@ -47,10 +47,10 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
             }
 
             var planZmianyWersji = new PlanInstalacjiSystemu();
-            planNaprawy.AkcjeInstalacjiKomponentow.Keys.Intersect(planMigracji.AkcjeInstalacjiKomponentow.Keys)
+            planNaprawy.AkcjeInstalacjiKomponentow.Where(pnk => pnk.Value.AkcjeWlasciwe.Count > 0).Select(pnk => pnk.Key).Intersect(planMigracji.AkcjeInstalacjiKomponentow.Keys)
                 .ToList().ForEach(nk =>
                 {
-                    // For components in both plans, migration actions are shifted to start after
+                    // For components with repair actions that are also migrated, migration actions are shifted to start after
                     // the last repair action and are marked non-critical. Example: repair orders 0
                     // to 3 give an offset of 4, so migration order 0 becomes 4.
                     uint offsetPriorytetu = (uint)(planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Any() ? planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Max(a => a.Kolejnosc) + 1 : 0);
