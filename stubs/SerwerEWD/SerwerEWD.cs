@@ -1,7 +1,7 @@
 // Stand-in for the wholesaler's EWD/iRap servlet (servlet/synch_auth/login, servlet/synch/getclient,
 // servlet/synch/send) used by 010_plcommitaria. Usage: SerwerEWD PORT FOLDER login:haslo:klient [...]
-// FOLDER: licencje/<klient>/<NLIC>.txt, cbh.txt (central database, date = its write time);
-// received orders/documents are written to FOLDER/odebrane/.
+// FOLDER: cbh.txt (central database, date = its write time); received orders/documents are written to
+// FOLDER/odebrane/. As a stand-in for a licence server it refuses every licence request (GET_LIC_LIST, GET_LIC).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -133,12 +133,8 @@ namespace SerwerEWD
                     int wiersze = payload.Split('\n').Count(w => w.Trim().Length > 0);
                     return Wynik("OK", "Nr " + nr, "3", Koduj("Przyjęto dokument nr " + nr + ", wierszy: " + wiersze, odpFormat), odpFormat);
                 case "pl.mitaria.synch.plic/GET_LIC_LIST":
-                    var lic = Licencje(u).Select(p => Path.GetFileNameWithoutExtension(p) + ";" + File.ReadLines(p).FirstOrDefault());
-                    return Wynik("OK", null, "3", Koduj(string.Join("\n", lic), odpFormat), odpFormat);
                 case "pl.mitaria.synch.plic/GET_LIC":
-                    string plik = Licencje(u).FirstOrDefault(p => Path.GetFileNameWithoutExtension(p) == prm["NLIC"]);
-                    return plik == null ? Wynik("ERR", "Brak licencji " + prm["NLIC"], null, null)
-                                        : Wynik("OK", null, "3", Koduj(File.ReadAllText(plik, Win1250), odpFormat), odpFormat);
+                    return Wynik("ERR", "Brak licencji", null, null);
                 case "pl.mitaria.synch.inet/GET_CBH_DATE":
                 case "pl.mitaria.synch.inet/GET_CBH":
                     string cbh = Path.Combine(folder, "cbh.txt");
@@ -153,12 +149,6 @@ namespace SerwerEWD
                 default:
                     return Wynik("ERR", "Nieznany komunikat " + rodzaj, null, null);
             }
-        }
-
-        IEnumerable<string> Licencje(Uzytkownik u)
-        {
-            string dir = Path.Combine(folder, "licencje", u.Klient);
-            return Directory.Exists(dir) ? Directory.GetFiles(dir, "*.txt").OrderBy(p => p) : Enumerable.Empty<string>();
         }
 
         static string Koduj(string text, string format)

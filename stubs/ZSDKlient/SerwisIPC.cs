@@ -111,6 +111,7 @@ namespace ZSDKlient.Logika.SerwisIPC
             fDziennik.Dodaj(TypZdarzeniaLog.Informacja, 0, "Odczytano konfigurację, adres serwera: " + Konfig.AdresSerwera);
         }
 
+        // As AgentPing: an agent that cannot read its database does not answer.
         public void RaportDiagnostyczny(Guid aIDWywolania)
         {
             KonfiguracjaAgent k = Konfig.KonfigAgent;
@@ -118,7 +119,8 @@ namespace ZSDKlient.Logika.SerwisIPC
             try { wersjaBazy = WersjaBazy(k); }
             catch (Exception ex)
             {
-                throw new FaultException<KlientKomunikatException>(new KlientKomunikatException { Komunikat = ex.Message }, ex.Message);
+                fDziennik.Dodaj(TypZdarzeniaLog.Blad, 0, "Agent nie odczytał bazy: " + ex.Message);
+                return;
             }
             Wolajacy.AgentRaportDiagnDoGUI(new AgentRaportDiagnostycznyOdpowiedz
             {

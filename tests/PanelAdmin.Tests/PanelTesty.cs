@@ -230,7 +230,7 @@ namespace PanelAdmin.Tests
             Assert.True(ping.PolaczenieUdane);
             Assert.EndsWith("Wersja bazy danych: " + fSrodowisko.WersjaBazy, ping.Status);
 
-            // The agent cannot read its database: the ping is not answered, the report comes back as a fault.
+            // The agent cannot read its database: neither the ping nor the report is answered, the panel's waits run out.
             Agent.KonfiguracjaFirebird.ZrodloDanych = fSrodowisko.Baza + ".brak";
             ZapiszIPowiadomUsluge();
             try
@@ -238,6 +238,11 @@ namespace PanelAdmin.Tests
                 d.PingAgent("");
                 Assert.Equal(Teksty.PrzekroczonyCzasOdpAgent, fPanel.Czekaj<PingAgentArgs>(p => true).Status);
                 Assert.Equal(Teksty.PorblemOdczytuNumeruWersji, d.DajWersjeSrodowiska().WersjaBDPunktuDetal);
+                var kroki = new List<LogDiagnostyka>();
+                d.OnLogDiagnostykaChange += kroki.Add;
+                d.UruchomDiagnostyke();
+                fPanel.Czekaj<DiagnostykaStan>(s => s == DiagnostykaStan.Zakonczony);
+                Assert.Contains(kroki, k => k.Wlasciciel == WlascicielZdarzenia.PolaczenieAgentaZBaza && k.Komunikat == Teksty.PolBDNiepoprawne);
             }
             finally
             {

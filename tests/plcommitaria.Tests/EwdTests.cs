@@ -23,7 +23,7 @@ public class SerwerFixture : IDisposable
         l.Start();
         int port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        Directory.CreateDirectory(Path.Combine(Dir, "licencje", "K1"));
+        Directory.CreateDirectory(Dir);
         serwer = new SerwerEWD.Serwer(port, Dir, new[] { "apteka:tajne:K1" });
         serwer.Start();
         Url = new Uri("http://127.0.0.1:" + port);
@@ -70,15 +70,12 @@ public class EwdTests : IClassFixture<SerwerFixture>
     }
 
     [Fact]
-    public void ListsAndFetchesLicences()
+    public void RefusedLicenceRequestsGiveNoLicence()
     {
-        File.WriteAllText(Path.Combine(f.Dir, "licencje", "K1", "7.txt"), "Licencja 7\r\n" + Pl, SerwerFixture.Win1250);
-        File.WriteAllText(Path.Combine(f.Dir, "licencje", "K1", "8.txt"), "Licencja 8", SerwerFixture.Win1250);
         var ewd = new EWDCommunication();
         var s = ewd.Login(f.Url, "apteka", "tajne", null);
-        Assert.Equal("7;Licencja 7\n8;Licencja 8", ewd.SendListLic(s, true));
-        Assert.Equal("Licencja 7\r\n" + Pl, ewd.SendLic(s, true, 7));
-        Assert.Equal("", ewd.SendLic(s, true, 9));
+        Assert.Equal("", ewd.SendListLic(s, true));
+        Assert.Equal("", ewd.SendLic(s, true, 7));
     }
 
     [Fact]

@@ -199,7 +199,7 @@ namespace PanelAdmin.Logika.Diagnostyka
 namespace PanelAdmin.SerwisIPC
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="PanelAdmin.SerwisIPC.WCFIPC", CallbackContract=typeof(PanelAdmin.SerwisIPC.WCFIPCCallback), SessionMode=System.ServiceModel.SessionMode.Required)]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="SerwisIPC.WCFIPC", CallbackContract=typeof(PanelAdmin.SerwisIPC.WCFIPCCallback), SessionMode=System.ServiceModel.SessionMode.Required)]
     public interface WCFIPC
     {
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/WCFIPC/Rejestruj", IsOneWay=true)]

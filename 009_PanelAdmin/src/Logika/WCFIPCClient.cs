@@ -1,11 +1,15 @@
 using System;
+using System.Configuration;
 using System.ServiceModel;
+using System.ServiceModel.Configuration;
 using Wspolny.Logika.Konfiguracja;
 
 namespace PanelAdmin.SerwisIPC
 {
     /// <summary>
     /// Duplex client of the client service's IPC; its endpoint (contract SerwisIPC.WCFIPC) is in App.config.
+    /// The client is made from that endpoint's address and binding: Mono finds a configured contract only through
+    /// the types of its assembly, which it can't load from this WPF assembly.
     /// </summary>
     public class WCFIPCClient : DuplexClientBase<WCFIPC>, IDisposable
     {
@@ -13,7 +17,10 @@ namespace PanelAdmin.SerwisIPC
         // there Abort ends the session as Close does (end record, socket closed).
         private static readonly bool fMono = Type.GetType("Mono.Runtime") != null;
 
-        public WCFIPCClient(InstanceContext callbackInstance) : base(callbackInstance) { }
+        public WCFIPCClient(InstanceContext callbackInstance)
+            : base(callbackInstance, new NetTcpBinding(Endpoint.BindingConfiguration), new EndpointAddress(Endpoint.Address)) { }
+
+        private static ChannelEndpointElement Endpoint => ((ClientSection)ConfigurationManager.GetSection("system.serviceModel/client")).Endpoints[0];
 
         public new void Close() { if (fMono) Abort(); else base.Close(); }
         void IDisposable.Dispose() { Close(); }
