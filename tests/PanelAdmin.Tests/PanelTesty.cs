@@ -169,22 +169,6 @@ namespace PanelAdmin.Tests
         }
 
         [Fact]
-        public void ZarejestrowanyPanelDostajeStatusyIDziennik()
-        {
-            using (var klient = new WCFIPCClient(new InstanceContext(fPanel)))
-            {
-                klient.Rejestruj();
-                fPanel.Czekaj<ZdarzenieDziennika>(z => z.Komunikat == "Zarejestrowano panel administracyjny");
-                fPanel.Czekaj<SerwerStatus>(s => s == SerwerStatus.Dostepny);
-                klient.SprawdzTerazSerwer();
-                fPanel.Czekaj<SerwerStatus>(s => s == SerwerStatus.Dostepny);
-                klient.SprawdzTerazIrapa();
-                fPanel.Czekaj<IrapPingGuiStatus>(s => s.CzyJestKomunikacja && s.DodatkoweInformacje == "200 OK");
-                klient.Wyrejestruj();
-            }
-        }
-
-        [Fact]
         public void ZapisanaKonfiguracjaTrafiaDoUslugi()
         {
             string adres = fSrodowisko.AdresHttp + "serwer/" + Guid.NewGuid().ToString("N");

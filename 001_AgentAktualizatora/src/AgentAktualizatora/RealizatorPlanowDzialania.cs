@@ -78,8 +78,6 @@ namespace AgentAktualizatora
                 {
                     throw new Exception(string.Format("Błąd obsługi akcji {0}. Dodatkowe informacje: {1}\n", akcja.GetType().Name, daneWyjatku), wyjatek);
                 }
-                // A non-critical action's failure does not stop the plan; it goes to the log.
-                ManagerDziennika.PobierzDziennik().Dodaj(ETypZdarzenia.Ostrzezenie, 3, string.Format("Błąd obsługi akcji niekrytycznej {0}", akcja.GetType().Name), daneWyjatku);
             }
         }
 

@@ -10,16 +10,16 @@ using static Wspolny.DAL.DTO.Przecena.PrzecenaPotwierdzenieDto;
 
 namespace Wspolny.DAL.Tests
 {
-    /// <summary>Issue 11: price reductions, promotions, margin strategies, bundled sales, recommendations, suggestions.
+    /// <summary>Price reductions, promotions, margin strategies, bundled sales, recommendations, suggestions.
     /// Own data: IDZEWN/KATID 11xxx, BLOZ 11000xx, NGUID z11-*, statistics dated 2011.</summary>
     [Collection("Firebird")]
-    public class Zgloszenie11Testy
+    public class DAOCenPromocjiIRegulSprzedazyTesty
     {
         private const int F = BazaFirebird.IdFirmy;
         private static readonly DateTime D = new DateTime(2011, 11, 10);
         private readonly BazaFirebird fBaza;
 
-        public Zgloszenie11Testy(BazaFirebird aBaza) { fBaza = aBaza; }
+        public DAOCenPromocjiIRegulSprzedazyTesty(BazaFirebird aBaza) { fBaza = aBaza; }
 
         private int Towar(string bloz)
         {

@@ -10,14 +10,14 @@ using Xunit;
 
 namespace Wspolny.DAL.Tests
 {
-    /// <summary>Issue 10: product and supplier DAOs on Firebird (idents T10*, BLOZ 10xxxxx, IDZEWN 10xx, central ids 90xxxx).</summary>
+    /// <summary>Product and supplier DAOs on Firebird (idents T10*, BLOZ 10xxxxx, IDZEWN 10xx, central ids 90xxxx).</summary>
     [Collection("Firebird")]
-    public class Zgloszenie10Testy
+    public class DAOTowarowIDostawcowTesty
     {
         private const int cFirma = BazaFirebird.IdFirmy;
         private readonly BazaFirebird fBaza;
 
-        public Zgloszenie10Testy(BazaFirebird aBaza)
+        public DAOTowarowIDostawcowTesty(BazaFirebird aBaza)
         {
             fBaza = aBaza;
         }

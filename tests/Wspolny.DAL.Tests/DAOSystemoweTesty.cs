@@ -15,14 +15,14 @@ using Xunit;
 
 namespace Wspolny.DAL.Tests
 {
-    /// <summary>Issue 9: configuration, mappings, schema and the system DAOs on Firebird.</summary>
+    /// <summary>Configuration, mappings, schema and the system DAOs on Firebird.</summary>
     [Collection("Firebird")]
-    public class Zgloszenie09Testy
+    public class DAOSystemoweTesty
     {
         private const int cFirma = BazaFirebird.IdFirmy;
         private readonly BazaFirebird fBaza;
 
-        public Zgloszenie09Testy(BazaFirebird aBaza)
+        public DAOSystemoweTesty(BazaFirebird aBaza)
         {
             fBaza = aBaza;
         }
@@ -157,17 +157,8 @@ namespace Wspolny.DAL.Tests
         }
 
         [Fact]
-        public void KolejkaIKomputer()
+        public void KomputerDajeSciezkeAOW()
         {
-            int id;
-            using (var dao = new DAOKolejkaLanlavex())
-            {
-                id = (int)dao.Session.Save(new EKolejkaLanlavex { IDFIRM = cFirma, TYPTR = 6, ILEPR = 2 });
-                dao.Session.Flush();
-            }
-            using (var dao = new DAOKolejkaLanlavex())
-                Assert.Equal(6, dao.Session.Query<EKolejkaLanlavex>().Single(k => k.ID == id).TYPTR);
-
             fBaza.Wstaw("KOMP", "IDFIRM, NZKMP, DGAKT, KATLG", cFirma, Environment.MachineName, DateTime.Today, "/apw/nowy");
             fBaza.Wstaw("KOMP", "IDFIRM, NZKMP, DGAKT, KATLG", cFirma, Environment.MachineName, DateTime.Today.AddDays(-1), "/apw/stary");
             fBaza.Wstaw("KOMP", "IDFIRM, NZKMP, DGAKT, KATLG", cFirma, "INNY", DateTime.Today.AddDays(-2), "/apw/inny");

@@ -7,14 +7,14 @@ using Xunit;
 
 namespace Wspolny.DAL.Tests
 {
-    /// <summary>Issue 12: the sales, order and document DAOs on Firebird.</summary>
+    /// <summary>The sales, order and document DAOs on Firebird.</summary>
     [Collection("Firebird")]
-    public class Zgloszenie12Testy
+    public class DAOSprzedazyZamowienIDokumentowTesty
     {
         private const int cFirma = BazaFirebird.IdFirmy;
         private readonly BazaFirebird fBaza;
 
-        public Zgloszenie12Testy(BazaFirebird aBaza)
+        public DAOSprzedazyZamowienIDokumentowTesty(BazaFirebird aBaza)
         {
             fBaza = aBaza;
         }
