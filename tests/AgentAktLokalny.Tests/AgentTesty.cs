@@ -8,6 +8,9 @@ using System.Text;
 using System.Threading;
 using AgentLokalny;
 using AktualizatorWspolne;
+using AktualizatorWspolne.Konfiguracja;
+using AktualizatorWspolne.Kontekst;
+using FirebirdSql.Data.FirebirdClient;
 using Microsoft.Win32;
 using UslugaAktualizacji;
 using UslugaAktualizacji.AkcjeInstalacjiKomponentu;
@@ -246,6 +249,34 @@ namespace AgentAktLokalny.Tests
             Assert.Contains("WywolajSQL", blad.InnerException.Message);
             Assert.True(Directory.Exists(Path.Combine(inst, "bin")));
             Assert.False(Directory.Exists(Path.Combine(inst, "po")));
+        }
+
+        [Fact]
+        public void WywolajSQL_WykonujeKomendeWBazieZKonfiguracjiAktualizatora()
+        {
+            string baza = Path.Combine(Path.GetTempPath(), Path.GetFileName(root) + ".fdb");
+            string polaczenie = "DataSource=127.0.0.1;Database=" + baza + ";User=SYSDBA;Password=masterkey;Pooling=false";
+            FbConnection.CreateDatabase(polaczenie);
+            Konfiguracja.DajInstancje().PolaczenieZBaza = new KonfiguracjaBazyDanych { TypBazyDanych = ETypBazyDanych.Firebird,
+                KonfigPolFirebird = new KonfiguracjaFirebird { DataSource = "127.0.0.1", Database = baza, UserId = "SYSDBA", Password = "masterkey", Dialect = 3 } };
+            var plan = new PlanInstalacjiKomponentu();
+            plan.AkcjeWlasciwe.Add(new WywolajSQL { Baza = "apteka", Komenda = "CREATE TABLE WERSJA_KOMPONENTU (NR INTEGER)" });
+            try
+            {
+                NowyAgent().AktualizujKomponent(plan, null);
+                using (var pol = new FbConnection(polaczenie))
+                using (var komenda = new FbCommand("SELECT COUNT(*) FROM RDB$RELATIONS WHERE RDB$RELATION_NAME = 'WERSJA_KOMPONENTU'", pol))
+                {
+                    pol.Open();
+                    Assert.Equal(1, Convert.ToInt32(komenda.ExecuteScalar()));
+                }
+            }
+            finally
+            {
+                Konfiguracja.fKonfiguracja = null;
+                FbConnection.ClearAllPools();
+                FbConnection.DropDatabase(polaczenie);
+            }
         }
 
         [Fact]

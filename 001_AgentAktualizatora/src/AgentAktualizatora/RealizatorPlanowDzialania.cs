@@ -1,7 +1,12 @@
 using AktualizatorWspolne.Dziennik;
+using AktualizatorWspolne.Konfiguracja;
+using AktualizatorWspolne.Kontekst;
+using FirebirdSql.Data.FirebirdClient;
 using System;
 using System.Collections.Generic;
 using System.Configuration.Install;
+using System.Data.Common;
+using System.Data.OracleClient;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -671,6 +676,25 @@ namespace AgentAktualizatora
 
                         break;
                     }
+            }
+        }
+
+        /// <summary>
+        /// Runs the command on the database of the updater's configuration (PolaczenieZBaza).
+        /// </summary>
+        public void WywolajSQL(WywolajSQL akcja)
+        {
+            KonfiguracjaBazyDanych baza = Konfiguracja.DajInstancje().PolaczenieZBaza;
+            DbConnection polaczenie = baza.TypBazyDanych == ETypBazyDanych.Oracle
+                ? (DbConnection)new OracleConnection(string.Format("Data Source={0};User Id={1};Password={2}", baza.KonfigPolOracle.DataSource, baza.KonfigPolOracle.UserId, baza.KonfigPolOracle.Password))
+                : new FbConnection(new FbConnectionStringBuilder { DataSource = baza.KonfigPolFirebird.DataSource, Database = baza.KonfigPolFirebird.Database,
+                    UserID = baza.KonfigPolFirebird.UserId, Password = baza.KonfigPolFirebird.Password, Dialect = baza.KonfigPolFirebird.Dialect }.ToString());
+            using (polaczenie)
+            using (DbCommand komenda = polaczenie.CreateCommand())
+            {
+                polaczenie.Open();
+                komenda.CommandText = akcja.Komenda;
+                komenda.ExecuteNonQuery();
             }
         }
 
