@@ -280,6 +280,30 @@ namespace AgentAktLokalny.Tests
         }
 
         [Fact]
+        public void ZwolnijModul_NastepnePobranieWczytujeNowyPlikIZaleznoscObokNiego()
+        {
+            string moduly = Directory.CreateDirectory(Path.Combine(root, "moduly")).FullName, modul = Path.Combine(moduly, "modul.dll");
+            string Kompiluj(string plik, string kod, params string[] odwolania)
+            {
+                var w = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                    new System.CodeDom.Compiler.CompilerParameters(odwolania) { OutputAssembly = plik }, kod);
+                Assert.False(w.Errors.HasErrors);
+                return plik;
+            }
+            string pomoc = Kompiluj(Path.Combine(moduly, "pomoc.dll"), "public static class Pomoc { public static string P() { return \"p\"; } }");
+            string Wersja(string w)
+            {
+                File.Delete(modul);
+                Kompiluj(modul, "public static class M { public static string W() { return \"" + w + "\" + Pomoc.P(); } }", pomoc);
+                try { return (string)AgentAktualizatora.ManagerModulow.PobierzModul(modul).GetType("M").GetMethod("W").Invoke(null, null); }
+                finally { AgentAktualizatora.ManagerModulow.ZwolnijModul(); }
+            }
+
+            Assert.Equal("v1p", Wersja("v1"));
+            Assert.Equal("v2p", Wersja("v2"));
+        }
+
+        [Fact]
         public void PrzetworzAnkiete_BladModuluDajeOdpowiedzBezObrazu()
         {
             var ankieta = new PrzekazAnkiete
