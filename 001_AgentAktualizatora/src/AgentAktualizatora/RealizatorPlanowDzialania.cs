@@ -578,7 +578,7 @@ namespace AgentAktualizatora
                     }
                     if (p.Wartosc.Contains("|temp|"))
                     {
-                        p.Wartosc = ParserSciezek.PodstawPodInstalacje(p.Wartosc, fSciezkaFolderuTymczasowego);
+                        p.Wartosc = ParserSciezek.PodstawPodTymczasowy(p.Wartosc, fSciezkaFolderuTymczasowegoModulow);
                     }
                 });
 
@@ -669,10 +669,11 @@ namespace AgentAktualizatora
                         proc.Start();
                         proc.StandardInput.Write(akcja.Skrypt + proc.StandardInput.NewLine + "exit" + proc.StandardInput.NewLine);
 
-                        proc.WaitForExit();
-
-                        proc.StandardError.ReadToEnd();
+                        var bledy = proc.StandardError.ReadToEndAsync();
                         proc.StandardOutput.ReadToEnd();
+
+                        proc.WaitForExit();
+                        bledy.Wait();
 
                         break;
                     }
@@ -941,6 +942,8 @@ namespace AgentAktualizatora
             if (state != null)
             {
                 ServiceInstaller serviceInstaller = new ServiceInstaller();
+                serviceInstaller.Context = new InstallContext();
+                serviceInstaller.ServiceName = akcja.Nazwa;
                 serviceInstaller.Uninstall(state);
             }
         }
