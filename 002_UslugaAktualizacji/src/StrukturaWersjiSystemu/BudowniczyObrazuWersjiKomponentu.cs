@@ -751,15 +751,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 throw new Exception(string.Format("Podany folder docelowy nie istnieje: \"{0}\".", akcja.NowaSciezka));
             }
 
-            // zmienić nazwę folderu
-            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
-            {
-                folder.Nazwa = akcja.NowaNazwa;
-            }
+            string nazwaDocelowa = !string.IsNullOrWhiteSpace(akcja.NowaNazwa) ? akcja.NowaNazwa : folder.Nazwa;
 
             // sprawdzić czy istnieje w folderze
             ObrazFolderu folderIstniejacy = null;
-            if ((folderIstniejacy = folderDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazFolderu && string.Compare(s.Nazwa, folder.Nazwa, true) == 0) as ObrazFolderu) != null)
+            if ((folderIstniejacy = folderDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazFolderu && string.Compare(s.Nazwa, nazwaDocelowa, true) == 0) as ObrazFolderu) != null)
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
@@ -769,8 +765,14 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                     case EKonflikt.Pomin:
                         return;
                     case EKonflikt.Blad:
-                        throw new Exception(string.Format("Folder \"{0}\" już zawiera folder o nazwie \"{1}\".", akcja.NowaSciezka, folder.Nazwa));
+                        throw new Exception(string.Format("Folder \"{0}\" już zawiera folder o nazwie \"{1}\".", akcja.NowaSciezka, nazwaDocelowa));
                 }
+            }
+
+            // zmienić nazwę folderu
+            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
+            {
+                folder.Nazwa = akcja.NowaNazwa;
             }
 
             // jeśli wszystko ok to przenosimy folder do folderu docelowego
@@ -813,15 +815,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 throw new Exception(string.Format("Podany klucz docelowy nie istnieje: \"{0}\".", akcja.NowaPelnaSciezka));
             }
 
-            // zmienić nazwę klucza
-            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
-            {
-                klucz.Nazwa = akcja.NowaNazwa;
-            }
+            string nazwaDocelowa = !string.IsNullOrWhiteSpace(akcja.NowaNazwa) ? akcja.NowaNazwa : klucz.Nazwa;
 
             // sprawdzić czy istnieje w kluczu
             ObrazKluczaRejestru kluczIstniejacy = null;
-            if ((kluczIstniejacy = kluczDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazKluczaRejestru && string.Compare(s.Nazwa, klucz.Nazwa, true) == 0) as ObrazKluczaRejestru) != null)
+            if ((kluczIstniejacy = kluczDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazKluczaRejestru && string.Compare(s.Nazwa, nazwaDocelowa, true) == 0) as ObrazKluczaRejestru) != null)
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
@@ -831,8 +829,14 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                     case EKonflikt.Pomin:
                         return;
                     case EKonflikt.Blad:
-                        throw new Exception(string.Format("Klucz \"{0}\" już zawiera Klucz o nazwie \"{1}\".", akcja.NowaSciezka, klucz.Nazwa));
+                        throw new Exception(string.Format("Klucz \"{0}\" już zawiera Klucz o nazwie \"{1}\".", akcja.NowaSciezka, nazwaDocelowa));
                 }
+            }
+
+            // zmienić nazwę klucza
+            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
+            {
+                klucz.Nazwa = akcja.NowaNazwa;
             }
 
             // jeśli wszystko ok to przenosimy klucz do klucza docelowego
@@ -874,15 +878,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 throw new Exception(string.Format("Podany folder docelowy nie istnieje: \"{0}\".", akcja.NowaSciezka));
             }
 
-            // zmienić nazwę pliku
-            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
-            {
-                plik.Nazwa = akcja.NowaNazwa;
-            }
+            string nazwaDocelowa = !string.IsNullOrWhiteSpace(akcja.NowaNazwa) ? akcja.NowaNazwa : plik.Nazwa;
 
             // sprawdzić czy istnieje w folderze
             ObrazPliku plikIstniejacy = null;
-            if ((plikIstniejacy = folderDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazPliku && string.Compare(s.Nazwa, plik.Nazwa, true) == 0) as ObrazPliku) != null)
+            if ((plikIstniejacy = folderDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazPliku && string.Compare(s.Nazwa, nazwaDocelowa, true) == 0) as ObrazPliku) != null)
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
@@ -892,8 +892,14 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                     case EKonflikt.Pomin:
                         return;
                     case EKonflikt.Blad:
-                        throw new Exception(string.Format("Folder \"{0}\" już zawiera plik nazwie \"{1}\".", akcja.NowaSciezka, plik.Nazwa));
+                        throw new Exception(string.Format("Folder \"{0}\" już zawiera plik nazwie \"{1}\".", akcja.NowaSciezka, nazwaDocelowa));
                 }
+            }
+
+            // zmienić nazwę pliku
+            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
+            {
+                plik.Nazwa = akcja.NowaNazwa;
             }
 
             // jeśli wszystko ok to przenosimy plik do folderu docelowego
@@ -902,7 +908,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
         }
 
         /// <summary>
-        /// Moves a registry value between keys, with the same rename-before-conflict order as the
+        /// Moves a registry value between keys, with the same rename-after-conflict order as the
         /// other move handlers.
         /// </summary>
         public void PrzeniesWartoscRejestru(PrzeniesWartoscRejestru akcja)
@@ -935,14 +941,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 throw new Exception(string.Format("Podany klucz docelowy nie istnieje: \"{0}\".", akcja.NowyUl + "\\" + akcja.NowaPelnaSciezka));
             }
 
-            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
-            {
-                wartosc.Nazwa = akcja.NowaNazwa;
-            }
+            string nazwaDocelowa = !string.IsNullOrWhiteSpace(akcja.NowaNazwa) ? akcja.NowaNazwa : wartosc.Nazwa;
 
             // sprawdzić czy istnieje w kluczu
             ObrazWartosciRejestru wartoscIstniejaca = null;
-            if ((wartoscIstniejaca = kluczDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazWartosciRejestru && string.Compare(s.Nazwa, wartosc.Nazwa, true) == 0) as ObrazWartosciRejestru) != null)
+            if ((wartoscIstniejaca = kluczDocelowy.Zawartosc.FirstOrDefault(s => s is ObrazWartosciRejestru && string.Compare(s.Nazwa, nazwaDocelowa, true) == 0) as ObrazWartosciRejestru) != null)
             {
                 switch (akcja.GdyJuzIstnieje)
                 {
@@ -952,8 +955,13 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                     case EKonflikt.Pomin:
                         return;
                     case EKonflikt.Blad:
-                        throw new Exception(string.Format("Klucz \"{0}\" już zawiera wartość o nazwie \"{1}\".", akcja.NowaSciezka, wartosc.Nazwa));
+                        throw new Exception(string.Format("Klucz \"{0}\" już zawiera wartość o nazwie \"{1}\".", akcja.NowaSciezka, nazwaDocelowa));
                 }
+            }
+
+            if (!string.IsNullOrWhiteSpace(akcja.NowaNazwa))
+            {
+                wartosc.Nazwa = akcja.NowaNazwa;
             }
 
             // jeśli wszystko ok to przenosimy wartość do klucza docelowego
