@@ -321,10 +321,13 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 if (s is ObrazKluczaRejestru)
                 {
                     // At the root, reference keys named like an EUlRejestru member are never
-                    // added, because the hive names count as roots. They are still paired below
-                    // only if they already exist in the repaired image.
+                    // added, because the hive names count as roots. They are still paired with an
+                    // empty key so their subkeys and values are added by recursion.
                     if (String.IsNullOrWhiteSpace(sciezka) && Enum.GetNames(typeof(EUlRejestru)).Any(n => string.Compare(n, s.Nazwa, true) == 0))
+                    {
+                        naprawianeZeWzorcami.Add(new ObrazKluczaRejestru() { Nazwa = s.Nazwa }, s);
                         return;
+                    }
                     akcjeNaprawy.Add(new DodajKluczRejestru()
                     {
                         Nazwa = s.Nazwa,
