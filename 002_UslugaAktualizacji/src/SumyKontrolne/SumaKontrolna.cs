@@ -30,7 +30,7 @@ namespace UslugaAktualizacji.SumyKontrolne
 		{
             byte[] bytes = enc.GetBytes(tresc);
             byte[] hash = sha256.ComputeHash(bytes);
-            return enc.GetString(hash);
+            return BitConverter.ToString(hash).Replace("-", "");
 		}
 
 		public override string PoliczZPliku(string sciezka)
