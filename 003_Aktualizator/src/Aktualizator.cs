@@ -247,14 +247,15 @@ namespace Aktualizator
 
                 string[] wartosci = fKonfiguracja.GodzinaHarmonogramu.Split(':');
                 // GodzinaHarmonogramu must be "H:M" with two numeric parts. It is parsed even when
-                // the schedule is off, and nothing in this loop catches a parse error.
-                int godzinaHarmonogramu = int.Parse(wartosci[0]);
-                int minutaHarmonogramu = int.Parse(wartosci[1]);
+                // the schedule is off, and an invalid value makes the schedule check false.
+                int godzinaHarmonogramu = 0;
+                int minutaHarmonogramu = 0;
+                bool poprawnyHarmonogram = wartosci.Length > 1 && int.TryParse(wartosci[0], out godzinaHarmonogramu) && int.TryParse(wartosci[1], out minutaHarmonogramu);
                 // The time is taken before the wait, so both the run decision and
                 // fDataOstatniejAktualizacji refer to the moment before waiting.
                 DateTime teraz = DateTime.Now;
 
-                zaHarmonogramem = CzyWykonacWgHarmonogramu(teraz, godzinaHarmonogramu, minutaHarmonogramu, ref nieWykonano);
+                zaHarmonogramem = poprawnyHarmonogram && CzyWykonacWgHarmonogramu(teraz, godzinaHarmonogramu, minutaHarmonogramu, ref nieWykonano);
                 
                 // Flaga wykonania aktualizacji. Harmonogram wyłączony oznacza, żę proces wykona się zgodnie z interwałem wykonania
                 bool wykonaj = pierwsza || zaHarmonogramem || this.fKonfiguracja.HarmonogramWylaczony;

@@ -104,6 +104,18 @@ public class AktualizatorTesty : TestAktualizatora
     }
 
     [Fact]
+    public void Usluga_BlednaGodzinaHarmonogramuNieZatrzymujeUslugi()
+    {
+        Konfiguruj("1", "12", true, "Apteka");
+        var usluga = new Usluga();
+        usluga.Start();
+        Czekaj(() => Ile("Sprawdzanie aktualizacji systemu Apteka") >= 2);
+        usluga.Stop();
+        Assert.True(Ile("Sprawdzanie aktualizacji systemu Apteka") >= 2);
+        Assert.EndsWith("Usługa aktualizatora została zatrzymana", Log().TrimEnd());
+    }
+
+    [Fact]
     public void Proces_InstalujeKazdySystemPrzezWszystkieKroki()
     {
         // "Brak" is unknown to the server: its pass fails alone, Apteka is installed.
@@ -146,4 +158,5 @@ public class AktualizatorTesty : TestAktualizatora
         Assert.False(Directory.Exists(Path.Combine(inst, "bin")));
         Assert.Equal(new WersjaWewnetrzna(), Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Apteka"].Wersja);
     }
+
 }
