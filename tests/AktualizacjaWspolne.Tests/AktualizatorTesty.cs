@@ -22,6 +22,7 @@ public class AktualizatorTesty
  <KontekstAktualizatora>
   <Systemy><System Nazwa=""Apteka""><Wersja>1.2</Wersja>
    <AdresyKwKomponentow><Klient>5</Klient><Modul_x0020_A>-3</Modul_x0020_A></AdresyKwKomponentow>
+   <InformacjeWersjiSystemu><FolderMitaria>m</FolderMitaria><FolderInstalacji>i</FolderInstalacji><NazwaPliku>konfiguracja.xml</NazwaPliku><ElementGlowny>Konfiguracja</ElementGlowny><ElementWersji>WersjaSrodowiska</ElementWersji></InformacjeWersjiSystemu>
    <TrybAktualizacji>WszystkoAutomatycznie</TrybAktualizacji><TypBazyDanych>Firebird</TypBazyDanych></System></Systemy>
   <ProtokolKomunikacyjny>http</ProtokolKomunikacyjny><GlownySerwer>http://127.0.0.1:8080</GlownySerwer>
   <SerweryDodatkowe><SerwerDodatkowy>http://127.0.0.1:8081</SerwerDodatkowy></SerweryDodatkowe>
@@ -54,6 +55,7 @@ public class AktualizatorTesty
             Assert.Equal(new WersjaWewnetrzna(1, 2, 0, 0), system.Wersja);
             Assert.Equal(new[] { "Klient:5", "Modul A:-3" }, system.AdresyKwKomponentow.Select(a => a.Key + ":" + a.Value));
             Assert.Equal(ETypBazyDanych.Firebird, system.TypBazyDanych);
+            Assert.Equal(("i", "WersjaSrodowiska"), (system.KonfiguracjaSystemu.FolderInstalacji, system.KonfiguracjaSystemu.ElementWersji));
             Assert.Equal(("http", "https://127.0.0.1:8443", "http://127.0.0.1:8081", 7), (ctx.ProtokolKomunikacyjny, ctx.GlownySerwer, ctx.SerweryDodatkowe.Single(), ctx.KwId));
             Assert.Equal(("/tmp/akt", "tmp", "/opt/apteka", "Pliki"), (ctx.KatalogRoboczy, ctx.KatalogTymczasowy, ctx.KatalogInstalacji, ctx.KatalogPobierania));
             var fb = k.PolaczenieZBaza.KonfigPolFirebird;

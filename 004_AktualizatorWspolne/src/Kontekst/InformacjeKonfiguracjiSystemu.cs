@@ -3,8 +3,7 @@ using System;
 namespace AktualizatorWspolne.Kontekst
 {
     /// <summary>
-    /// Read back only from an InformacjeWersjiSystemu element in the context XML, and never written
-    /// by WriteXml.
+    /// Written to and read back from an InformacjeWersjiSystemu element in the context XML.
     /// </summary>
     [Serializable]
     public class InformacjeKonfiguracjiSystemu

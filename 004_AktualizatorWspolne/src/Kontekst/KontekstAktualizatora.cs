@@ -122,6 +122,16 @@ namespace AktualizatorWspolne.Kontekst
                     writer.WriteElementString(XmlConvert.EncodeName(adres.Key), adres.Value.ToString());
                 }
                 writer.WriteEndElement();
+                if (sys.Value.KonfiguracjaSystemu != null)
+                {
+                    writer.WriteStartElement("InformacjeWersjiSystemu");
+                    writer.WriteElementString("FolderMitaria", sys.Value.KonfiguracjaSystemu.FolderMitaria);
+                    writer.WriteElementString("FolderInstalacji", sys.Value.KonfiguracjaSystemu.FolderInstalacji);
+                    writer.WriteElementString("NazwaPliku", sys.Value.KonfiguracjaSystemu.NazwaPliku);
+                    writer.WriteElementString("ElementGlowny", sys.Value.KonfiguracjaSystemu.ElementGlowny);
+                    writer.WriteElementString("ElementWersji", sys.Value.KonfiguracjaSystemu.ElementWersji);
+                    writer.WriteEndElement();
+                }
                 // Written for readability only; ReadXml ignores it because the mode is fixed.
                 writer.WriteElementString("TrybAktualizacji", sys.Value.TrybAktualizacji.ToString());
                 writer.WriteElementString("TypBazyDanych", sys.Value.TypBazyDanych.ToString());
