@@ -64,9 +64,9 @@ namespace AktualizatorWspolne.Kontekst
         public KontekstAktualizatora Wczytaj()
         {
             var aplikacja = new KontekstAktualizatora();
-            // This opens SOFTWARE with write access even though it only reads; any missing key
+            // This opens SOFTWARE read-only, since it only reads; any missing key
             // returns null, and the next call then throws.
-            RegistryKey lmLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
+            RegistryKey lmLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE");
             RegistryKey lmMitaria = lmLocalMachine.OpenSubKey("Mitaria");
             RegistryKey lmMitariaUsl = lmMitaria.OpenSubKey("Aktualizator");
 
