@@ -44,12 +44,11 @@ namespace Aktualizator
             // A new workflow and invoker are built on every call.
             System.Activities.WorkflowInvoker procesGlowny = new System.Activities.WorkflowInvoker(new ProcesInstalacji());
 
-            // This is built outside the try, so an exception here reaches the caller's loop
-            // instead of being logged below. The file path is relative.
-            var ustaw = new DaneInstalcjiKontekstNowy(ProcesAktualizatora.konfiguracjaUstawienP, "nieistotne");
-
             try
             {
+                // An unreadable record of downloaded files is logged below and kept. The file path is relative.
+                var ustaw = new DaneInstalcjiKontekstNowy(ProcesAktualizatora.konfiguracjaUstawienP, "nieistotne");
+
                 // The keys must match the workflow's argument names. Invoke runs synchronously, so
                 // the service loop waits until the workflow ends.
                 procesGlowny.Invoke(new Dictionary<string, object>

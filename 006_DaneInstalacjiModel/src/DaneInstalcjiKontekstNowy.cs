@@ -90,13 +90,17 @@ namespace DaneInstalacji.Model
         {
             try
             {
-                // A missing or unreadable data file leaves both collections empty, and
+                // A missing data file leaves both collections empty, and
                 // synchronization stays on; the next Add then writes an empty state into the
                 // DataSet.
                 dataSet.ReadXml(this.sciezkaDoPlikuDanych);
             }
             catch (Exception)
             {
+                if (System.IO.File.Exists(this.sciezkaDoPlikuDanych))
+                {
+                    throw;
+                }
                 return;
             }
             // Synchronization is off during loading because each Add would otherwise rebuild the

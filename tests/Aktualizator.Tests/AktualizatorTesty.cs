@@ -159,4 +159,21 @@ public class AktualizatorTesty : TestAktualizatora
         Assert.Equal(new WersjaWewnetrzna(), Konfiguracja.DajInstancje().KontekstAktualizatora.Systemy["Apteka"].Wersja);
     }
 
+    [Fact]
+    public void Proces_UszkodzonyZapisPobranychTrafiaDoDziennikaIZostaje()
+    {
+        Konfiguruj("300", "12:00", true, "Apteka");
+        Konfiguracja.Wczytaj();
+        Dziennik.WlaczZapisDoPliku();
+        string dane = Path.Combine(Path.GetDirectoryName(typeof(DaneInstalacji.Model.DaneInstalcjiKontekstNowy).Assembly.Location), "Dane", "DaneInstalacjiKonfiguracja.xml");
+        string bylo = File.ReadAllText(dane);
+        File.WriteAllText(dane, "<DaneInstalacjiDataSet><PlikSet>");
+        try
+        {
+            new ProcesAktualizatora().Wykonaj();
+            Assert.Contains("Wystapił błąd podczas wywołania procesu aktualizacji", Log());
+            Assert.Equal("<DaneInstalacjiDataSet><PlikSet>", File.ReadAllText(dane));
+        }
+        finally { File.WriteAllText(dane, bylo); }
+    }
 }
