@@ -167,7 +167,7 @@ public class XmlDataTests
         new OsozEdiDocSynchGenerator(ms, new Osoz.Edi.Wspolne.OsozEdiInfo { Wersja = "1", TypDokumentu = "SYNCH", DataUtworzenia = now, System = new OsozEdiSystem() }).Zapisz(
             new List<OsozEdiDefDokFinansowy> { new OsozEdiDefDokFinansowy { ID = 1, Nazwa = "Faktura\x02", CzyPrzekazacFK = true } },
             new List<OsozEdiDokFinansowy> { new OsozEdiDokFinansowy { ID = 5, IDZewn = 10, Symbol = "FV 1", DataModyfikacji = now, TerminPlatnosci = now } },
-            new List<OsozEdiDokPieniezny> { new OsozEdiDokPieniezny { ID = 1, IdZewn = 3, Kwota = 12.5m } },
+            new List<OsozEdiDokPieniezny> { new OsozEdiDokPieniezny { ID = 1, IdZewn = 3, Kwota = 12.5m, Tytul = "Wpłata\x01" } },
             new List<OsozEdiDokFinansowyZaplata> { new OsozEdiDokFinansowyZaplata { IdDokPieniezne = 1, IdZewn = 1, KwotaZaplaty = 12.5m },
                 new OsozEdiDokFinansowyZaplata { IdZewn = 2, KwotaZaplaty = 1m } },
             new List<OsozEdiDokFinansowyKwota> { new OsozEdiDokFinansowyKwota { IDDokFinansowe = 10, WrtTransBrutto = 2m }, new OsozEdiDokFinansowyKwota { IDDokFinansowe = 5 } },
@@ -182,6 +182,7 @@ public class XmlDataTests
         // Amounts join documents by the external id, so only the amount for 10 is nested.
         var kwoty = root.Descendants(ns + "dok-finansowy").Single().Element(ns + "dok-finansowy-kwoty").Elements().ToList();
         Assert.Equal("2", (string)Assert.Single(kwoty).Element(ns + "wartosc-trans-brutto"));
+        Assert.Equal("Wpłata", (string)root.Descendants(ns + "dok-pieniezny").Single().Element(ns + "tytul"));
         Assert.Equal("1", (string)root.Descendants(ns + "dok-pieniezny").Single().Descendants(ns + "dok-finansowy-zaplata").Single().Element(ns + "id-zewnetrzne"));
         Assert.Equal("2", (string)root.Element(ns + "dokumenty-synchronizacji-finansowe-zaplaty-bez-pienieznych").Element(ns + "dok-finansowy-zaplata").Element(ns + "id-zewnetrzne"));
         Assert.Equal("2", (string)root.Descendants(ns + "warosc-po").Single());
