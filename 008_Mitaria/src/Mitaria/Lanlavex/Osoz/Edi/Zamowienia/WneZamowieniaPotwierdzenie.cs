@@ -164,6 +164,7 @@ namespace Mitaria.Lanlavex.Osoz.Edi.Zamowienia
 		/// <summary>
 		/// Sugerowana data realizacji.
 		/// </summary>
+		[XmlElement("data-realizacji")]
 		public DateTime? DataRealizacji {get; set;}
 	}
 	/// <summary>
@@ -193,8 +194,7 @@ namespace Mitaria.Lanlavex.Osoz.Edi.Zamowienia
 		/// <param name="zrodlo">Strumienia z danymi</param>
 		public static OsozEdiPotwierdzenieZamowieniaDok Odczytaj(Stream zrodlo) {
 			// The root is "dokumenty" in the shared namespace. Within a position, DataRealizacji
-			// has no XmlElement attribute, so it binds to an element literally named
-			// DataRealizacji rather than a hyphenated name. The header's suggested date is read
+			// is read from the hyphenated element "data-realizacji". The header's suggested date is read
 			// from "data-realizacji", while the order header uses "sug-data-realizacji", so
 			// neither header type reads the other's element. IloscZrealizowana is a plain decimal:
 			// a missing element reads as 0 and cannot be told apart from a realised quantity of
