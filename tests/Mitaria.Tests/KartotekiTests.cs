@@ -62,7 +62,7 @@ public class KartotekiTests
             new OsozEdiDostawcaRozszerzony { IdDostawcy = 6, Nazwa = "B", NRDOM = "", IdDostawcyLkd = -2 } });
         gen.AsStream.Position = 0;
         var parser = new OsozEdiDostawcaParser(gen.AsStream);
-        Assert.Equal("DOSTAWCY", parser.DajOsozEdiInfo().TypDokumentu);
+        Assert.Equal(new object[] { "DOSTAWCY", new DateTime(2024, 3, 5, 14, 7, 9) }, new object[] { parser.DajOsozEdiInfo().TypDokumentu, parser.DajOsozEdiInfo().DataUtworzenia });
         var d = parser.ToList();
         Assert.Equal(new object[] { 5, "Hurtownia Łódź", "1234563218", "7", 3, 44, 1 },
             new object[] { d[0].IdDostawcy, d[0].Nazwa, d[0].NIP, d[0].NRDOM, d[0].IdDostawcyLkd, d[0].IdDostawcyCentralnego, d[0].WskaznikUsuniecia });

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Osoz.Edi.Wspolne;
@@ -62,11 +63,10 @@ namespace Osoz.Edi.Kartoteki.Dostawcy
                     naziInfo.Copyright = reader.ReadElementContentAsString("copyright", XMLNS);
                     try
                     {
-                        // The creation date is read only so the reader moves past it, and the
-                        // stored value is always DateTime.MinValue. If the element is missing, the
+                        // The creation date is read and parsed into the stored value. If the element is missing, the
                         // exception is swallowed and reading continues from the same place.
-                        reader.ReadElementContentAsString("data-utworzenia", XMLNS);
-                        naziInfo.DataUtworzenia = DateTime.MinValue;
+                        string dataUtworzenia = reader.ReadElementContentAsString("data-utworzenia", XMLNS);
+                        naziInfo.DataUtworzenia = DateTime.Parse(dataUtworzenia, CultureInfo.InvariantCulture);
                     }
                     catch { }
                     naziInfo.Komentarz = reader.ReadElementContentAsString("komentarz", XMLNS);
