@@ -73,10 +73,31 @@ namespace PanelAdmin.Logika.Diagnostyka
 
                         return;
                     }
+                    catch (Exception)
+                    {
+                        /* brak połączenia z agentem - zgłoszony po upływie czasu oczekiwania */
+                    }
                     finally
                     {
                         /* zamknij instancję obiektu kontekstu */
-                        instanceContextObiekt.Close();
+                        if (instanceContextObiekt != null)
+                        {
+                            try
+                            {
+                                if (instanceContextObiekt.State == CommunicationState.Faulted)
+                                    instanceContextObiekt.Abort();
+                                else
+                                    instanceContextObiekt.Close();
+                            }
+                            catch (CommunicationException)
+                            {
+                                instanceContextObiekt.Abort();
+                            }
+                            catch (TimeoutException)
+                            {
+                                instanceContextObiekt.Abort();
+                            }
+                        }
                     }
 
                 }
