@@ -60,6 +60,10 @@ namespace PanelAdmin.Logika.Diagnostyka
                         return;
 
                     }
+                    catch (Exception)
+                    {
+                        /* brak połączenia z agentem - Timeout po upływie czasu oczekiwania */
+                    }
                 }
 
 
