@@ -91,6 +91,7 @@ namespace PanelAdmin.Logika.Diagnostyka
             // A second call while the thread exists starts nothing.
             if (fWatek == null)
             {
+                this.fUruchom = true;
                 fWatek = new Thread(Nasluch);
                 fWatek.Start();
             }
