@@ -53,6 +53,18 @@ namespace PanelAdmin.Logika.Diagnostyka
 
                         return;
                     }
+                    catch (CommunicationException)
+                    {
+                        OnTimeout(new KomunikatArgs() { KomunikatID = IDKomunikatu });
+
+                        return;
+                    }
+                    catch (TimeoutException)
+                    {
+                        OnTimeout(new KomunikatArgs() { KomunikatID = IDKomunikatu });
+
+                        return;
+                    }
 
                     /* czekaj - resetEvent */
                     if (ResetEvent.WaitOne((int)3000))
