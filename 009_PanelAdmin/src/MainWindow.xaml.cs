@@ -471,6 +471,7 @@ namespace PanelAdmin
                     MessageBox.Show("Aplikacja wymaga pełnych praw dostępu", "Informacja", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 Application.Current.MainWindow.Close();
+                return;
             }
 
             // Monitoruj usluge
@@ -652,6 +653,11 @@ namespace PanelAdmin
         /// <param name="e">Obiekt zawierajacy parametry zdarzenia</param>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            // Before Window_Loaded has set up the monitors there is nothing to settle or stop.
+            if (fDiagnostyka == null)
+            {
+                return;
+            }
             // Pending configuration edits are settled first. WrocDoKonfig cancels the close
             // without showing the exit dialog.
             if (!(WyswietlOknoZapisKonfig().Equals(WynikZapis.WrocDoKonfig))) {
@@ -2342,13 +2348,19 @@ namespace PanelAdmin
             switch ((TypBazyDanychAgenta)ComboBoxBaza.SelectedValue)
             {
                 case TypBazyDanychAgenta.Firebird:
+                    int dialekt;
+                    if (!Int32.TryParse(TextBoxFirebirdDialekt.Text, out dialekt))
+                    {
+                        TextBlockTestPolZBazaWynik.Text = Teksty.PolaczenieTestoweDoBazyNieudane;
+                        return;
+                    }
                     var konfigPolFirebird = new KonfiguracjaPolaczeniaFirebird
                         {
                             ZrodloDanych = TextBoxFirebirdZrodlo.Text,
                             NazwaSerwera = TextBoxFirebirdNazwa.Text,
                             User = TextBoxFirebirdUzytk.Text,
                             Haslo = PasswordBoxFirebirdHaslo.Password,
-                            Dialekt = Int32.Parse(TextBoxFirebirdDialekt.Text)
+                            Dialekt = dialekt
                         };
 
                     // The test configuration is built from the current field values. It uses fixed
