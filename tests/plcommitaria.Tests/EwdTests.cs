@@ -24,7 +24,7 @@ public class SerwerFixture : IDisposable
         int port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
         Directory.CreateDirectory(Dir);
-        serwer = new SerwerEWD.Serwer(port, Dir, new[] { "apteka:tajne:K1" });
+        serwer = new SerwerEWD.Serwer(port, Dir, new[] { "apteka:tajne:K1", "a&b:p+1%&x:K2" });
         serwer.Start();
         Url = new Uri("http://127.0.0.1:" + port);
     }
@@ -99,6 +99,7 @@ public class EwdTests : IClassFixture<SerwerFixture>
     {
         var irap = new IRAPCommunicaton();
         var s = (EWDSession)irap.Login(f.Url, "apteka", "tajne", null);
+        Assert.Equal("K2", ((EWDSession)irap.Login(f.Url, "a&b", "p+1%&x", null)).ServerId);
         Assert.Contains("Nr ", irap.SendDocument(s, "<dok>" + Pl + "</dok>", true, "apteka", "tajne"));
         string b64 = Convert.ToBase64String(SerwerFixture.Win1250.GetBytes("<dok>" + Pl + "</dok>"));
         Assert.StartsWith("Przyjęto dokument nr", irap.Send(s, "pl.mitaria.synch.omni", "OMNI_PUT_DOCUMENT", "base64", b64));

@@ -182,7 +182,7 @@ namespace pl.com.mitaria.net.ewd
 		{
 			StringBuilder message = new StringBuilder();
 
-			message.Append("FFFRAB0520login=" + userName + "&FFFRAB0520pasw=" + password);
+			message.Append("FFFRAB0520login=" + Uri.EscapeDataString(userName ?? string.Empty) + "&FFFRAB0520pasw=" + Uri.EscapeDataString(password ?? string.Empty));
 
 			if (!string.IsNullOrEmpty(additionalData))
 			{
