@@ -117,9 +117,8 @@ namespace WorkflowAktualizatora
 
         void ZapiszDoPliku(object obiektDoZapisu, string plikZapisu)
         {
-            // OpenOrCreate does not truncate, so a shorter payload leaves old trailing bytes after
-            // the new data.
-            Stream stream = File.Open(plikZapisu, FileMode.OpenOrCreate);
+            // Create truncates an existing file, so no old bytes remain after the new data.
+            Stream stream = File.Open(plikZapisu, FileMode.Create);
             BinaryFormatter bformatter = new BinaryFormatter();
             bformatter.Serialize(stream, obiektDoZapisu);
             stream.Close();
