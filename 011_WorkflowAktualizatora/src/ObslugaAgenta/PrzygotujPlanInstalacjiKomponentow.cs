@@ -28,7 +28,7 @@ namespace WorkflowAktualizatora.ObslugaAgenta
                 PlanInstalacjiKomponentu planDoWykonaniaKomponentu = new PlanInstalacjiKomponentu();
                 planAktualizacjiKomponentu.AkcjePoczatkowe.ForEach(a => planDoWykonaniaKomponentu.AkcjePoczatkowe.Add(a.Clone() as AkcjaDodatkowa));
                 planAktualizacjiKomponentu.AkcjeWlasciwe.ForEach(a => planDoWykonaniaKomponentu.AkcjeWlasciwe.Add(a.Clone() as AkcjaInstalacjiKomponentu));
-                planAktualizacjiKomponentu.AkcjeKoncowe.ForEach(a => planDoWykonaniaKomponentu.AkcjeWlasciwe.Add(a.Clone() as AkcjaDodatkowa));
+                planAktualizacjiKomponentu.AkcjeKoncowe.ForEach(a => planDoWykonaniaKomponentu.AkcjeKoncowe.Add(a.Clone() as AkcjaDodatkowa));
                 // Exact type comparison, so subclasses of these action types are not picked up.
                 List<AkcjaInstalacjiKomponentu> akcjeInstalacjiNowychPlikow = planDoWykonaniaKomponentu.AkcjeWlasciwe.FindAll(a => a.GetType().Equals(typeof(AkcjeInstalacjiKomponentu.DodajPlikKomponentu)));
                 List<AkcjaInstalacjiKomponentu> akcjeInstalacjiZmienianychPlikow = planDoWykonaniaKomponentu.AkcjeWlasciwe.FindAll(a => a.GetType().Equals(typeof(AkcjeInstalacjiKomponentu.ZmienPlikKomponentu)));
