@@ -31,7 +31,7 @@ namespace WorkflowAktualizatora
         /// <summary>
         /// Plan instalacji danego agenta, który jest tworzony przez fabrykę na podstawie otrzymanego planu i nazwy systemu
         /// </summary>
-        public InOutArgument<PlanInstalacjiAgenta> PlanZmianyWersjiDlaAgenta;
+        public InOutArgument<PlanInstalacjiAgenta> PlanZmianyWersjiDlaAgenta { get; set; }
 
         /// <summary>
         /// KwAdres agenta działającego na danym komputerze, którego koniecznie jest zaktualizować
@@ -65,7 +65,7 @@ namespace WorkflowAktualizatora
                 // stays null for an agent with none.
                 if (planMocyOblAgenta == null)
                 {
-                    planMocyOblAgenta = new PlanInstalacjiAgenta();
+                    planMocyOblAgenta = new PlanInstalacjiAgenta { PlanInstalacjiKomponentow = new System.Collections.Generic.Dictionary<string, PlanInstalacjiKomponentu>() };
                 }
 
                 // Components without actions in the system plan are left out of the agent plan.
@@ -76,6 +76,8 @@ namespace WorkflowAktualizatora
                     planMocyOblAgenta.PlanInstalacjiKomponentow.Add(komponentPlanu.Key, komponentPlanu.Value);
                 }
             }
+
+            context.SetValue(PlanZmianyWersjiDlaAgenta, planMocyOblAgenta);
         }
     }
 }
