@@ -160,6 +160,25 @@ public class AktualizatorTesty : TestAktualizatora
     }
 
     [Fact]
+    public void Proces_BladAkcjiKoncowejWycofujeAkcjeWlasciweKomponentu()
+    {
+        // Raporty adds its folder, then its final action fails: both components are rolled back.
+        Konfiguruj("300", "12:00", true, "Apteka");
+        var s = Schematy(new DodajFolder { Nazwa = "raporty", Sciezka = "|instalacja|" });
+        var r1 = s.Komponenty[1].Wersje[0];
+        r1.AkcjeInstalacji.AkcjeKoncowe.Add(new UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe.OdinstalujUsluge { Nazwa = "brak" });
+        r1.AkcjeDezinstalacji.AkcjeWlasciwe.Add(new UsunFolder { Sciezka = "|instalacja|\\raporty", GdyNiepusty = EKonflikt.Wykonaj });
+        Serwer(s);
+        Konfiguracja.Wczytaj();
+        Dziennik.WlaczZapisDoPliku();
+        new ProcesAktualizatora().Wykonaj();
+
+        Assert.Contains("Wycofano zmianę wersji systemu Apteka do wersji 0.0.0.0", Log());
+        Assert.False(Directory.Exists(Path.Combine(inst, "bin")));
+        Assert.False(Directory.Exists(Path.Combine(inst, "raporty")));
+    }
+
+    [Fact]
     public void Proces_UszkodzonyZapisPobranychTrafiaDoDziennikaIZostaje()
     {
         Konfiguruj("300", "12:00", true, "Apteka");
