@@ -347,7 +347,11 @@ namespace Wspolny.DAL.DAO
                 else
                 {
                     // When no wholesaler is found, null is returned and an internally opened
-                    // transaction is neither committed nor rolled back.
+                    // transaction is rolled back.
+                    if (!aZewnTransakcja)
+                    {
+                        transakcja.Rollback();
+                    }
                     return null;
                 }
             }
