@@ -183,9 +183,9 @@ from mon$database";
         {
             try
             {
-                // Ascending order with ROWNUM 1 returns the earliest completion time among the
+                // Descending order with ROWNUM 1 returns the latest completion time among the
                 // backup files.
-                return this.Session.CreateSQLQuery("SELECT COMPLETION_TIME FROM (SELECT COMPLETION_TIME FROM V$BACKUP_FILES ORDER BY COMPLETION_TIME ) WHERE ROWNUM = 1").UniqueResult<DateTime?>();
+                return this.Session.CreateSQLQuery("SELECT COMPLETION_TIME FROM (SELECT COMPLETION_TIME FROM V$BACKUP_FILES ORDER BY COMPLETION_TIME DESC NULLS LAST ) WHERE ROWNUM = 1").UniqueResult<DateTime?>();
             }
             catch
             {
