@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FirebirdSql.Data.FirebirdClient;
+using NHibernate;
+using NHibernate.Type;
 using Wspolny.DAL.DAO;
 using Wspolny.DAL.Entities;
 using Xunit;
@@ -475,6 +478,37 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal(new[] { true, false }, new[] { dokf, -5 }.Select(i => dao.DajDokfBufor(firma, i)));
                 Assert.Equal(new[] { kzak, kzak, 0 }, new[] { dao.KzakExists(firma, dokf, kzak, 0, 1), dao.KzakExists(firma, dokf, 0, 56, 0), dao.KzakExists(firma, dokf, kzak, 0, 0) }.Select(k => k?.ID ?? 0));
             }
+        }
+
+        private class Wtracenie : EmptyInterceptor
+        {
+            public Action Akcja;
+            public override bool OnFlushDirty(object entity, object id, object[] currentState, object[] previousState, string[] propertyNames, IType[] types)
+            {
+                var a = Akcja; Akcja = null; a?.Invoke();
+                return false;
+            }
+        }
+
+        [Fact]
+        public void NumerReklamacjiNieDublujeSiePrzyRownoczesnymPobraniu()
+        {
+            const int firma = 72;
+            fBaza.Wstaw("NUMR", "IDFIRM, IDPERS, NRKOL, TIMEZ, NRSTN, IDPORA, DTMSC, DTROK, IDENT, DATAZ, DGAKT", firma, 0, 10, 0, 1, 0, 0, 0, "RK000001", DateTime.Now, DateTime.Now);
+            var wtracenie = new Wtracenie();
+            bool innyWzial = false;
+            string nr;
+            using (var dao = new DAOReklamacje())
+            {
+                dao.Session.Dispose();
+                dao.Session = NHibernateHelper.SessionFactory.WithOptions().Interceptor(wtracenie).OpenSession();
+                // Another user takes a number between this call's read of the counter and its save.
+                wtracenie.Akcja = () => { try { innyWzial = fBaza.Wykonaj("UPDATE NUMR SET NRKOL = NRKOL + 1 WHERE IDFIRM = @p0", firma) == 1; } catch (FbException) { } };
+                nr = dao.DajNastepnyNrReklamacji(firma);
+            }
+            int oczekiwany = innyWzial ? 12 : 11;
+            Assert.Equal(oczekiwany + "/" + DateTime.Now.Year, nr);
+            Assert.Equal(oczekiwany, fBaza.Liczba("SELECT NRKOL FROM NUMR WHERE IDFIRM = @p0", firma));
         }
 
         [Fact]

@@ -113,47 +113,70 @@ namespace Wspolny.DAL.DAO
         public string DajNastepnyNrReklamacji(int idFirm)
         {
             var current = DateTime.Now;
+            ITransaction tx = Session.BeginTransaction();
 
-            // The read and the save below are separate steps, so two callers at once can get the
-            // same number.
-            ENumr numr = Session.Query<ENumr>().Where(x => x.Idfirm == idFirm && x.Ident == "RK000001").FirstOrDefault();
-
-            // With no counter row yet, numbering starts at 1 and the row is created.
-            int nrkol = 1;
-
-            if (numr != null && numr.ID > 0)
+            try
             {
-                nrkol = numr.Nrkol + 1;
-                numr.Idpers = 0;
-                numr.Dataz = current.Date;
-                numr.Timez = Helper.TimeToInt_AOW(current);
-                numr.Nrstn = 1;
-                numr.Nrkol = nrkol;
-
-                DodajAktualizujNumr(numr);
-            }
-            else
-            {
-                ENumr newNumr = new ENumr
+                // The counter row is locked when read and saved in the same transaction, so a concurrent
+                // caller waits or fails with a lock conflict and never gets the same number. On Firebird
+                // only WITH LOCK locks the row (NHibernate's Upgrade lock sends FOR UPDATE).
+                ENumr numr = Session.CreateSQLQuery("select {n.*} from NUMR n where n.IDFIRM = :idfirm and n.IDENT = :ident"
+                        + (NHibernateHelper.TypBazy == TypBazyDanychAgenta.Firebird ? " with lock" : " for update"))
+                    .AddEntity("n", typeof(ENumr))
+                    .SetInt32("idfirm", idFirm)
+                    .SetString("ident", "RK000001")
+                    .List<ENumr>()
+                    .FirstOrDefault();
+                // A row this session already holds is not read again by the query; the locked value is taken.
+                if (numr != null)
                 {
-                    Idfirm = idFirm,
-                    Idpers = 0,
-                    Ident = "RK000001",
-                    Nrkol = nrkol,
-                    Dataz = current.Date,
-                    Timez = Helper.TimeToInt_AOW(current),
-                    Nrstn = 1,
-                    Idpora = 0, Dtmsc = 0, Dtrok = 0
-                };
+                    Session.Refresh(numr);
+                }
 
-                DodajAktualizujNumr(newNumr);
+                // With no counter row yet, numbering starts at 1 and the row is created.
+                int nrkol = 1;
+
+                if (numr != null && numr.ID > 0)
+                {
+                    nrkol = numr.Nrkol + 1;
+                    numr.Idpers = 0;
+                    numr.Dataz = current.Date;
+                    numr.Timez = Helper.TimeToInt_AOW(current);
+                    numr.Nrstn = 1;
+                    numr.Nrkol = nrkol;
+
+                    DodajAktualizujNumr(numr, true);
+                }
+                else
+                {
+                    ENumr newNumr = new ENumr
+                    {
+                        Idfirm = idFirm,
+                        Idpers = 0,
+                        Ident = "RK000001",
+                        Nrkol = nrkol,
+                        Dataz = current.Date,
+                        Timez = Helper.TimeToInt_AOW(current),
+                        Nrstn = 1,
+                        Idpora = 0, Dtmsc = 0, Dtrok = 0
+                    };
+
+                    DodajAktualizujNumr(newNumr, true);
+                }
+
+                tx.Commit();
+
+                // The year is only added to the text; the counter itself never restarts when the year
+                // changes.
+                string nrReklamacji = nrkol + "/" + current.Year;
+
+                return nrReklamacji;
             }
-
-            // The year is only added to the text; the counter itself never restarts when the year
-            // changes.
-            string nrReklamacji = nrkol + "/" + current.Year;
-
-            return nrReklamacji;
+            catch (Exception ex)
+            {
+                tx.Rollback();
+                throw new DAOException("Błąd zapisu do tabeli NUMR. Treść błędu: " + ex.Message);
+            }
         }
 
         /// <summary>
