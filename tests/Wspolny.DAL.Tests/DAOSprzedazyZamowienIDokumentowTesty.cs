@@ -123,6 +123,26 @@ namespace Wspolny.DAL.Tests
         }
 
         [Fact]
+        public void LiniaNaWielokrotnosci1000NalezyDoSwojegoStanowiska()
+        {
+            var d = new DateTime(2024, 9, 20);
+            int dok = fBaza.Wstaw("DOKF", "IDFIRM, IDDEDF, IDDOST, IDZEWN, TYPKH, TPGEN, BUFOR, WSKUS, DATAU, DATAS, DATAW, ZPPOZ, TPVAT, TPKOR, ZPCAL", cFirma, 0, 0, 0, 1, 0, 0, 0, d, d, d, 0.0, 1, 0, 0.0);
+            int towr = fBaza.Wstaw("TOWR", "IDFIRM, NRTOW, NAZWA, BLOZ07", cFirma, 120020, "Apap 20", "1220");
+            int kzak = fBaza.Wstaw("KZAK", "IDFIRM, IDTOWR, IDDOKF, DATZK, BUFOR, WSKUS, EMPTY, VATSP, CSABR", cFirma, towr, dok, d, 0, 0, 0, 8.0, 10.0);
+            Func<int, int> sp = nrkln => fBaza.Wstaw("SPRZ", "IDFIRM, IDTOWR, IDDOKF, IDKZAK, DATSP, CENAD, ILOSP, WSRDS, WSKUS, BUFOR, NRKLN, ZPLCL, ID_SPK, ID_SPR, ID_PORZ, NRREC",
+                cFirma, towr, dok, kzak, d, 10.0, 1.0, 0, 0, 0, nrkln, 10.0, 0, 0, 1, 1);
+            int s1500 = sp(1500), s2000 = sp(2000);
+            using (var dao = new DAOSprzedaz())
+            {
+                // (2000 + 999) / 1000 = 2: line 2000 is till 2's, so till 2's filters must return it
+                Assert.Equal(new[] { 2 }, dao.GetStanowiskaZeSprzedaza(cFirma, d).Select(x => x.NRSTAN));
+                Assert.Equal(new[] { 1500m, 2000m }, dao.PobierzDziennaSprzedaz(cFirma, 2, d).Select(x => x.NRKLN));
+                Assert.Equal(new[] { 1500m, 2000m }, dao.PobierzDziennaSprzedazZaOkres(cFirma, 2, d, d).Select(x => x.NRKLN));
+                Assert.Equal(new[] { s1500, s2000 }, dao.GenerujXmlSprzedazHistoryczna(cFirma, d, stanowiskoId: 2).Select(x => x.ID).OrderBy(i => i));
+            }
+        }
+
+        [Fact]
         public void RaportyZbudowaneNaSprzedazyIZakupach()
         {
             var d = new DateTime(2024, 9, 4);

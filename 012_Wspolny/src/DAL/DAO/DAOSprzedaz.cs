@@ -48,9 +48,9 @@ namespace Wspolny.DAL.DAO
         public IList<StanowiskaZeSprzedazaDTO> GetStanowiskaZeSprzedaza(int idfirm, DateTime dt)
         {
             // Maps a till line number to a till number by rounding up to the next thousand. For
-            // example, nrkln 1 to 1000 give till 1 and nrkln 1001 gives till 2. The CAST keeps the
-            // result an integer on databases whose division yields a decimal.
-            string SQL = @" select distinct CAST((s.nrkln + 999) / 1000 AS INT) as NRSTAN
+            // example, nrkln 1 to 1000 give till 1 and nrkln 1001 gives till 2. FLOOR and CAST keep
+            // the result an integer on databases whose division yields a decimal.
+            string SQL = @" select distinct CAST(FLOOR((s.nrkln + 999) / 1000) AS INT) as NRSTAN
                             from sprz s inner join dokf d on s.idfirm=d.idfirm and s.iddokf=d.id
                             where s.id <> 0 and s.wskus=0 and s.bufor=0
                             and s.idfirm=:IDFIRM
@@ -81,9 +81,9 @@ namespace Wspolny.DAL.DAO
 
         public IList<StanowiskaZeSprzedazaDTO> GetStanowiskaZeSprzedazaZaOkres(int idfirm, DateTime dataOd, DateTime dataDo)
         {
-            // The division here has no CAST, unlike the single-day query, so the type of NRSTAN
-            // depends on how the database divides integers before it is read as Int16.
-            string SQL = @" select distinct (s.nrkln + 999) / 1000 as NRSTAN
+            // As in the single-day query, FLOOR and CAST keep NRSTAN an integer whatever way the
+            // database divides integers before it is read as Int16.
+            string SQL = @" select distinct CAST(FLOOR((s.nrkln + 999) / 1000) AS INT) as NRSTAN
                             from sprz s inner join dokf d on s.idfirm=d.idfirm and s.iddokf=d.id
                             where s.id <> 0 and s.wskus=0 and s.bufor=0
                             and s.idfirm=:IDFIRM
@@ -121,12 +121,12 @@ namespace Wspolny.DAL.DAO
             // A till number of zero or less skips the till filter and returns every till's lines.
             if (nrStan > 0)
             {
-                // The bounds are exclusive and select the till's thousand-block of line numbers.
-                // For nrStan=3 that is 2000 < nrkln < 3000, so 2001 to 2999. Unlike the till
-                // mapping above, which puts 3000 in till 3, this filter leaves out the multiple of
-                // 1000 itself. The bounds are built from int values, so formatting them into the
+                // The lower bound is exclusive and the upper inclusive, selecting the till's
+                // thousand-block of line numbers. For nrStan=3 that is 2000 < nrkln <= 3000, so
+                // 2001 to 3000, matching the till mapping above, which puts 3000 in till 3. The
+                // bounds are built from int values, so formatting them into the
                 // text cannot inject anything.
-                SQL += String.Format(" and s.nrkln>{0} and s.nrkln<{1} ", nrStan * 1000 - 1000, nrStan * 1000);
+                SQL += String.Format(" and s.nrkln>{0} and s.nrkln<={1} ", nrStan * 1000 - 1000, nrStan * 1000);
             }
 
             SQL += " order by s.nrkln ";
@@ -167,7 +167,7 @@ namespace Wspolny.DAL.DAO
             {
                 // The column here is not qualified with the alias. This works only as long as
                 // nrkln stays unique to sprz among the joined tables.
-                SQL += String.Format(" and nrkln>{0} and nrkln<{1} ", nrStan * 1000 - 1000, nrStan * 1000);
+                SQL += String.Format(" and nrkln>{0} and nrkln<={1} ", nrStan * 1000 - 1000, nrStan * 1000);
             }
             SQL += " order by nrkln ";
 
@@ -278,7 +278,7 @@ where s.idfirm = :IDFIRM
                 // must also fall inside the till's block.
                 if (stanowiskoId > 0)
                 {
-                    sql += " and s.nrkln > :NRKLN1 and s.nrkln < :NRKLN2 ";
+                    sql += " and s.nrkln > :NRKLN1 and s.nrkln <= :NRKLN2 ";
                 }
             }
 
@@ -306,7 +306,7 @@ where s.idfirm = :IDFIRM
 
                 if (sprzedazId == 0 && stanowiskoId > 0)
                 {
-                    // Exclusive bounds. Till 2 gives 1000 < nrkln < 2000.
+                    // Exclusive lower and inclusive upper bound. Till 2 gives 1000 < nrkln <= 2000.
                     query.SetInt32("NRKLN1", (stanowiskoId - 1) * 1000);
                     query.SetInt32("NRKLN2", stanowiskoId * 1000);
                 }
@@ -493,7 +493,7 @@ where s.idfirm = :IDFIRM
                     join leki l on t.idfirm=l.idfirm and l.idtowr=t.id
                     left join kzak k on k.idfirm=t.idfirm and k.idtowr=t.id
                     and k.wskus=0 and k.bufor=0 and k.id <> 0 and k.empty=0
-                    inner join dost d on k.idfirm=d.idfirm and k.iddost=d.id
+                    left join dost d on k.idfirm=d.idfirm and k.iddost=d.id
               where 
                     t.idfirm=:IDFIRM
                     and t.id <> 0
