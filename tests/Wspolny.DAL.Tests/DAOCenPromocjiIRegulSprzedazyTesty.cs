@@ -301,6 +301,23 @@ namespace Wspolny.DAL.Tests
             Assert.Equal("1 0", fBaza.Odczytaj("SELECT LIST(DISTINCT WSKUS || ' ' || AUTOW) FROM STRATMARZNAGLOWEK WHERE IDZEWN = 11201"));
         }
 
+        [Fact]
+        public void TabelePonownyZapisTejSamejWersjiZostajeAktywny()
+        {
+            var t = new ETabelaMarzowa { IDFIRM = F, IDSYS = 65, IDZEWN = 11204, TYPTB = 1, NAZWA = "a", DTUTW = D, DGAKT = D };
+            var z = new ETabelaZaokraglen { IDFIRM = F, IDSYS = 65, IDZEWN = 11205, DTUTW = D, DGAKT = D };
+            using (var dao = new DAOStrategiaMarzowa())
+            {
+                dao.AddOrUpdateTabelaMarzowa(t);
+                dao.AddOrUpdateTabelaZaokraglen(z);
+                t.NAZWA = "b";
+                dao.AddOrUpdateTabelaMarzowa(t);
+                dao.AddOrUpdateTabelaZaokraglen(z);
+            }
+            Assert.Equal("b 0", fBaza.Odczytaj("SELECT NAZWA || ' ' || WSKUS FROM TABELAMARZOWA WHERE IDZEWN = 11204"));
+            Assert.Equal(0, fBaza.Liczba("SELECT WSKUS FROM TABELAZAOKRAGLEN WHERE IDZEWN = 11205"));
+        }
+
         #endregion
 
         #region DAOSprzedazWiazana

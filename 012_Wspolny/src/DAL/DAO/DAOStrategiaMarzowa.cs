@@ -124,7 +124,7 @@ namespace Wspolny.DAL.DAO
                 {
                     //Oznaczanie, że jest nowa wersja tabeli
                     foreach (var wsk in Session.Query<ETabelaMarzowa>()
-                                                    .Where(w => w.IDFIRM == tabelaMarz.IDFIRM && w.IDSYS == tabelaMarz.IDSYS && w.IDZEWN == tabelaMarz.IDZEWN && w.TYPTB == tabelaMarz.TYPTB && w.WSKUS == ENaglowekSys.NIE_USUNIETY).ToList())
+                                                    .Where(w => w.IDFIRM == tabelaMarz.IDFIRM && w.IDSYS == tabelaMarz.IDSYS && w.IDZEWN == tabelaMarz.IDZEWN && w.TYPTB == tabelaMarz.TYPTB && w.WSKUS == ENaglowekSys.NIE_USUNIETY && w.ID != tabelaMarz.ID).ToList())
                     {
                         wsk.WSKUS = ENaglowekSys.USUNIETY;
                         wsk.DGAKT = DateTime.Now;
@@ -149,7 +149,7 @@ namespace Wspolny.DAL.DAO
                 {
                     //Oznaczanie, że jest nowa wersja tabeli
                     foreach (var wsk in Session.Query<ETabelaZaokraglen>()
-                                                    .Where(w => w.IDFIRM == tabelaZaokr.IDFIRM && w.IDSYS == tabelaZaokr.IDSYS && w.IDZEWN == tabelaZaokr.IDZEWN && w.WSKUS == ENaglowekSys.NIE_USUNIETY).ToList())
+                                                    .Where(w => w.IDFIRM == tabelaZaokr.IDFIRM && w.IDSYS == tabelaZaokr.IDSYS && w.IDZEWN == tabelaZaokr.IDZEWN && w.WSKUS == ENaglowekSys.NIE_USUNIETY && w.ID != tabelaZaokr.ID).ToList())
                     {
                         wsk.WSKUS = ENaglowekSys.USUNIETY;
                         wsk.DGAKT = DateTime.Now;
