@@ -309,9 +309,9 @@ namespace Wspolny.DAL.DAO
         /// <returns>Jesli brak towaru zwraca null</returns>
         public ETowarLokalny DajTowar_BLOZ07(int aBLOZ07)
         {
-            // The number is turned into text without leading zeros, and the comparison is exact.
-            // For example, 1234 is searched for as "1234".
-            var bloz07_string = aBLOZ07.ToString();
+            // The number is turned into seven-digit text with leading zeros, and the comparison is exact.
+            // For example, 1234 is searched for as "0001234".
+            var bloz07_string = aBLOZ07.ToString("D7");
             return Session.Query<ETowarLokalny>().Where(t => t.BLOZ07 == bloz07_string).FirstOrDefault();
         }
 
@@ -933,9 +933,9 @@ namespace Wspolny.DAL.DAO
                 // their idtowr to 0.
                 if (bloz07 == "" || bloz07 == "0000000")
                 {
-                    // The link is cleared only where the BLOZ column of the document row is not
-                    // the literal given in the SQL text.
-                    query = Session.CreateSQLQuery(string.Format("update {0} set idtowr = 0 where idfirm = :idfirm and idtowr = :idtowr and {1} <> '''' ", kodBloz.Key, kodBloz.Value))
+                    // The link is cleared only where the document row has a BLOZ. An empty BLOZ is ''
+                    // on Firebird (equal to ' ' there) and NULL on Oracle; neither matches.
+                    query = Session.CreateSQLQuery(string.Format("update {0} set idtowr = 0 where idfirm = :idfirm and idtowr = :idtowr and {1} <> ' ' ", kodBloz.Key, kodBloz.Value))
                     .SetInt32("idfirm", _idPunktuDetalicznego)
                     .SetInt32("idtowr", aIdTowarLokalny);
                 }
