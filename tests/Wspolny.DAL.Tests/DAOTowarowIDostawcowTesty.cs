@@ -358,5 +358,19 @@ namespace Wspolny.DAL.Tests
             }
             Assert.Equal(0, fBaza.Liczba("SELECT COUNT(*) FROM UKNF WHERE ID = @p0", id) + fBaza.Liczba("SELECT COUNT(*) FROM UKNP WHERE IDUKNF = @p0", id));
         }
+
+        [Fact]
+        public void ZakonczenieUpustuWycofaneRazemZTransakcjaWywolujacego()
+        {
+            int id;
+            using (var dao = new DAOUpusty())
+            {
+                id = dao.DodajUknf(new EUknf { IDFIRM = cFirma, IDZEWN = 1014, IDSYS = 65, STATS = 1, NAZWA = "Upust zakonczony", DATOD = DateTime.Today, DATUT = DateTime.Now, DGAKT = DateTime.Now });
+                dao.OtworzTransakcje();
+                Assert.Equal(id, dao.ZakonczUpust(cFirma, 65, 1014, true));
+                dao.WycofajTransakcje();
+            }
+            Assert.Equal(1, fBaza.Liczba("SELECT STATS FROM UKNF WHERE ID = @p0", id));
+        }
     }
 }

@@ -57,9 +57,9 @@ namespace Wspolny.DAL.DAO
             {
                 uknf.STATS = 2;
                 uknf.DGAKT = DateTime.Now;
-                // aZewnTransakcja is not forwarded, so UpdateUknf always opens and commits its own
-                // transaction here.
-                return UpdateUknf(uknf);
+                // aZewnTransakcja is forwarded, so UpdateUknf joins the caller's transaction when
+                // one is supplied.
+                return UpdateUknf(uknf, aZewnTransakcja);
             }
 
             return 0;
