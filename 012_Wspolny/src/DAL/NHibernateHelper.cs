@@ -22,6 +22,8 @@ namespace Wspolny.DAL
         private static Configuration fConfiguration;
         private static bool fKonfiguracjaInline = false;
         private static DziennikZdarzen fDziennik;
+        private static IPreInsertEventListener fPreInsertListener;
+        private static IPreUpdateEventListener fPreUpdateListener;
 
         public static TypBazyDanychAgenta TypBazy { get; set; }
         public static string ConnectionString { get; set; }
@@ -107,26 +109,32 @@ namespace Wspolny.DAL
                 // Runs after Configure, so this connection string overrides whatever the file or
                 // inline XML set.
                 fConfiguration.SetProperty("connection.connection_string", ConnectionString);
+            if (fPreInsertListener != null)
+                fConfiguration.EventListeners.PreInsertEventListeners = new IPreInsertEventListener[] {fPreInsertListener};
+            if (fPreUpdateListener != null)
+                fConfiguration.EventListeners.PreUpdateEventListeners = new IPreUpdateEventListener[] {fPreUpdateListener};
             fSessionFactory = fConfiguration.BuildSessionFactory();
         }
 
         /// <summary>
-        /// Replaces any previously registered pre-insert listeners with just this one, and changes
-        /// only the stored configuration, so a factory built earlier does not see it. Reading
+        /// Replaces any previously registered pre-insert listeners with just this one; the listener
+        /// is kept for later rebuilds; the built factory shares this configuration's listeners. Reading
         /// SessionFactory here builds the factory first if it does not exist yet.
         /// </summary>
         public static void SetPreInsertEventInterceptor(IPreInsertEventListener listener)
         {
+            fPreInsertListener = listener;
             if (!SessionFactory.IsClosed)
                 fConfiguration.EventListeners.PreInsertEventListeners = new IPreInsertEventListener[] {listener};
         }
 
         /// <summary>
         /// Replaces any previously registered pre-update listeners with just this one; as with
-        /// pre-insert, a factory built earlier does not see the change.
+        /// pre-insert, the listener is kept for later rebuilds.
         /// </summary>
         public static void SetPreUpdateEventInterceptor(IPreUpdateEventListener listener)
         {
+            fPreUpdateListener = listener;
             if (!SessionFactory.IsClosed)
                 fConfiguration.EventListeners.PreUpdateEventListeners = new IPreUpdateEventListener[] {listener};
         }
