@@ -189,7 +189,7 @@ namespace Wspolny.Logika.DziennikiZdarzen
             // On the first event of a new day the file is closed and reopened under the new date.
             // This is skipped while no file name has been set.
             DateTime lDateTime = DateTime.Now.Date;
-            if ((lDateTime != DateTime) && (!String.IsNullOrEmpty(NazwaPliku)))
+            if ((lDateTime != DateTime) && (!String.IsNullOrEmpty(NazwaPliku)) && CzyAktywna())
             {
                 this.DateTime = lDateTime;
                 Wylacz();
@@ -272,7 +272,7 @@ namespace Wspolny.Logika.DziennikiZdarzen
         public override void Dodaj(ZdarzenieDziennika aZdarzenie)
         {
             DateTime lDateTime = DateTime.Now.Date;
-            if ((lDateTime != DateTime) && (!String.IsNullOrEmpty(NazwaPliku)))
+            if ((lDateTime != DateTime) && (!String.IsNullOrEmpty(NazwaPliku)) && CzyAktywna())
             {
                 DateTime = lDateTime;
                 this.Wylacz();
