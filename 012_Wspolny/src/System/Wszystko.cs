@@ -98,7 +98,7 @@ namespace System
         {
             using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(stream, System.Text.Encoding.UTF8))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(stream, new System.Text.UTF8Encoding(false)))
                 {
                     xdocument.Save(sw);
 
