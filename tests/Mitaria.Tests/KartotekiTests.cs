@@ -27,7 +27,7 @@ public class KartotekiTests
         var parser = new OsozEdiTowarParser(ms);
         var info = parser.DajOsozEdiInfo();
         Assert.Equal(new[] { "TOWARY", "G-1", "KS-OPH" }, new[] { info.TypDokumentu, info.Guid, info.System.Symbol });
-        Assert.Equal(DateTime.MinValue, info.DataUtworzenia);
+        Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), info.DataUtworzenia);
         Assert.Equal(7, parser.GetParametryImportu().IdOperatora);
         var t = parser.ToList();
         Assert.Equal(2, t.Count);

@@ -53,13 +53,11 @@ namespace Osoz.Edi.Kartoteki.Towary
                 OsozEdiInfo info = new OsozEdiInfo();
                 info.Wersja = reader.ReadElementContentAsString("wersja", XMLNS);
                 info.Copyright = reader.ReadElementContentAsString("copyright", XMLNS);
-                // The creation date is consumed so the reader advances, but its value is
-                // discarded. The property is set to DateTime.MinValue, and a failed read is
+                // The creation date is read and parsed into the property; a failed read is
                 // swallowed.
                 try
                 {
-                    reader.ReadElementContentAsString("data-utworzenia", XMLNS);
-                    info.DataUtworzenia = DateTime.MinValue;
+                    info.DataUtworzenia = DateTime.Parse(reader.ReadElementContentAsString("data-utworzenia", XMLNS), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch { }
                 info.Komentarz = reader.ReadElementContentAsString("komentarz", XMLNS);
