@@ -43,6 +43,7 @@ namespace PanelAdmin.Logika.Diagnostyka
         {
             if (fWatek == null)
             {
+                this.fUruchom = true;
                 fWatek = new Thread(Nasluch);
                 fWatek.Start();
             }
