@@ -46,6 +46,8 @@ public class EwdTests : IClassFixture<SerwerFixture>
         var s = (EWDSession)Login<EWDCommunication>();
         Assert.Equal(SessionState.Opened, s.State);
         Assert.Equal("K1", s.ServerId);
+        // Form-encoded credentials: '&', '+' and '%' reach the server unchanged.
+        Assert.Equal("K2", ((EWDSession)new EWDCommunication().Login(f.Url, "a&b", "p+1%&x", null)).ServerId);
         var ex = Assert.Throws<Exception>(() => new EWDCommunication().Login(f.Url, "apteka", "zle", null));
         Assert.Contains("zalogować", ex.Message);
     }

@@ -46,6 +46,7 @@ namespace pl.com.mitaria.net.ewd
           EWDSession Session = new EWDSession(Host);
           //encode password
           Password = System.Web.HttpUtility.UrlEncode(Password);
+          UserName = System.Web.HttpUtility.UrlEncode(UserName);
           //inicjowanie sesji
           initializeNewSessionOnServer(Session, UserName, Password, AdditionalData);
 
