@@ -29,7 +29,7 @@ namespace WorkflowAktualizatora
         protected override void Execute(CodeActivityContext context)
         {
             var obiektDoZapisu = context.GetValue(ObiektDoZapisu);
-            var plik = File.Open(context.GetValue(PlikZapisu), FileMode.OpenOrCreate);
+            var plik = File.Open(context.GetValue(PlikZapisu), FileMode.Create);
             var formatter = new BinaryFormatter();
             formatter.Serialize(plik, obiektDoZapisu);
             plik.Close();
