@@ -66,7 +66,7 @@ namespace WorkflowAktualizatora
 
         UslugaAktualizacji.IMetadaneWersji UtworzKanalMetadanych()
         {
-            EndpointAddress enpointAddress = new EndpointAddress(this.kontekst.GlownySerwer + "/Metadane");
+            EndpointAddress endpointAddress = new EndpointAddress(this.kontekst.GlownySerwer + "/Metadane");
             System.ServiceModel.Channels.Binding binding = null;
             // Any protocol other than "tcp" or "http" leaves binding null and the channel factory
             // fails.
@@ -90,7 +90,7 @@ namespace WorkflowAktualizatora
                 binding = binding2;
             }
 
-            ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, enpointAddress);
+            ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, endpointAddress);
             return channelFactory.CreateChannel();
         }
 

@@ -23,7 +23,7 @@ namespace WorkflowAktualizatora
 
             UslugaAktualizacji.WersjaWewnetrzna wersjaNajnowsza = new UslugaAktualizacji.WersjaWewnetrzna();
             // The service address is the main server with "/Metadane" appended.
-            EndpointAddress enpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
+            EndpointAddress endpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
             System.ServiceModel.Channels.Binding binding = null;
             // Unlike the other metadata calls, these bindings keep the default maximum message
             // size.
@@ -44,7 +44,7 @@ namespace WorkflowAktualizatora
                 binding = binding2;
             }
 
-            ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, enpointAddress);
+            ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, endpointAddress);
             UslugaAktualizacji.IMetadaneWersji kanalMetadanych = channelFactory.CreateChannel();
             wersjaNajnowsza = kanalMetadanych.PobierzOznaczenieNajnowszejWersji(nazwaSystemu);
 

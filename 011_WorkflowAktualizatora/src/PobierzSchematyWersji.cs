@@ -29,21 +29,21 @@ namespace WorkflowAktualizatora
             // one of them.
             if (kontekst.ProtokolKomunikacyjny == "tcp")
             {
-                EndpointAddress enpointAddress;
+                EndpointAddress endpointAddress;
                 System.ServiceModel.Channels.Binding binding;
 
                 binding = new NetTcpBinding
                 {
                     MaxReceivedMessageSize = int.MaxValue       // super-duperkogigantyczny rozmiar
                 };
-                enpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
-                ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, enpointAddress);
+                endpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
+                ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, endpointAddress);
                 UslugaAktualizacji.IMetadaneWersji kanalMetadanych = channelFactory.CreateChannel();
                 schematyWersjiSystemu = kanalMetadanych.PobierzSchematyWersjiSystemu(nazwaSystemu);
             }
             if (kontekst.ProtokolKomunikacyjny == "http")
             {
-                EndpointAddress enpointAddress;
+                EndpointAddress endpointAddress;
                 System.ServiceModel.Channels.Binding binding;
 
                 BasicHttpBinding binding2 = new BasicHttpBinding();
@@ -55,11 +55,11 @@ namespace WorkflowAktualizatora
                 };
                 // Same largest size as in the tcp branch.
                 binding2.MaxReceivedMessageSize = int.MaxValue;
-                enpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
+                endpointAddress = new EndpointAddress(kontekst.GlownySerwer + "/Metadane");
 
                 binding = binding2;
 
-                ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, enpointAddress);
+                ChannelFactory<UslugaAktualizacji.IMetadaneWersji> channelFactory = new ChannelFactory<UslugaAktualizacji.IMetadaneWersji>(binding, endpointAddress);
                 UslugaAktualizacji.IMetadaneWersji kanalMetadanych = channelFactory.CreateChannel();
                 schematyWersjiSystemu = kanalMetadanych.PobierzSchematyWersjiSystemu(nazwaSystemu);
             }

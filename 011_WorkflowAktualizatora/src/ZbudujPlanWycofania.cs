@@ -43,7 +43,7 @@ namespace WorkflowAktualizatora
             // member accesses then throw.
             var wyjatekWycofania = context.GetValue(DaneBleduInstalacji) as BladInstalacji;
             var planAktualizacjiSystemu = context.GetValue(PlanAktualizacjiSystemu);
-            var planAktualizcajiDoWykonania = context.GetValue(PlanAktualizacjiDoWykonania);
+            var planAktualizacjiDoWykonania = context.GetValue(PlanAktualizacjiDoWykonania);
 
             var fabrykaAkcjiMigracji = new FabrykaAkcjiMigracjiSystemu(schematyWersji);
 

@@ -15,13 +15,13 @@ namespace WorkflowAktualizatora.Dziennik
             // Every argument is read as given and passed on unchecked; null message or description
             // strings go straight to the log.
             int id = context.GetValue(this.ID);
-            AktualizatorWspolne.Dziennik.ETypZdarzenia typZdarzenai = context.GetValue(this.TypZdarzenia);
+            AktualizatorWspolne.Dziennik.ETypZdarzenia typZdarzenia = context.GetValue(this.TypZdarzenia);
             string komunikat = context.GetValue(this.Komunikat);
             string opis = context.GetValue(this.Opis);
 
             // Writes to the single log returned by PobierzDziennik, so all workflow steps share
             // one log.
-            AktualizatorWspolne.Dziennik.ManagerDziennika.PobierzDziennik().Dodaj(typZdarzenai, id, komunikat, opis);
+            AktualizatorWspolne.Dziennik.ManagerDziennika.PobierzDziennik().Dodaj(typZdarzenia, id, komunikat, opis);
         }
     }
 }
