@@ -18,7 +18,7 @@ namespace Aktualizator
         /// <summary>
         /// Nazwa pliku parametrów instalacji
         /// </summary>
-        private const string konfiguracjaUstawienP = "Dane\\DaneInstalacjiKonfiguracja.xml";
+        private const string sciezkaDanychInstalacji = "Dane\\DaneInstalacjiKonfiguracja.xml";
 
         /// <summary>
         /// Konfiguracja programu.
@@ -47,14 +47,14 @@ namespace Aktualizator
             try
             {
                 // An unreadable record of downloaded files is logged below and kept. The file path is relative.
-                var ustaw = new DaneInstalcjiKontekstNowy(ProcesAktualizatora.konfiguracjaUstawienP, "nieistotne");
+                var daneInstalacji = new DaneInstalcjiKontekstNowy(ProcesAktualizatora.sciezkaDanychInstalacji, "nieistotne");
 
                 // The keys must match the workflow's argument names. Invoke runs synchronously, so
                 // the service loop waits until the workflow ends.
                 procesGlowny.Invoke(new Dictionary<string, object>
                     {
                         {"kontekstAktualizatora", this.fKonfiguracja.KontekstAktualizatora},
-                        {"kontekstDanychInstalacji", ustaw }
+                        {"kontekstDanychInstalacji", daneInstalacji }
                     });
             }
             catch (Exception wyjatek)

@@ -44,13 +44,13 @@ namespace WorkflowAktualizatora
         /// </summary>
         protected override void Execute(CodeActivityContext context)
         {
-            var planMoznosciAgenta = context.GetValue(PlanZmianyWersjiSystemu);
+            var planZmianySystemu = context.GetValue(PlanZmianyWersjiSystemu);
             var ctxAkt       = context.GetValue(Kontekst);
             var nazwaSystemu = context.GetValue(NazwaSystemu);
 
             var adresKwAgenta = context.GetValue(AdresKwAgenta);
 
-            PlanInstalacjiAgenta planMocyOblAgenta = null;
+            PlanInstalacjiAgenta planAgenta = null;
             
             // Components are those whose KW address equals this agent's address.
             var komponentyDzialajaceNaAgencie = ctxAkt.Systemy[nazwaSystemu].AdresyKwKomponentow.Where(aKw => aKw.Value == adresKwAgenta).Select(aKw => aKw.Key).ToList();
@@ -59,13 +59,13 @@ namespace WorkflowAktualizatora
             {
                 // FirstOrDefault on key-value pairs returns a default pair with a null Key when
                 // the component is absent from the plan.
-                var komponentPlanu = planMoznosciAgenta.AkcjeInstalacjiKomponentow.FirstOrDefault(p => p.Key == komponent);
+                var komponentPlanu = planZmianySystemu.AkcjeInstalacjiKomponentow.FirstOrDefault(p => p.Key == komponent);
 
                 // The agent plan is created only if the agent has at least one component, so it
                 // stays null for an agent with none.
-                if (planMocyOblAgenta == null)
+                if (planAgenta == null)
                 {
-                    planMocyOblAgenta = new PlanInstalacjiAgenta { PlanInstalacjiKomponentow = new System.Collections.Generic.Dictionary<string, PlanInstalacjiKomponentu>() };
+                    planAgenta = new PlanInstalacjiAgenta { PlanInstalacjiKomponentow = new System.Collections.Generic.Dictionary<string, PlanInstalacjiKomponentu>() };
                 }
 
                 // Components without actions in the system plan are left out of the agent plan.
@@ -73,11 +73,11 @@ namespace WorkflowAktualizatora
                 {
                     // Add requires unique keys, so a component name listed twice for this agent
                     // would fail here.
-                    planMocyOblAgenta.PlanInstalacjiKomponentow.Add(komponentPlanu.Key, komponentPlanu.Value);
+                    planAgenta.PlanInstalacjiKomponentow.Add(komponentPlanu.Key, komponentPlanu.Value);
                 }
             }
 
-            context.SetValue(PlanZmianyWersjiDlaAgenta, planMocyOblAgenta);
+            context.SetValue(PlanZmianyWersjiDlaAgenta, planAgenta);
         }
     }
 }

@@ -50,11 +50,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
             {
                 // In ascending order, the default current version is the zero entry and the
                 // default target is the newest version.
-                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyUzyteZnamke = from w in schematyWersji orderby w.Wersja select w;
-                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
-                                                                            schematyUzyteZnamke.First();
-                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
-                                                                            schematyUzyteZnamke.Last();
+                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyPosortowane = from w in schematyWersji orderby w.Wersja select w;
+                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
+                                                                            schematyPosortowane.First();
+                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
+                                                                            schematyPosortowane.Last();
 
                 // The target version's preliminary and final actions are collected, so a fresh
                 // install gets them too. Except yields distinct items, so a version listing the
@@ -69,12 +69,12 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
             {
                 // In descending order for uninstalling, the default current version is the newest
                 // and the default target is the zero entry.
-                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyUzyteZnamke = from w in schematyWersji orderby w.Wersja descending select w;
-                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
-                                                                            schematyUzyteZnamke.First();
+                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyPosortowane = from w in schematyWersji orderby w.Wersja descending select w;
+                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
+                                                                            schematyPosortowane.First();
 
-                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
-                                                                            schematyUzyteZnamke.Last();
+                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
+                                                                            schematyPosortowane.Last();
 
                 List<AkcjaDodatkowa> akcjeWstepneDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeWstepne.Except(akcjeDodPlan.Akcje["AkcjeWstepne"]).ToList();
                 List<AkcjaDodatkowa> akcjeKoncoweDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeKoncowe.Except(akcjeDodPlan.Akcje["AkcjeKoncowe"]).ToList();
@@ -108,11 +108,11 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
 
             if (kierunek == EKierunekMigracji.Instalacja)
             {
-                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyUzyteZnamke = from w in schematyWersji orderby w.Wersja select w;
-                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
-                                                                            schematyUzyteZnamke.First();
-                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
-                                                                            schematyUzyteZnamke.Last();
+                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyPosortowane = from w in schematyWersji orderby w.Wersja select w;
+                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
+                                                                            schematyPosortowane.First();
+                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
+                                                                            schematyPosortowane.Last();
                 // When the current and target versions are equal, callers get null rather than an
                 // empty list.
                 if (schematBiezacy.Wersja.CompareTo(schematDocelowy.Wersja) == 0)
@@ -135,7 +135,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 // The lower bound is excluded and the upper bound included. For versions 0, 1, 2,
                 // 3 with current 1 and target 3, this appends the install actions of 2 and then 3,
                 // in ascending order.
-                schematyUzyteZnamke.
+                schematyPosortowane.
                         SkipWhile(s => s.Wersja.CompareTo(schematMlodszy.Wersja) <= 0).
                         TakeWhile(s => s.Wersja.CompareTo(schematStarszy.Wersja) <= 0).ToList().
                             ForEach(s => akcjeInstalacji.AddRange(s.AkcjeInstalacji.AkcjeWlasciwe));
@@ -144,12 +144,12 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
             {
                 // For uninstalling, versions are walked from newest to oldest, and each version's
                 // uninstall actions are used.
-                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyUzyteZnamke = from w in schematyWersji orderby w.Wersja descending select w;
-                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
-                                                                            schematyUzyteZnamke.First();
+                IOrderedEnumerable<InfoInstalacjiWersjiKomponentu> schematyPosortowane = from w in schematyWersji orderby w.Wersja descending select w;
+                InfoInstalacjiWersjiKomponentu schematBiezacy = wersjaBiezacaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) :
+                                                                            schematyPosortowane.First();
 
-                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyUzyteZnamke.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
-                                                                            schematyUzyteZnamke.Last();
+                InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
+                                                                            schematyPosortowane.Last();
 
                 // Sorting descending makes the first item the higher version and the last item the
                 // lower version.
@@ -165,7 +165,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 // Mirrors the install walk: the current (upper) bound is included and the target
                 // excluded. For versions 0, 1, 2, 3 with current 3 and target 1, this appends the
                 // uninstall actions of 3 and 2, in that order.
-                schematyUzyteZnamke.
+                schematyPosortowane.
                         SkipWhile(s => s.Wersja.CompareTo(schematStarszy.Wersja) > 0).
                         TakeWhile(s => s.Wersja.CompareTo(schematMlodszy.Wersja) > 0).ToList().
                             ForEach(s => akcjeInstalacji.AddRange(s.AkcjeDezinstalacji.AkcjeWlasciwe));

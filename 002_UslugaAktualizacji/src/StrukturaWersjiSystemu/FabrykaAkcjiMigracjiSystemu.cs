@@ -35,31 +35,31 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
 
             // Ordering follows the direction, so First is always the starting end and Last the
             // finishing end, whether installing or rolling back.
-            var wersjaBiezaca2 = (kierunek == EKierunekMigracji.Instalacja) ? wersje.OrderBy(w => w.Wersja) : wersje.OrderByDescending(w => w.Wersja);
-            var wersjaR = (wersjaBiezacaWew != null) ? wersjaBiezaca2.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) : wersjaBiezaca2.First();
+            var wersjeWKolejnosci = (kierunek == EKierunekMigracji.Instalacja) ? wersje.OrderBy(w => w.Wersja) : wersje.OrderByDescending(w => w.Wersja);
+            var wersjaPoczatkowa = (wersjaBiezacaWew != null) ? wersjeWKolejnosci.FirstOrDefault(s => s.Wersja == wersjaBiezacaWew) : wersjeWKolejnosci.First();
             // A current version that is not among the schemas falls back to the first version in
             // the chosen order.
-            if (wersjaR == null)
-                wersjaR = wersjaBiezaca2.First();
-            var wersjaAkcji = (wersjaDocelowaWew != null) ? wersjaBiezaca2.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) : wersjaBiezaca2.Last();
+            if (wersjaPoczatkowa == null)
+                wersjaPoczatkowa = wersjeWKolejnosci.First();
+            var wersjaKoncowa = (wersjaDocelowaWew != null) ? wersjeWKolejnosci.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) : wersjeWKolejnosci.Last();
 
 
             // Equal start and end versions need no migration, so the caller gets null instead of
             // an empty plan.
-            if (wersjaR.Wersja == wersjaAkcji.Wersja)
+            if (wersjaPoczatkowa.Wersja == wersjaKoncowa.Wersja)
                 return null;
 
             // This is a left join by lowercased name. A component present only in the start
             // version gets a null target, which means it is removed.
-            var komponentyBiezace = from b in wersjaR.Komponenty
-                    join d in wersjaAkcji.Komponenty on b.Nazwa.ToLower() equals d.Nazwa.ToLower() into g
+            var komponentyBiezace = from b in wersjaPoczatkowa.Komponenty
+                    join d in wersjaKoncowa.Komponenty on b.Nazwa.ToLower() equals d.Nazwa.ToLower() into g
                     from a in g.DefaultIfEmpty()
                     select new { Komponent = b.Nazwa.ToLower(), Biezaca = b.Wersja.ToString(), Docelowa = (a != null) ? a.Wersja.ToString() : null };
 
             // This is the reverse join. A component present only in the target gets a null current
             // version, which means a fresh install.
-            var r = from d in wersjaAkcji.Komponenty
-                    join b in wersjaR.Komponenty on d.Nazwa.ToLower() equals b.Nazwa.ToLower() into g
+            var komponentyDocelowe = from d in wersjaKoncowa.Komponenty
+                    join b in wersjaPoczatkowa.Komponenty on d.Nazwa.ToLower() equals b.Nazwa.ToLower() into g
                     from a in g.DefaultIfEmpty()
                     select new { Komponent = d.Nazwa.ToLower(), Biezaca = (a != null) ? a.Wersja.ToString() : null , Docelowa = d.Wersja.ToString() };
 
@@ -67,7 +67,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
 
             // Union compares the anonymous pairs by value, so components present on both sides are
             // processed once.
-            komponentyBiezace.Union(r).ToList().ForEach(p =>
+            komponentyBiezace.Union(komponentyDocelowe).ToList().ForEach(p =>
             {
                 if (!planMigracji.AkcjeInstalacjiKomponentow.Keys.Contains(p.Komponent))
                     planMigracji.AkcjeInstalacjiKomponentow[p.Komponent] = new PlanInstalacjiKomponentu();

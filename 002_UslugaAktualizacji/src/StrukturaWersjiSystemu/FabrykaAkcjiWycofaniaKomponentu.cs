@@ -41,7 +41,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
         /// </summary>
         public PlanInstalacjiKomponentu UtworzPlanWycofaniaKomponentu(String nowaWersja, String poprzedniaWersja, String grupaAkcji = null, AkcjaInstalacjiKomponentu ostatniaUdanaAkcja = null)
         {
-            PlanInstalacjiKomponentu nowylan = new PlanInstalacjiKomponentu();
+            PlanInstalacjiKomponentu nowyPlan = new PlanInstalacjiKomponentu();
 
             FabrykaAkcjiMigracjiKomponentu fabrykaAkcjiMigracji = new FabrykaAkcjiMigracjiKomponentu(fSchematyWersji, fNazwaKomponentu);
             List<AkcjaInstalacjiKomponentu> listaAkcjiMigracji = fabrykaAkcjiMigracji.PobierzAkcjeMigracjiKomponentu(nowaWersja, poprzedniaWersja, EKierunekMigracji.Instalacja);
@@ -52,15 +52,15 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                                    join ppw in fPlanDoWykonania.AkcjeWlasciwe on p.Korelacja equals ppw.Korelacja into pd
                                    from pdw in pd.DefaultIfEmpty()
                                    where (pdw == null)
-                                   select new { AkcjaDeinstalcji = p, AkcjaInstalacji = pdw };
+                                   select new { AkcjaDeinstalacji = p, AkcjaInstalacji = pdw };
 
             // Takes those unrun actions, and Except then leaves only the actions that were run.
-            var listaProt2 = listaAkcjiMigracji.Join(akcjeNieWykonane, ppw => ppw, ansk => ansk.AkcjaDeinstalcji, (ppw, ansk) => ppw);
-            List<AkcjaInstalacjiKomponentu> ppp = listaAkcjiMigracji.Except(listaProt2).ToList();
+            var akcjeMigracjiNiewykonane = listaAkcjiMigracji.Join(akcjeNieWykonane, ppw => ppw, ansk => ansk.AkcjaDeinstalacji, (ppw, ansk) => ppw);
+            List<AkcjaInstalacjiKomponentu> akcjeMigracjiWykonane = listaAkcjiMigracji.Except(akcjeMigracjiNiewykonane).ToList();
 
-            nowylan.AkcjeWlasciwe = ppp;
+            nowyPlan.AkcjeWlasciwe = akcjeMigracjiWykonane;
 
-            return nowylan;
+            return nowyPlan;
         }
     }
 

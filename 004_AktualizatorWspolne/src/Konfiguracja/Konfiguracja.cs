@@ -68,12 +68,12 @@ namespace AktualizatorWspolne.Konfiguracja
         public static void Wczytaj()
         {
             var sciezka = UstawSciezke();
-            var xsSubmit = new XmlSerializer(typeof(Konfiguracja));
+            var serializator = new XmlSerializer(typeof(Konfiguracja));
             using (var sr = new StreamReader(sciezka))
             {
                 // This replaces the shared instance, so references to an earlier instance no
                 // longer see changes.
-                fKonfiguracja = (Konfiguracja)xsSubmit.Deserialize(sr);
+                fKonfiguracja = (Konfiguracja)serializator.Deserialize(sr);
             }
         }
 
@@ -84,7 +84,7 @@ namespace AktualizatorWspolne.Konfiguracja
         {
             var sciezka = UstawSciezke();
 
-            var xsSubmit = new XmlSerializer(typeof(Konfiguracja));
+            var serializator = new XmlSerializer(typeof(Konfiguracja));
             var settings = new XmlWriterSettings();
             settings.OmitXmlDeclaration = true;
             settings.Indent = true;
@@ -95,7 +95,7 @@ namespace AktualizatorWspolne.Konfiguracja
             var sww = new StreamWriter(sciezka);
             using (XmlWriter writer = XmlWriter.Create(sww, settings))
             {
-                xsSubmit.Serialize(writer, fKonfiguracja);
+                serializator.Serialize(writer, fKonfiguracja);
             }
             sww.Flush();
             sww.Close();
@@ -165,7 +165,7 @@ namespace AktualizatorWspolne.Konfiguracja
         public void WriteXml(XmlWriter writer)
         {
             // fKontekst must be set, or GetType throws.
-            var xsSubmit = new XmlSerializer(fKontekst.GetType());
+            var serializator = new XmlSerializer(fKontekst.GetType());
             var settings = new XmlWriterSettings();
             settings.OmitXmlDeclaration = true;
             settings.Indent = true;
@@ -176,7 +176,7 @@ namespace AktualizatorWspolne.Konfiguracja
             {
                 // The context is serialized into a string and injected with WriteRaw, so it
                 // appears as a KontekstAktualizatora child element.
-                xsSubmit.Serialize(writer1, fKontekst, namespaces);
+                serializator.Serialize(writer1, fKontekst, namespaces);
             }
             // This whitespace only shapes the layout of the file.
             writer.WriteWhitespace("\n ");
@@ -184,13 +184,13 @@ namespace AktualizatorWspolne.Konfiguracja
             sww.Flush();
             sww.Close();
 
-            var xsSubmit2 = new XmlSerializer(typeof(KonfiguracjaBazyDanych));
+            var serializatorBazy = new XmlSerializer(typeof(KonfiguracjaBazyDanych));
             var sww2 = new StringWriter();
             using (XmlWriter writer2 = XmlWriter.Create(sww2, settings))
             {
                 // A null fPolaczenieZBaza is written as an element with xsi:nil, which ReadXml
                 // still finds by name.
-                xsSubmit2.Serialize(writer2, fPolaczenieZBaza, namespaces);
+                serializatorBazy.Serialize(writer2, fPolaczenieZBaza, namespaces);
             }
             writer.WriteWhitespace("\n ");
             writer.WriteRaw(sww2.ToString());
@@ -218,17 +218,17 @@ namespace AktualizatorWspolne.Konfiguracja
             // when it is missing.
             var konfigKontekstAktualizatora = doc.SelectSingleNode("Konfiguracja/KontekstAktualizatora");
 
-            var xsSubmit = new XmlSerializer(typeof(KontekstAktualizatora));
+            var serializator = new XmlSerializer(typeof(KontekstAktualizatora));
             // The context is deserialized separately from its own fragment so that its ReadXml
             // sees KontekstAktualizatora as the root.
             var sr = new StringReader(konfigKontekstAktualizatora.OuterXml);
-            fKontekst = (KontekstAktualizatora)xsSubmit.Deserialize(sr);
+            fKontekst = (KontekstAktualizatora)serializator.Deserialize(sr);
 
-            var konfigBazaZdanych = doc.SelectSingleNode("Konfiguracja/KonfiguracjaBazyDanych");
+            var konfigBazyDanych = doc.SelectSingleNode("Konfiguracja/KonfiguracjaBazyDanych");
 
-            var xsSubmit2 = new XmlSerializer(typeof(KonfiguracjaBazyDanych));
-            var sr2 = new StringReader(konfigBazaZdanych.OuterXml);
-            fPolaczenieZBaza = (KonfiguracjaBazyDanych)xsSubmit2.Deserialize(sr2);
+            var serializatorBazy = new XmlSerializer(typeof(KonfiguracjaBazyDanych));
+            var sr2 = new StringReader(konfigBazyDanych.OuterXml);
+            fPolaczenieZBaza = (KonfiguracjaBazyDanych)serializatorBazy.Deserialize(sr2);
 
             // Only the interval, the schedule hour and the disabled flag are read back; both
             // time-window values are not read.

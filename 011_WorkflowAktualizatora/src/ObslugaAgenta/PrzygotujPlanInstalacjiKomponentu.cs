@@ -70,14 +70,14 @@ namespace WorkflowAktualizatora.ObslugaAgenta
 
                 // Jeżeli w liście z modyfikacjami zdarzają się akcje, które mają nową wesję pliku komponentu
                 // równą tej którą podajemy, to zostają, a pozostałe usuwamy z listy.
-                var usunmyPlanyModyfikacji = ListaZModyfikacjaPlikuKomponentu.Where(azp =>
+                var zachowywaneModyfikacje = ListaZModyfikacjaPlikuKomponentu.Where(azp =>
                      WersjaWewnetrzna.ZeStringa((azp as ZmienPlikKomponentu).NowaWersja) == WersjaWewnetrzna.ZeStringa(plik.Wersja));
 
                 // Changes whose new version differs from the repository version are removed.
                 // Changes that match it stay, unless the add branch above already removed them.
-                var planyPoPorownaniuModyfikacji = ListaZModyfikacjaPlikuKomponentu.Except(usunmyPlanyModyfikacji);
+                var usuwaneModyfikacje = ListaZModyfikacjaPlikuKomponentu.Except(zachowywaneModyfikacje);
                 nowyPlanInstalacji
-                    .AkcjeWlasciwe = nowyPlanInstalacji.AkcjeWlasciwe.Except(planyPoPorownaniuModyfikacji).ToList();
+                    .AkcjeWlasciwe = nowyPlanInstalacji.AkcjeWlasciwe.Except(usuwaneModyfikacje).ToList();
 
             }
             context.SetValue(this.PlanDoWykonania, nowyPlanInstalacji);

@@ -437,14 +437,14 @@ namespace pl.com.mitaria.net.ewd
                                     "<param name = 'RESPONSE_PAYLOAD_FORMAT' value = 'base64' />" +
                                    "</payload_params>";
 
-            UnicodeConverter convertionToBase64String = new UnicodeConverter();
+            UnicodeConverter unicodeConverter = new UnicodeConverter();
             // The body is converted to windows-1250 bytes and then base64-encoded, so the CDATA
             // section holds only ASCII.
-            Byte[] base64Doc = convertionToBase64String.UnicodeToWin1250(MessageBody);
+            Byte[] dokumentWin1250 = unicodeConverter.UnicodeToWin1250(MessageBody);
 
             RequestData.PostData = "<?xml version='1.0' encoding='WINDOWS-1250'?>" +
                                    "<message id='1' client_id='" + EWDSes.ServerId + "' date='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' package='pl.mitaria.synch.hshr' type='PUT_ZAMOWIENIE' version='1' payload_format='base64' name='" + RequestData.FileName + "' >" +
-                                   "<payload><![CDATA[" + System.Convert.ToBase64String(base64Doc,0,base64Doc.Length) + "]]></payload>" +
+                                   "<payload><![CDATA[" + System.Convert.ToBase64String(dokumentWin1250,0,dokumentWin1250.Length) + "]]></payload>" +
                                    PayloadParams +
                                    "</message>";
 
@@ -498,12 +498,12 @@ namespace pl.com.mitaria.net.ewd
                                     "<param name = 'RESPONSE_PAYLOAD_FORMAT' value = 'base64' />" +
                                    "</payload_params>";
 
-            UnicodeConverter convertionToBase64String = new UnicodeConverter();
-            Byte[] base64Doc = convertionToBase64String.UnicodeToWin1250(MessageBody);
+            UnicodeConverter unicodeConverter = new UnicodeConverter();
+            Byte[] dokumentWin1250 = unicodeConverter.UnicodeToWin1250(MessageBody);
 
             RequestData.PostData = "<?xml version='1.0' encoding='WINDOWS-1250'?>" +
                                    "<message id='1' client_id='" + EWDSes.ServerId + "' date='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' package='pl.mitaria.synch.hshr' type='PUT_ZAMOWIENIE' version='1' payload_format='base64' name='" + RequestData.FileName + "' >" +
-                                   "<payload><![CDATA[" + System.Convert.ToBase64String(base64Doc, 0, base64Doc.Length) + "]]></payload>" +
+                                   "<payload><![CDATA[" + System.Convert.ToBase64String(dokumentWin1250, 0, dokumentWin1250.Length) + "]]></payload>" +
                                    PayloadParams +
                                    "</message>";
 

@@ -57,32 +57,32 @@ namespace Osoz.Edi.Kartoteki.Dostawcy
                 {
                     reader.ReadStartElement("info", XMLNS);
 
-                    OsozEdiInfo naziInfo = new OsozEdiInfo();
+                    OsozEdiInfo odczytaneInfo = new OsozEdiInfo();
 
-                    naziInfo.Wersja = reader.ReadElementContentAsString("wersja", XMLNS);
-                    naziInfo.Copyright = reader.ReadElementContentAsString("copyright", XMLNS);
+                    odczytaneInfo.Wersja = reader.ReadElementContentAsString("wersja", XMLNS);
+                    odczytaneInfo.Copyright = reader.ReadElementContentAsString("copyright", XMLNS);
                     try
                     {
                         // The creation date is read and parsed into the stored value. If the element is missing, the
                         // exception is swallowed and reading continues from the same place.
                         string dataUtworzenia = reader.ReadElementContentAsString("data-utworzenia", XMLNS);
-                        naziInfo.DataUtworzenia = DateTime.Parse(dataUtworzenia, CultureInfo.InvariantCulture);
+                        odczytaneInfo.DataUtworzenia = DateTime.Parse(dataUtworzenia, CultureInfo.InvariantCulture);
                     }
                     catch { }
-                    naziInfo.Komentarz = reader.ReadElementContentAsString("komentarz", XMLNS);
-                    naziInfo.TypDokumentu = reader.ReadElementContentAsString("typ-dokumentu", XMLNS);
-                    naziInfo.Guid = reader.ReadElementContentAsString("guid", XMLNS);
+                    odczytaneInfo.Komentarz = reader.ReadElementContentAsString("komentarz", XMLNS);
+                    odczytaneInfo.TypDokumentu = reader.ReadElementContentAsString("typ-dokumentu", XMLNS);
+                    odczytaneInfo.Guid = reader.ReadElementContentAsString("guid", XMLNS);
                     // The system element is entered but never closed. The header reader is
                     // discarded afterwards, so this has no effect.
                     reader.ReadStartElement("system", XMLNS);
-                    naziInfo.System = new OsozEdiSystem();
-                    naziInfo.System.Symbol = reader.ReadElementContentAsString("symbol", XMLNS);
-                    naziInfo.System.Nazwa = reader.ReadElementContentAsString("nazwa", XMLNS);
-                    naziInfo.System.Producent = reader.ReadElementContentAsString("producent", XMLNS);
-                    naziInfo.System.Email = reader.ReadElementContentAsString("email", XMLNS);
-                    naziInfo.System.Wersja = reader.ReadElementContentAsString("wersja", XMLNS);
+                    odczytaneInfo.System = new OsozEdiSystem();
+                    odczytaneInfo.System.Symbol = reader.ReadElementContentAsString("symbol", XMLNS);
+                    odczytaneInfo.System.Nazwa = reader.ReadElementContentAsString("nazwa", XMLNS);
+                    odczytaneInfo.System.Producent = reader.ReadElementContentAsString("producent", XMLNS);
+                    odczytaneInfo.System.Email = reader.ReadElementContentAsString("email", XMLNS);
+                    odczytaneInfo.System.Wersja = reader.ReadElementContentAsString("wersja", XMLNS);
 
-                    this.info = naziInfo;
+                    this.info = odczytaneInfo;
                 }
             }
         }
@@ -242,11 +242,11 @@ namespace Osoz.Edi.Kartoteki.Dostawcy
             // enumeration finds no more suppliers.
             GoToElement("kontrahenci");
 
-            OsozEdiDostawcaRozszerzony zram = null;
+            OsozEdiDostawcaRozszerzony dostawca = null;
 
-            while ((zram = GetNext()) != null)
+            while ((dostawca = GetNext()) != null)
             {
-                yield return zram;                
+                yield return dostawca;                
             }
         }
 
