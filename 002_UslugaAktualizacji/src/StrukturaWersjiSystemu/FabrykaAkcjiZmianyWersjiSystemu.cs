@@ -53,7 +53,7 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                     // For components with repair actions that are also migrated, migration actions are shifted to start after
                     // the last repair action and are marked non-critical. Example: repair orders 0
                     // to 3 give an offset of 4, so migration order 0 becomes 4.
-                    uint offsetPriorytetu = (uint)(planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Any() ? planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Max(a => a.Kolejnosc) + 1 : 0);
+                    uint offsetPriorytetu = planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Any() ? planNaprawy.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.Max(a => a.Kolejnosc) + 1 : 0;
                     planMigracji.AkcjeInstalacjiKomponentow[nk].AkcjeWlasciwe.ForEach(am =>
                     {
                         am.Kolejnosc += offsetPriorytetu; am.CzyKrytyczna = EOdpowiedzOgolna.Nie;

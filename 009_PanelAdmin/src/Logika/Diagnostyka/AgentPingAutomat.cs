@@ -84,7 +84,7 @@ namespace PanelAdmin.Logika.Diagnostyka
                     }
 
                     /* czeaj na odpoweidz agenta 3 sekundy */
-                    if (false == ResetEvent.WaitOne((int)3000))
+                    if (false == ResetEvent.WaitOne(3000))
                     {
 
                         /* jeżeli przez 3 sekundy nie otzymano odpowiedzi od agenta to uruch zdarzenie */
@@ -92,7 +92,7 @@ namespace PanelAdmin.Logika.Diagnostyka
 
                     }
 
-                } while (false == fAutoResetNastepnyPing.WaitOne((int)6000));
+                } while (false == fAutoResetNastepnyPing.WaitOne(6000));
             });
             // Each call starts its own loop; the stop event is auto-reset, so one Set ends only
             // one loop, after its current pass.

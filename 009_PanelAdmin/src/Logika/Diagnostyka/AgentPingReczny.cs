@@ -103,7 +103,7 @@ namespace PanelAdmin.Logika.Diagnostyka
                 }
 
                 /* czekaj - resetEvent */
-                if (ResetEvent.WaitOne((int)3000))
+                if (ResetEvent.WaitOne(3000))
                 {
 
                     /** nic nie robić, agent zwrócił Pong */

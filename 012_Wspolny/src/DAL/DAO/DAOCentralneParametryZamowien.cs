@@ -86,10 +86,10 @@ namespace Wspolny.DAL.DAO
                             // A supplier matched by a deleted exclusion is forced negative. For
                             // example, 5 becomes -5 and 0 becomes -1. An already negative value is
                             // kept but is still saved.
-                            if (dl.PRZAM > (short?)0)
+                            if (dl.PRZAM > 0)
                                 dl.PRZAM = (short)-dl.PRZAM;
-                            else if (dl.PRZAM == (short?)0)
-                                dl.PRZAM = (short)-1;
+                            else if (dl.PRZAM == 0)
+                                dl.PRZAM = -1;
                             Session.Update(dl);
                             // A supplier handled here is dropped from the restore list, so the
                             // final pass does not flip it back to positive.

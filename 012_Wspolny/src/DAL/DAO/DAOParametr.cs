@@ -381,12 +381,12 @@ namespace Wspolny.DAL.DAO
                     IDFIRM = aParametr.IDFIRM,
                     IDPERS = aParametr.IDPERS,
                     IDSTAN = aParametr.NRSTN,
-                    APPID = (short) 0,
+                    APPID = 0,
 
                     DATAU = teraz.Date,
                     GODZU = KonwerterZasobow.TimeToInt(teraz),
 
-                    TYPZD = (short)EDziennikZdarzen.TypZdarzen.Parametry,
+                    TYPZD = (int)EDziennikZdarzen.TypZdarzen.Parametry,
                     NAZZD = "Centralna zmiana opcji",
                     INFOR = System.Text.Encoding.Default.GetBytes(aParametr.INFOR),
 
