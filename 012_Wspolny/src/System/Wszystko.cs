@@ -102,8 +102,7 @@ namespace System
                 {
                     xdocument.Save(sw);
 
-                    string result = System.Text.Encoding.UTF8.GetString(stream.ToArray());
-                    return result;
+                    return System.Text.Encoding.UTF8.GetString(stream.ToArray());
                 }
             }
 

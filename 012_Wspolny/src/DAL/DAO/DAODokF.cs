@@ -20,8 +20,7 @@ namespace Wspolny.DAL.DAO
 
         public IQueryable<EDokFinansowy> PobierzDokF()
         {
-            var dokF = this.Session.Query<EDokFinansowy>();
-            return dokF;
+            return this.Session.Query<EDokFinansowy>();
         }
 
         /// <summary>
@@ -37,8 +36,7 @@ namespace Wspolny.DAL.DAO
 
             // date.Date drops the time part, so passing 14:30 still includes documents from
             // midnight that day.
-            var dokF = this.Session.Query<EDokFinansowy>().Where(x => x.DATAU >= date.Date && x.ID > 0 && x.IDFIRM == idFirm && x.TYPKH == 1 && x.TPGEN == 0 && x.BUFOR == 0 && x.IDDEDF != idDefDokPrzecena && x.IDDEDF != idDefDokAktKartZakupow && x.IDDEDF != idDefDokKorektaWew);
-            return dokF;
+            return this.Session.Query<EDokFinansowy>().Where(x => x.DATAU >= date.Date && x.ID > 0 && x.IDFIRM == idFirm && x.TYPKH == 1 && x.TPGEN == 0 && x.BUFOR == 0 && x.IDDEDF != idDefDokPrzecena && x.IDDEDF != idDefDokAktKartZakupow && x.IDDEDF != idDefDokKorektaWew);
         }
 
         /// <summary>
@@ -50,8 +48,7 @@ namespace Wspolny.DAL.DAO
             const int idDefDokAktKartZakupow = 22;
             const int idDefDokKorektaWew = 36;
 
-            var dokF = this.Session.Query<EDokFinansowy>().Where(x => x.DATAU >= date.Date && x.ZPPOZ != 0 && x.ID > 0 && x.IDFIRM == idFirm && x.TYPKH == 1 && x.TPGEN == 0 && x.BUFOR == 0 && x.IDDEDF != idDefDokPrzecena && x.IDDEDF != idDefDokAktKartZakupow && x.IDDEDF != idDefDokKorektaWew);
-            return dokF;
+            return this.Session.Query<EDokFinansowy>().Where(x => x.DATAU >= date.Date && x.ZPPOZ != 0 && x.ID > 0 && x.IDFIRM == idFirm && x.TYPKH == 1 && x.TPGEN == 0 && x.BUFOR == 0 && x.IDDEDF != idDefDokPrzecena && x.IDDEDF != idDefDokAktKartZakupow && x.IDDEDF != idDefDokKorektaWew);
         }
 
         public EDokFinansowy PobierzDokFPoId(int id)
@@ -64,17 +61,15 @@ namespace Wspolny.DAL.DAO
         /// </summary>
         public IQueryable<EDokPieniezne> PobierzDokPienize(List<int> docsIds)
         {
-            IQueryable<EDokPieniezne> dokPienize = this.Session.Query<EDokPieniezne>().Where(x => x.ID > 0 && (x.WSKZD == 0 || x.WSKZD == 2) && docsIds.Contains(x.ID));
-            return dokPienize;
+            return this.Session.Query<EDokPieniezne>().Where(x => x.ID > 0 && (x.WSKZD == 0 || x.WSKZD == 2) && docsIds.Contains(x.ID));
         }
 
         public List<EDokFinansoweZaplaty> PobierzDokFinansoweZaplaty(List<int> docsIds)
         {
             // po Id dokumetu
-            List<EDokFinansoweZaplaty> dokPienize = this.Session.Query<EDokFinansoweZaplaty>()
+            return this.Session.Query<EDokFinansoweZaplaty>()
                 .Where(x => x.ID > 0 && docsIds.Contains(x.IDDOKF))
                 .ToList();
-            return dokPienize;
         }
 
         /// <summary>
@@ -84,10 +79,9 @@ namespace Wspolny.DAL.DAO
         public List<EDokFinansoweZaplaty> PobierzDokFinansoweZaplatyDlaDokP(List<int> docPIds)
         {
             // po Id powiązanego z dokumentem niefinansowym
-            List<EDokFinansoweZaplaty> dokPienize = this.Session.Query<EDokFinansoweZaplaty>()
+            return this.Session.Query<EDokFinansoweZaplaty>()
                 .Where(x => x.ID > 0 && x.IDDOKP!=0 && docPIds.Contains(x.IDDOKP))
                 .ToList();
-            return dokPienize;
         }
 
         /// <summary>
@@ -95,15 +89,13 @@ namespace Wspolny.DAL.DAO
         /// </summary>
         public List<EDokFinansoweKwoty> PobierzDokFinansoweKwoty(List<int> docsIds)
         {
-            var dokKwoty = this.Session.Query<EDokFinansoweKwoty>().Where(x => x.ID > 0 && docsIds.Contains(x.Dokument.ID)).ToList();
-            return dokKwoty;
+            return this.Session.Query<EDokFinansoweKwoty>().Where(x => x.ID > 0 && docsIds.Contains(x.Dokument.ID)).ToList();
         }
 
         public List<EDokFinansoweKwoty> PobierzDokFinansoweKwoty(int idFirm, int idDokF)
         {
             // podstawowa pozycja dokumentu finansowego (nie ma sensu w przypadku wielopozycji)
-            var dokKwoty = this.Session.Query<EDokFinansoweKwoty>().Where(x => x.ID > 0 && x.IDFIRM == idFirm && x.Dokument.ID == idDokF).ToList();
-            return dokKwoty;
+            return this.Session.Query<EDokFinansoweKwoty>().Where(x => x.ID > 0 && x.IDFIRM == idFirm && x.Dokument.ID == idDokF).ToList();
         }
 
         public EDokPieniezne PobierzDokPPoId(int id)
@@ -136,8 +128,7 @@ namespace Wspolny.DAL.DAO
 
         public IQueryable<EDefDokPieniezne> PobierzDefDokP()
         {
-            var defDokP = this.Session.Query<EDefDokPieniezne>();
-            return defDokP;
+            return this.Session.Query<EDefDokPieniezne>();
         }
 
         public EDefDokPieniezne PobierzDefDokPPoId(int id)
@@ -152,8 +143,7 @@ namespace Wspolny.DAL.DAO
 
         public IQueryable<EDefDokFinansowego> PobierzDefDokF()
         {
-            var defDokF = this.Session.Query<EDefDokFinansowego>();
-            return defDokF;
+            return this.Session.Query<EDefDokFinansowego>();
         }
 
         /// <summary>

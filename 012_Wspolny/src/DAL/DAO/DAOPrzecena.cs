@@ -734,13 +734,11 @@ namespace Wspolny.DAL.DAO
                 
         public IQueryable<EPrzecenaNaglowek> GetPrzecenaNaglowekIQ(int idFirm)
         {
-            var sql = Session.Query<EPrzecenaNaglowek>().Where(w => w.IDFIRM == idFirm);
-            return sql;
+            return Session.Query<EPrzecenaNaglowek>().Where(w => w.IDFIRM == idFirm);
         }
         public IQueryable<EPrzecenaPozycja> GetPrzecenaPozycjeIQ(int idFirm)
         {
-            var sql = Session.Query<EPrzecenaPozycja>().Where(w => w.IDFIRM == idFirm);
-            return sql;
+            return Session.Query<EPrzecenaPozycja>().Where(w => w.IDFIRM == idFirm);
         }
 
         public EDefDokFinansowego DajDefinicjeDokumentu(int aID)

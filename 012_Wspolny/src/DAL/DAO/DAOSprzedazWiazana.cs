@@ -35,8 +35,7 @@ namespace Wspolny.DAL.DAO
         {
             try
             {
-                IQueryable<ESprzedazWiazanaStatystyki> lST_Q = Session.Query<ESprzedazWiazanaStatystyki>();
-                return lST_Q;
+                return Session.Query<ESprzedazWiazanaStatystyki>();
             }
             catch (Exception)
             {
@@ -106,9 +105,8 @@ namespace Wspolny.DAL.DAO
         {
             try
             {
-                IQueryable<ESprzedazWiazanaStatystyki> lST_Q = Session.Query<ESprzedazWiazanaStatystyki>()
+                return Session.Query<ESprzedazWiazanaStatystyki>()
                     .Where(s => s.IDSPWN == SPWN_ID && s.STWOM == 1).AsQueryable<ESprzedazWiazanaStatystyki>();
-                return lST_Q;
             }
             catch (Exception)
             {

@@ -83,8 +83,7 @@ namespace Mitaria.Lanlavex.Osoz.Edi
 				// starts at the XML declaration. That declaration still names the encoding used
 				// for the byte form.
 				reader = new StreamReader(memoryStream);
-				string returnString = reader.ReadToEnd();
-				return returnString;
+				return reader.ReadToEnd();
 			}
 			finally
 			{
