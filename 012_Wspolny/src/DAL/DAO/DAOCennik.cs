@@ -65,7 +65,7 @@ namespace Wspolny.DAL.DAO
         public IQueryable<ECennikNaglowek> DajNieuzywaneUkryteCenniki(int aIleDni = 3)
         {
             var dataOstModyfikacji = DateTime.Now.AddDays(-aIleDni);
-            return Session.Query<ECennikNaglowek>().Where(x => x.WSKUS == 1 && x.IdentyfikatorSystemu == 65 && x.DataGodzAktualizacji <= dataOstModyfikacji);
+            return Session.Query<ECennikNaglowek>().Where(x => x.WSKUS == 1 && x.IdentyfikatorSystemu == Helper.cIdentyfikatorLanlaVex && x.DataGodzAktualizacji <= dataOstModyfikacji);
         }
 
         /// <summary>

@@ -295,7 +295,7 @@ namespace Wspolny.DAL.DAO
                 strQuery.SetInt32("idzewn", (int)aGrupa.IDZewn);
                 strQuery.SetInt32("wskus", aGrupa.WSKUS.GetValueOrDefault());
                 // A group with no system id is written with 65.
-                strQuery.SetInt32("idsys", (int)(aGrupa.IDSystemu.HasValue ? aGrupa.IDSystemu : 65));
+                strQuery.SetInt32("idsys", (int)(aGrupa.IDSystemu.HasValue ? aGrupa.IDSystemu : Helper.cIdentyfikatorLanlaVex));
                 // A null parent id is written as 0, not NULL.
                 strQuery.SetInt32("idgrpn", aGrupa.IDGRPN.GetValueOrDefault());
                 strQuery.SetInt32("idfirm", aGrupa.IDFIRM);

@@ -44,9 +44,9 @@ namespace Wspolny.DAL.DAO
                 {
                     // Parameter C00_1608, when present and non-null, overrides the program
                     // version. When the site row is missing, null is returned without an error.
-                    if (daoParam.CzyParametrIstnieje("C00_1608"))
+                    if (daoParam.CzyParametrIstnieje(ParametryAOW.Ogolne.WersjaSystemuAOW))
                     {
-                        EParametr param = daoParam.DajParametr("C00_1608");
+                        EParametr param = daoParam.DajParametr(ParametryAOW.Ogolne.WersjaSystemuAOW);
 
                         if (param != null && param.WARTP != null && info != null)
                         {
@@ -66,7 +66,7 @@ namespace Wspolny.DAL.DAO
 
         public Boolean CzyPrawidlowaWersjaIRAP()
         {
-            IQuery queryWersjaIrap = Session.CreateSQLQuery("Select wartp from parm where ident = :modul").SetString("modul", "C99_1026").SetMaxResults(1);
+            IQuery queryWersjaIrap = Session.CreateSQLQuery("Select wartp from parm where ident = :modul").SetString("modul", ParametryAOW.IRap.IrapVersionInfo).SetMaxResults(1);
             String wersjaIrapStr = queryWersjaIrap.UniqueResult<String>();
 
             if (!String.IsNullOrEmpty(wersjaIrapStr))

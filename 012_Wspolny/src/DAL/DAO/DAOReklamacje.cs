@@ -219,12 +219,12 @@ namespace Wspolny.DAL.DAO
         /// </summary>
         public EReklamacja ReklamacjaExists(int idFirm, int idDokf)
         {
-            return Session.Query<EReklamacja>().Where(x => x.Idfirm == idFirm && x.IDDOKF == idDokf && x.Stats == 0 && x.Idsys == 65).FirstOrDefault();
+            return Session.Query<EReklamacja>().Where(x => x.Idfirm == idFirm && x.IDDOKF == idDokf && x.Stats == 0 && x.Idsys == Helper.cIdentyfikatorLanlaVex).FirstOrDefault();
         }
 
         public EReklamacja GetReklamacjaDoAnulowania(int idFirm, int idDokf)
         {
-            return Session.Query<EReklamacja>().Where(x => x.Idfirm == idFirm && x.IDDOKF == idDokf && x.Stats == 0 && x.Idsys == 65).FirstOrDefault();
+            return Session.Query<EReklamacja>().Where(x => x.Idfirm == idFirm && x.IDDOKF == idDokf && x.Stats == 0 && x.Idsys == Helper.cIdentyfikatorLanlaVex).FirstOrDefault();
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Wspolny.DAL.DAO
                     }
 
                     // Records the time of the last successful save in parameter D00_1781.
-                    db.UstawWartoscParametru(IdPunktuDetalicznego, "D00_1781", DateTime.Now, true);
+                    db.UstawWartoscParametru(IdPunktuDetalicznego, ParametryAOW.Rekomendacje.LastModificationDate, DateTime.Now, true);
                     txParam.Commit();
                     tx.Commit();
                 }

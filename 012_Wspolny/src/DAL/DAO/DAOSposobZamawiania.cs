@@ -49,7 +49,7 @@ namespace Wspolny.DAL.DAO
             using (var trP = daoP.Session.BeginTransaction())
                 try
                 {
-                    var param = daoP.DajParametr("C00_1815");
+                    var param = daoP.DajParametr(ParametryAOW.SposobZamawiania.OphDostBlackList);
                     // Switching autofill on applies only when the parameter exists and is not yet
                     // "+"; a missing parameter leaves this false.
                     var czyAutouzupelnienie = param != null && param.WARTP != "+";
@@ -85,7 +85,7 @@ namespace Wspolny.DAL.DAO
                                         DGAKT = DateTime.Now,
                                         IDFIRM = IdPunktuDetalicznego,
                                         FNFIRM = IdPunktuDetalicznego,
-                                        IDENT = "C00_1815",
+                                        IDENT = ParametryAOW.SposobZamawiania.OphDostBlackList,
                                         WARTP = "+",
                                     };
                                 daoP.ZapiszParametr(newParam, true);
