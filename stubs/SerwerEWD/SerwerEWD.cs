@@ -1,5 +1,5 @@
 // Stand-in for the wholesaler's EWD/iRap servlet (servlet/synch_auth/login, servlet/synch/getclient,
-// servlet/synch/send) used by 010_plcommitaria. Usage: SerwerEWD PORT FOLDER login:haslo:klient [...]
+// servlet/synch/send) used by plcommitaria. Usage: SerwerEWD PORT FOLDER login:haslo:klient [...]
 // FOLDER: cbh.txt (central database, date = its write time); received orders/documents are written to
 // FOLDER/odebrane/. As a stand-in for a licence server it refuses every licence request (GET_LIC_LIST, GET_LIC).
 using System;

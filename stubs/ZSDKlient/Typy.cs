@@ -1,5 +1,5 @@
 // Stand-in for the client service "KS-LanlaVex klient" (ZSDKlient.exe, not in the repo): the types the admin panel
-// (009_PanelAdmin) takes from its assembly.
+// (PanelAdmin) takes from its assembly.
 using System;
 using System.Diagnostics;
 using System.IO;
