@@ -135,6 +135,7 @@ public class EwdTests : IClassFixture<SerwerFixture>
         byte[] maz = uc.UnicodeToMazowiaString(Pl).Select(ch => (byte)ch).ToArray();
         Assert.Equal(Pl, MazoviaEncoding.GetString(maz));
         string win = uc.UnicodeToWin1250String(Pl);
+        Assert.Equal(Pl, uc.Win1250ToString(win));
         Assert.Equal(win, uc.MazowiaToWin1250String(uc.Win1250ToMazowiaString(win)));
     }
 }

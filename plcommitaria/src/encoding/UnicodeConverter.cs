@@ -268,7 +268,7 @@ namespace pl.com.mitaria.encoding
             StringBuilder result = new StringBuilder(UnicodeChars.Length);
             for (int l = 0; l < UnicodeChars.Length; l++)
             {
-                result.Append((char)ValueUnicodeToWin1250(UnicodeChars[l]));
+                result.Append((char)ValueWin1250ToUnicode((byte)UnicodeChars[l]));
             }
             return result.ToString();
         }        
