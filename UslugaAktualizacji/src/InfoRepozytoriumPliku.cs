@@ -86,13 +86,12 @@ namespace UslugaAktualizacji
 		{
 			get { return fWersja.ToString(); }
 			// System.Version.Parse throws on bad text. When only two or three parts are given, the
-			// missing Build or Revision is -1, and the uint cast turns that into uint.MaxValue.
-			// Example: "1.2" gives 1.2.4294967295.4294967295.
+			// missing Build or Revision is -1 and is stored as 0, so "1.2" gives 1.2.0.0.
 			set
 			{
 				System.Version tmp = System.Version.Parse(value);
-				fWersja = new WersjaWewnetrzna((uint)tmp.Major, (uint)tmp.Minor, (uint)tmp.Build,
-					(uint)tmp.Revision);			
+				fWersja = new WersjaWewnetrzna((uint)tmp.Major, (uint)tmp.Minor, (uint)Math.Max(tmp.Build, 0),
+					(uint)Math.Max(tmp.Revision, 0));			
 			}
 		}
 

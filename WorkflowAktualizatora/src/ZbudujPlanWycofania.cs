@@ -96,11 +96,11 @@ namespace WorkflowAktualizatora
                     komponentPlanWycofania.AkcjeKoncowe = niewykonaneKoncoweDodatkowe.ToList<AkcjaDodatkowa>();
                     break;
                 case "AkcjeKoncowe":
-                    // Final actions before the failed one; initial and final rollback actions are
-                    // kept only if they correlate with these.
+                    // Final actions before the failed one; final rollback actions are kept only if
+                    // they correlate with these.
                     var wykonaneAkcjeKoncoweCale = planAktualizacjiSystemu.AkcjeInstalacjiKomponentow[wyjatekWycofania.Komponent].AkcjeKoncowe.TakeWhile(a => a.Korelacja != korelacjaAkcji).ToList();
                     // Akcje poczatkowe zostaly wykonane całe.
-                    var niewykonanePoczatkowe = pierwotnyPlanWycofania.AkcjeInstalacjiKomponentow[wyjatekWycofania.Komponent].AkcjePoczatkowe.Join(wykonaneAkcjeKoncoweCale, apd => apd.Korelacja, akw => akw.Korelacja, (apd, _) => apd); ;
+                    var niewykonanePoczatkowe = pierwotnyPlanWycofania.AkcjeInstalacjiKomponentow[wyjatekWycofania.Komponent].AkcjePoczatkowe;
                     var niewykonaneKoncowe = pierwotnyPlanWycofania.AkcjeInstalacjiKomponentow[wyjatekWycofania.Komponent].AkcjeKoncowe.Join(wykonaneAkcjeKoncoweCale, apw => apw.Korelacja, akw => akw.Korelacja, (apw, _) => apw); ;
                     komponentPlanWycofania.AkcjePoczatkowe = niewykonanePoczatkowe.ToList<AkcjaDodatkowa>();
                     komponentPlanWycofania.AkcjeWlasciwe = pierwotnyPlanWycofania.AkcjeInstalacjiKomponentow[wyjatekWycofania.Komponent].AkcjeWlasciwe.ToList<AkcjaInstalacjiKomponentu>();

@@ -87,6 +87,7 @@ namespace AgentAktLokalny.Tests
                 Folder("brak")));
             obraz.Rejestr[0].Zawartosc.Add(KluczObr("software", KluczObr(nazwaKlucza,
                 new ObrazWartosciRejestru { Nazwa = "v" }, new ObrazWartosciRejestru { Nazwa = "w" }), KluczObr("brak" + nazwaKlucza)));
+            obraz.Rejestr[0].Zawartosc.Add(new ObrazWartosciRejestru { Nazwa = "brak" + nazwaKlucza });
             string modul = Guid.NewGuid().ToString();
             File.Copy(typeof(ModulTestowy).Assembly.Location, Path.Combine(pliki, modul));
             var ankieta = new PrzekazAnkiete

@@ -63,6 +63,16 @@ public class AktualizatorTesty
             Assert.Null(k.PolaczenieZBaza.KonfigPolOracle);
             Assert.Equal(("300", "14:30", true), (k.InterwalOdpytywania, k.GodzinaHarmonogramu, k.HarmonogramWylaczony));
 
+            // The same context kept in the registry (Mono's emulated store, moved into the test folder).
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", katalog);
+            system.TypBazyDanych = ETypBazyDanych.Oracle;
+            var rejestr = new RejestKontekstuAktualizatora();
+            rejestr.Zapisz(ctx);
+            var zRejestru = rejestr.Wczytaj();
+            var systemZRejestru = zRejestru.Systemy.Values.Single();
+            Assert.Equal((ETypBazyDanych.Oracle, "i", "WersjaSrodowiska"), (systemZRejestru.TypBazyDanych, systemZRejestru.KonfiguracjaSystemu.FolderInstalacji, systemZRejestru.KonfiguracjaSystemu.ElementWersji));
+            Assert.Equal(("http", "tmp", "/opt/apteka", "Pliki"), (zRejestru.ProtokolKomunikacyjny, zRejestru.KatalogTymczasowy, zRejestru.KatalogInstalacji, zRejestru.KatalogPobierania));
+
             // Without a custom path the file lies beside the assembly (Assembly.CodeBase), here under Mono too.
             Konfiguracja.SciezkaNiestandardowa = String.Empty;
             Konfiguracja.Zapisz();

@@ -131,6 +131,8 @@ public class SchematyTesty
         Assert.Equal(new[] { "klient" }, plan.Keys);
         var wycofanie = plan["klient"];
         Assert.Equal("1.0.0.0", Assert.IsType<ZmienPlikKomponentu>(wycofanie.AkcjeWlasciwe.Single()).NowaWersja);
+        // Version 2.0 has install preliminary and final actions but no uninstall ones.
+        Assert.Empty(wycofanie.AkcjePoczatkowe.Concat(wycofanie.AkcjeKoncowe));
         var calosc = fabryka.PobierzPlanMigracji("2.0.0.0", null, EKierunekMigracji.Deinstalacja).AkcjeInstalacjiKomponentow["klient"];
         Assert.Equal(new[] { "ZmienPlikKomponentu", "UsunFolder" }, calosc.AkcjeWlasciwe.Select(a => a.GetType().Name));
         Assert.Null(fabryka.PobierzPlanMigracji("2.0.0.0", "2.0.0.0"));
@@ -193,6 +195,7 @@ public class SchematyTesty
         Assert.Equal("A2", s.PobierzInfoRepozytoriumPliku("APP.EXE", "2").SumaKontrolna);
         Assert.Null(s.PobierzInfoRepozytoriumPliku("app.exe", "3.0"));
         Assert.Throws<Exception>(() => s.PobierzInfoRepozytoriumPliku("lib\\brak.dll", "1.0"));
+        Assert.Equal("1.2.0.0", new InfoRepozytoriumPliku { Wersja = "1.2" }.Wersja);
     }
 
     [Fact]

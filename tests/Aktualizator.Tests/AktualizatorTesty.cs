@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
@@ -168,6 +169,11 @@ public class AktualizatorTesty : TestAktualizatora
         var r1 = s.Komponenty[1].Wersje[0];
         r1.AkcjeInstalacji.AkcjeKoncowe.Add(new UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe.OdinstalujUsluge { Nazwa = "brak" });
         r1.AkcjeDezinstalacji.AkcjeWlasciwe.Add(new UsunFolder { Sciezka = "|instalacja|\\raporty", GdyNiepusty = EKonflikt.Wykonaj });
+        // The uninstall preliminary action runs a script that leaves a mark.
+        r1.AkcjeDezinstalacji.AkcjeWstepne.Add(new UslugaAktualizacji.AkcjeInstalacjiKomponentu.AkcjeDodatkowe.UruchomProces { Nazwa = "wycofanie.exe", Sciezka = katalog });
+        string znacznik = Path.Combine(katalog, "wycofano.txt");
+        File.WriteAllText(Path.Combine(katalog, "wycofanie.exe"), "#!/bin/sh\necho x > " + znacznik + "\n");
+        Process.Start("chmod", "+x " + Path.Combine(katalog, "wycofanie.exe")).WaitForExit();
         Serwer(s);
         Konfiguracja.Wczytaj();
         Dziennik.WlaczZapisDoPliku();
@@ -176,6 +182,8 @@ public class AktualizatorTesty : TestAktualizatora
         Assert.Contains("Wycofano zmianę wersji systemu Apteka do wersji 0.0.0.0", Log());
         Assert.False(Directory.Exists(Path.Combine(inst, "bin")));
         Assert.False(Directory.Exists(Path.Combine(inst, "raporty")));
+        for (int i = 0; i < 50 && !File.Exists(znacznik); i++) Thread.Sleep(100);
+        Assert.True(File.Exists(znacznik));
     }
 
     [Fact]

@@ -392,7 +392,10 @@ namespace AgentLokalny
                 else
                 {
                     ObrazWartosciRejestru wartosc = skl as ObrazWartosciRejestru;
-                    SprawdzWartoscRejestru(wartosc, fKluczRejestru);
+                    if (!SprawdzWartoscRejestru(wartosc, fKluczRejestru))
+                    {
+                        usunSkladnik.Add(skl);
+                    }
                 }
             }
 

@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UslugaAktualizacji;
@@ -25,6 +26,10 @@ namespace AktualizatorWspolne.Kontekst
             RegistryKey lmMitariaUsl = lmMitaria.CreateSubKey("Aktualizator");
 
             lmMitariaUsl.SetValue("KatalogRoboczy", kontekst.KatalogRoboczy);
+            lmMitariaUsl.SetValue("KatalogTymczasowy", kontekst.KatalogTymczasowy);
+            lmMitariaUsl.SetValue("KatalogInstalacji", kontekst.KatalogInstalacji);
+            lmMitariaUsl.SetValue("KatalogPobierania", kontekst.KatalogPobierania);
+            lmMitariaUsl.SetValue("ProtokolKomunikacyjny", kontekst.ProtokolKomunikacyjny);
             // KwId is stored as a DWORD, and Wczytaj casts it straight back to int.
             lmMitariaUsl.SetValue("KwId", kontekst.KwId, RegistryValueKind.DWord);
             RegistryKey lmMitariaUslSerwery = lmMitariaUsl.CreateSubKey("Serwery");
@@ -40,6 +45,19 @@ namespace AktualizatorWspolne.Kontekst
                 RegistryKey lmMitariaUslSystem = lmMitariaUslSystemy.CreateSubKey(nazwaSys);
                 //Wersja
                 lmMitariaUslSystem.SetValue("Wersja", kontekst.Systemy[nazwaSys].Wersja.ToString());
+                lmMitariaUslSystem.SetValue("TypBazyDanych", kontekst.Systemy[nazwaSys].TypBazyDanych.ToString());
+                //InformacjeWersjiSystemu
+                InformacjeKonfiguracjiSystemu konfiguracjaSystemu = kontekst.Systemy[nazwaSys].KonfiguracjaSystemu;
+                if (konfiguracjaSystemu != null)
+                {
+                    RegistryKey lmMitariaUslSystemKonfiguracja = lmMitariaUslSystem.CreateSubKey("InformacjeWersjiSystemu");
+                    lmMitariaUslSystemKonfiguracja.SetValue("FolderMitaria", konfiguracjaSystemu.FolderMitaria);
+                    lmMitariaUslSystemKonfiguracja.SetValue("FolderInstalacji", konfiguracjaSystemu.FolderInstalacji);
+                    lmMitariaUslSystemKonfiguracja.SetValue("NazwaPliku", konfiguracjaSystemu.NazwaPliku);
+                    lmMitariaUslSystemKonfiguracja.SetValue("ElementGlowny", konfiguracjaSystemu.ElementGlowny);
+                    lmMitariaUslSystemKonfiguracja.SetValue("ElementWersji", konfiguracjaSystemu.ElementWersji);
+                    lmMitariaUslSystemKonfiguracja.Close();
+                }
                 //AdresyKwKomponentow
                 RegistryKey lmMitariaUslSystemKomponenty = lmMitariaUslSystem.CreateSubKey("Komponenty");
                 foreach (string klucz in kontekst.Systemy[nazwaSys].AdresyKwKomponentow.Keys)
@@ -71,6 +89,10 @@ namespace AktualizatorWspolne.Kontekst
             RegistryKey lmMitariaUsl = lmMitaria.OpenSubKey("Aktualizator");
 
             aplikacja.KatalogRoboczy = lmMitariaUsl.GetValue("KatalogRoboczy") as string;
+            aplikacja.KatalogTymczasowy = lmMitariaUsl.GetValue("KatalogTymczasowy") as string;
+            aplikacja.KatalogInstalacji = lmMitariaUsl.GetValue("KatalogInstalacji") as string;
+            aplikacja.KatalogPobierania = lmMitariaUsl.GetValue("KatalogPobierania") as string;
+            aplikacja.ProtokolKomunikacyjny = lmMitariaUsl.GetValue("ProtokolKomunikacyjny") as string;
             // The cast throws if KwId is missing or is not a DWORD.
             aplikacja.KwId = (int)lmMitariaUsl.GetValue("KwId");
             RegistryKey lmMitariaUslSerwery = lmMitariaUsl.OpenSubKey("Serwery");
@@ -85,8 +107,23 @@ namespace AktualizatorWspolne.Kontekst
             {
                 RegistryKey lmMitariaUslSystem = lmMitariaUslSystemy.OpenSubKey(nazwaSys);
                 var informacjeSystemu = new InformacjeSystemu();
-                // TypBazyDanych is not restored and stays at its default, Firebird.
                 informacjeSystemu.Wersja = WersjaWewnetrzna.ZeStringa(lmMitariaUslSystem.GetValue("Wersja") as string);
+                informacjeSystemu.TypBazyDanych = (ETypBazyDanych)Enum.Parse(typeof(ETypBazyDanych), lmMitariaUslSystem.GetValue("TypBazyDanych") as string);
+                // The subkey is written only for a system with a configuration; without it
+                // KonfiguracjaSystemu stays null.
+                RegistryKey lmMitariaUslSystemKonfiguracja = lmMitariaUslSystem.OpenSubKey("InformacjeWersjiSystemu");
+                if (lmMitariaUslSystemKonfiguracja != null)
+                {
+                    informacjeSystemu.KonfiguracjaSystemu = new InformacjeKonfiguracjiSystemu()
+                    {
+                        FolderMitaria = lmMitariaUslSystemKonfiguracja.GetValue("FolderMitaria") as string,
+                        FolderInstalacji = lmMitariaUslSystemKonfiguracja.GetValue("FolderInstalacji") as string,
+                        NazwaPliku = lmMitariaUslSystemKonfiguracja.GetValue("NazwaPliku") as string,
+                        ElementGlowny = lmMitariaUslSystemKonfiguracja.GetValue("ElementGlowny") as string,
+                        ElementWersji = lmMitariaUslSystemKonfiguracja.GetValue("ElementWersji") as string
+                    };
+                    lmMitariaUslSystemKonfiguracja.Close();
+                }
                 RegistryKey lmMitariaUslSystemKomponenty = lmMitariaUslSystem.OpenSubKey("Komponenty");
                 foreach (string klucz in lmMitariaUslSystemKomponenty.GetValueNames())
                 {

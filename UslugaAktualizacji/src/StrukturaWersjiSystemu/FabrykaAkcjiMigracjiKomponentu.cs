@@ -76,8 +76,9 @@ namespace UslugaAktualizacji.StrukturaWersjiSystemu
                 InfoInstalacjiWersjiKomponentu schematDocelowy = wersjaDocelowaWew.HasValue ? schematyPosortowane.FirstOrDefault(s => s.Wersja == wersjaDocelowaWew) :
                                                                             schematyPosortowane.Last();
 
-                List<AkcjaDodatkowa> akcjeWstepneDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeWstepne.Except(akcjeDodPlan.Akcje["AkcjeWstepne"]).ToList();
-                List<AkcjaDodatkowa> akcjeKoncoweDoDodania = schematBiezacy.AkcjeInstalacji.AkcjeKoncowe.Except(akcjeDodPlan.Akcje["AkcjeKoncowe"]).ToList();
+                // The version being uninstalled gives its uninstall preliminary and final actions.
+                List<AkcjaDodatkowa> akcjeWstepneDoDodania = schematBiezacy.AkcjeDezinstalacji.AkcjeWstepne.Except(akcjeDodPlan.Akcje["AkcjeWstepne"]).ToList();
+                List<AkcjaDodatkowa> akcjeKoncoweDoDodania = schematBiezacy.AkcjeDezinstalacji.AkcjeKoncowe.Except(akcjeDodPlan.Akcje["AkcjeKoncowe"]).ToList();
 
                 akcjeDodPlan.Akcje["AkcjeWstepne"].AddRange(akcjeWstepneDoDodania);
                 akcjeDodPlan.Akcje["AkcjeKoncowe"].AddRange(akcjeKoncoweDoDodania);
