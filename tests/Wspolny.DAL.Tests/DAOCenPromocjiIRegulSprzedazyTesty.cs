@@ -402,8 +402,9 @@ namespace Wspolny.DAL.Tests
             int towr = Towar("1100030");
             int grupa = fBaza.Wstaw("GRPN", "IDFIRM, NAZWA, GRPTP, IDPERS, CZYWSPOLNA, DGAKT", F, "Z11 sugerowane", 1, 0, 0, D);
             var sug = new ESugestia { IDFIRM = F, SystemZrodlowy = Helper.cIdentyfikatorLanlaVex_Sugestie, IDCentralneSugestii = 11501, Nazwa = "Z11", Priorytet = 1, DataKonca = D };
+            // The second product is missing locally.
             foreach (var bloz in new[] { "1100030", "1100031" })
-                sug.ListaPozycji.Add(new ESugestiaPozycja { IDFirm = F, IDTowaruLokalny = towr, BLOZ07 = bloz, Sugestia = sug });
+                sug.ListaPozycji.Add(new ESugestiaPozycja { IDFirm = F, IDTowaruLokalny = bloz == "1100030" ? towr : (int?)null, BLOZ07 = bloz, Sugestia = sug });
             using (var dao = new DAOSugestia())
             {
                 sug.ListaGrup.Add(new ESugestiaGrupa { IDFirm = F, Sugestia = sug, Grupa = dao.Session.Load<EGrupaNaglowek>(grupa) });
@@ -425,6 +426,7 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal(11501, dao.DajIDCentralne(s.ID));
                 Assert.Null(dao.DajIDCentralne(-1));
                 var usuwana = s.ListaPozycji.First(p => p.BLOZ07 == "1100031");
+                Assert.Null(usuwana.IDTowaruLokalny);
                 s.ListaPozycji.Remove(usuwana);
                 dao.UsunPozycje(usuwana);
 

@@ -423,6 +423,7 @@ namespace Wspolny.DAL.Tests
                 Assert.Equal(nowy, dao.DajIdPaca(cFirma, 91313));
                 nowyDost = dao.DajIdDost(cFirma, 91314);
                 Assert.Equal(nowyDost, dao.DajIdDost(cFirma, 91314));
+                Assert.Equal(nowyDost, dao.DajIdDostBezDodawania(cFirma, 91314));
             }
             Assert.Equal(0, Ile("PACA", "ID = @p0 AND WSKUS = 1", ukryty) + Ile("DOST", "ID = @p0 AND WSKUS = 1", ukrytyDost));
             Assert.Equal("Apteka91313", fBaza.Odczytaj("SELECT NAZW1 FROM PACA WHERE ID = @p0 AND KODKS = '91313'", nowy));

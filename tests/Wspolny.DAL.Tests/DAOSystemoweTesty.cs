@@ -203,7 +203,7 @@ namespace Wspolny.DAL.Tests
                 dao.ZmienStatus("edi-0", KomunikatEdiStatus.PRZESYLANY);
                 dao.Usun("edi-1");
                 Assert.Equal(new[] { "edi-2" }, dao.KomunikatyOczekujace());
-                Assert.Equal(2, dao.LiczbaKomunikatowOczekujacych());
+                Assert.Equal(1, dao.LiczbaKomunikatowOczekujacych());
             }
         }
 

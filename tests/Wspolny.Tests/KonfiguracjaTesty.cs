@@ -28,7 +28,8 @@ namespace Wspolny.Tests
             mk.KonfigUsluga.InterOdpytSerwer = "90";
             mk.KonfigUsluga.HasloProxy = "tajne-proxy";
             // An Oracle connection set as the panel sets it, beside the Firebird one.
-            mk.KonfigUsluga.KonfigAgent.KonfiguracjaPolaczenia = new KonfiguracjaPolaczeniaOracle { NazwaSerwera = "s", User = "u", Haslo = "tajne-oracle" };
+            const string cfgOracle = "<property name='connection.connection_string'>Data Source=s;User Id=u;Password=tajne-oracle</property>";
+            mk.KonfigUsluga.KonfigAgent.KonfiguracjaPolaczenia = new KonfiguracjaPolaczeniaOracle { NazwaSerwera = "s", User = "u", Haslo = "tajne-oracle", NHibernateCfgXml = cfgOracle };
             mk.ZapiszKonfiguracje();
             Assert.Equal("tajne-proxy", mk.KonfigUsluga.HasloProxy);
             string xml = File.ReadAllText(Plik);
@@ -42,6 +43,7 @@ namespace Wspolny.Tests
             Assert.Equal("tajne-proxy", mk.KonfigUsluga.HasloProxy);
             Assert.Equal(KonfDomyslne.KonfiguracjaFirebirdHaslo, mk.KonfigUsluga.KonfigAgent.KonfiguracjaFirebird.Haslo);
             Assert.Equal("tajne-oracle", mk.KonfigUsluga.KonfigAgent.KonfiguracjaOracle.Haslo);
+            Assert.Equal(cfgOracle, mk.KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml);
             Assert.Equal(TimeSpan.FromSeconds(30), mk.KonfigUsluga.KonfigAgent.CzasOczekiwaniaNaPolaczenie);
         }
 

@@ -86,6 +86,7 @@ namespace Wspolny.Tests
             Assert.Equal("np", FinancialHelper.VatToStr(98m));
             Assert.Equal(1, FinancialHelper.CompareNum(1.236, 1.234, 2));
             Assert.Equal(0, FinancialHelper.CompareNum(1.2341, 1.2344, 3));
+            Assert.Equal(0, FinancialHelper.CompareNum(1.999, 2.0, 2));
             Assert.Equal(-0.75, FinancialHelper.Frac(-2.75));
             Assert.Equal(10 + 5 + 60 * 4 + 3600 * 3, KonwerterZasobow.TimeToInt(new DateTime(2024, 1, 1, 3, 4, 5)));
             Assert.Equal("a\nb", KonwerterZasobow.PoprawCRLF("a\\nb"));

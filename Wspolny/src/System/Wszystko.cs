@@ -1368,17 +1368,17 @@ namespace Wspolny.Pomocnicze
         }
 
         /// <summary>
-        /// Compares two numbers to the given number of decimal places. Integer parts are compared
-        /// first, so values with different truncated integer parts return at once without rounding.
+        /// Compares two numbers to the given number of decimal places. Integer parts of the values
+        /// rounded to that precision are compared first, so 1.999 and 2.0 at precision 2 are equal.
         /// Otherwise both are scaled and rounded, e.g. 1.234 against 1.236 at precision 2 gives 123
         /// against 124, so the result is -1.
         /// </summary>
         public static int CompareNum(double a, double b, int precision)
         {
             // najpierw całe
-            if ((int)a > (int)b)
+            if ((int)Math.Round(a, precision) > (int)Math.Round(b, precision))
                 return 1;
-            else if ((int)a < (int)b)
+            else if ((int)Math.Round(a, precision) < (int)Math.Round(b, precision))
                 return -1;
             //przeliczamy i zaokrąglamy
             double tmpA = Math.Round(a * Math.Pow(10, precision), 0);

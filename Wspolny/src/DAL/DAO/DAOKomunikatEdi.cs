@@ -33,8 +33,8 @@ namespace Wspolny.DAL.DAO
 
         public Int32 LiczbaKomunikatowOczekujacych()
         {
-            // Counts every message with a nonzero id, whatever its status.
-            return Session.Query<EKomunikatEdi>().Where(k => k.Id != 0).Count();
+            // Counts the pending messages (status 1) with a nonzero id.
+            return Session.Query<EKomunikatEdi>().Where(k => k.Id != 0 && k.Status == 1).Count();
         }
 
         public void ZmienStatus(String aGuid, Int32 aStatus)

@@ -216,9 +216,9 @@ namespace Wspolny.DAL.DAO
         /// <returns></returns>
         public int DajIdDostBezDodawania(int idFirm, int mitariaId)
         {
-            // This uses an unpadded code, for example "42", unlike the "000042" form that
-            // DajIdDost and DodajDost use. A miss returns 0.
-            string mitariaIdStr = mitariaId.ToString();
+            // The code is padded to six digits as in DajIdDost, for example 42 becomes "000042".
+            // A miss returns 0.
+            string mitariaIdStr = string.Format("{0,6:D6}", mitariaId);
             return Session.Query<ELokalnaBazaDostawcow>().Where(x => x.WSKUS == 0 && x.KODHR == mitariaIdStr && x.IDFIRM == idFirm)
             .Select(x => x.ID).FirstOrDefault();
         }

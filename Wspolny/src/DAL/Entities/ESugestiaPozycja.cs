@@ -12,16 +12,12 @@ namespace Wspolny.DAL.Entities
 
         public virtual int IDPozycjiCentralny { get; set; }
 
-        /// <summary>
-        /// IDTowaruLokalny is a non-nullable int, so "no local product" cannot be stored as null
-        /// here despite the summary. IDTowaruCentralny can be null.
-        /// </summary>
         public virtual int IDFirm { get; set; }
 
         /// <summary>
         /// Id towaru lokalnego, jeœli null - to oznacza, ¿e sugestia jest dotyczy pozycji dla produktu nie wystêpuj¹cego w systemie lokalnym
         /// </summary>
-        public virtual int IDTowaruLokalny { get; set; }
+        public virtual int? IDTowaruLokalny { get; set; }
         /// <summary>
         /// Id towaru centralnego, jeœli null to nie ma takiego towaru w bazie centralnej
         /// </summary>

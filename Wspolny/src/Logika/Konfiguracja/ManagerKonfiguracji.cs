@@ -180,10 +180,9 @@ namespace Wspolny.Logika.Konfiguracja
             {
                 KonfigUsluga.KonfigAgent.KonfiguracjaOracle.Haslo = DecodeDBPassword(KonfigUsluga.KonfigAgent.KonfiguracjaOracle.Haslo);
 
-                // This pattern ends at ';' while the encoding pattern for Oracle ends at
-                // "</property>"; the password found inside the NHibernate XML depends on which
-                // terminator occurs first.
-                var m = Regex.Match(KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml, @"Password=(?<password>.+?);");
+                // This pattern ends at "</property>", as the encoding pattern for Oracle does, so
+                // the value encoded there is the one decoded here.
+                var m = Regex.Match(KonfigUsluga.KonfigAgent.KonfiguracjaOracle.NHibernateCfgXml, @"Password=(?<password>.+?)</property>");
                 // A failed match skips only this replacement; the Firebird passwords below are decoded all the same.
                 if (m.Success)
                 {
