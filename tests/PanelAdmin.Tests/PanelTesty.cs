@@ -213,6 +213,7 @@ namespace PanelAdmin.Tests
             PingAgentArgs ping = fPanel.Czekaj<PingAgentArgs>(p => true);
             Assert.True(ping.PolaczenieUdane);
             Assert.EndsWith("Wersja bazy danych: " + fSrodowisko.WersjaBazy, ping.Status);
+            Assert.Equal(fSrodowisko.WersjaBazy, d.DajWersjeSrodowiska().WersjaBDPunktuDetal);
 
             // The agent cannot read its database: neither the ping nor the report is answered, the panel's waits run out.
             Agent.KonfiguracjaFirebird.ZrodloDanych = fSrodowisko.Baza + ".brak";
@@ -221,12 +222,15 @@ namespace PanelAdmin.Tests
             {
                 d.PingAgent("");
                 Assert.Equal(Teksty.PrzekroczonyCzasOdpAgent, fPanel.Czekaj<PingAgentArgs>(p => true).Status);
-                Assert.Equal(Teksty.PorblemOdczytuNumeruWersji, d.DajWersjeSrodowiska().WersjaBDPunktuDetal);
                 var kroki = new List<LogDiagnostyka>();
                 d.OnLogDiagnostykaChange += kroki.Add;
                 d.UruchomDiagnostyke();
+                // Replies to other pings that come while the diagnostics wait for the report.
+                for (int i = 0; i < 10; i++, Thread.Sleep(250))
+                    fPanel.AgentPingDoGUI(new AgentPingOdpowiedz { IdWywolania = Guid.NewGuid().ToString() });
                 fPanel.Czekaj<DiagnostykaStan>(s => s == DiagnostykaStan.Zakonczony);
                 Assert.Contains(kroki, k => k.Wlasciciel == WlascicielZdarzenia.PolaczenieAgentaZBaza && k.Komunikat == Teksty.PolBDNiepoprawne);
+                Assert.Equal(Teksty.PorblemOdczytuNumeruWersji, d.DajWersjeSrodowiska().WersjaBDPunktuDetal);
             }
             finally
             {

@@ -830,7 +830,7 @@ namespace PanelAdmin.Logika.Diagnostyka
         /// </summary>
         private void WyslijPytanieORaportAgenta()
         {
-            // Reset before the request goes out, so a Set left over from an earlier reply or ping
+            // Reset before the request goes out, so a Set left over from an earlier reply
             // cannot release this wait early.
             fResetRaportDiagnAgent.Reset();
 
@@ -839,7 +839,7 @@ namespace PanelAdmin.Logika.Diagnostyka
             fListaKomunikatow.Add(lraport);
             // Waits with no time limit. The diagnostic thread resumes only when
             // PotwierdzOdebranieRaportuDiagn receives the matching reply, or when this report's
-            // Timeout handler sets the event. Any ping reply also sets it.
+            // Timeout handler sets the event.
             fResetRaportDiagnAgent.WaitOne();
         }
 
@@ -848,8 +848,8 @@ namespace PanelAdmin.Logika.Diagnostyka
         /// </summary>
         public WersjaSrodowiska DajWersjeSrodowiska()
         {
-            // Same reset as in WyslijPytanieORaportAgenta, so only a reply to this request, a
-            // timeout or a ping can end the wait below.
+            // Same reset as in WyslijPytanieORaportAgenta, so only a reply to this request or a
+            // timeout can end the wait below.
             fResetRaportDiagnAgent.Reset();
 
             AgentRaportDiagn lraport = new AgentRaportDiagn(InstanceContextObiektIPC);
@@ -955,12 +955,6 @@ namespace PanelAdmin.Logika.Diagnostyka
         /// <param name="aAgentPingOdp"></param>
         public void PotwierdzOdebraniePinga(AgentPingOdpowiedz aAgentPingOdp)
         {
-            // Set on every ping reply, even an unmatched one, so a pending wait for a diagnostic
-            // report also ends when a ping is answered.
-            fResetRaportDiagnAgent.Set();
-
-            
-
             AgentKomunikat lKomunikat = fListaKomunikatow
                 .Find(p => p.IDKomunikatu.ToString().Equals(aAgentPingOdp.IdWywolania.ToString()));
 
