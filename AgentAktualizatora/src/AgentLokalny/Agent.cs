@@ -838,8 +838,8 @@ namespace AgentLokalny
 
                 RealizatorPlanowDzialania real = new RealizatorPlanowDzialania(procesAgent, konfKatalogTmp, fKatalogInstalacji, fKatalogTymczasowy);
                 // The export file is named after the component and written into the backup
-                // directory, so a second export in the same run targets the same file name.
-                string plik = String.Format("reg Export \"{0}\" \"{1}\\{2}.reg\"", fSciezkaRejestru, fKatalogZapasowy, fNazwaKomponentu);
+                // directory; /y replaces the file of an earlier backup of the same version.
+                string plik = String.Format("reg Export \"{0}\" \"{1}\\{2}.reg\" /y", fSciezkaRejestru, fKatalogZapasowy, fNazwaKomponentu);
                 WywolajShell wywShell = new WywolajShell()
                 {
                     Skrypt = plik,
@@ -850,11 +850,11 @@ namespace AgentLokalny
 
                 if (Environment.Is64BitOperatingSystem)
                 {
-                    // On a 64-bit OS the same key is exported again with "Software" rewritten to
-                    // "Software\Wow6432Node", the 32-bit registry view. The match is
-                    // case-sensitive, so it only applies when the path contains "Software"
-                    // exactly.
-                    plik = plik.Replace("Software", @"Software\Wow6432Node");
+                    // On a 64-bit OS the same key is exported again, to a file of its own, with
+                    // "Software" rewritten to "Software\Wow6432Node", the 32-bit registry view. The
+                    // match is case-sensitive, so it only applies when the path contains
+                    // "Software" exactly.
+                    plik = String.Format("reg Export \"{0}\" \"{1}\\{2}_Wow6432Node.reg\" /y", fSciezkaRejestru.Replace("Software", @"Software\Wow6432Node"), fKatalogZapasowy, fNazwaKomponentu);
 
                     wywShell.Skrypt = plik;
 
